@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace dissomaster
+{
+    public partial class PdfPrintForm : Form
+    {
+    }
+}

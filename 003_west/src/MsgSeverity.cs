@@ -1,0 +1,12 @@
+namespace west
+{
+    /// <summary>
+    /// Ordered by rising seriousness.
+    /// </summary>
+    public enum MsgSeverity
+    {
+        Message
+        , Warning
+        , Error
+    }
+}

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using west.tax.us;
+
+namespace west
+{
+    /// <summary>
+    /// Wraps another guideline calculator and reruns it with different dependant release choices,
+    /// keeping the one with the highest combined NSI.
+    /// </summary>
+    public class OptimizingGuidelineCalculator:west.support.state.GdlSupportCalculatorBase
+    {
+        private west.support.state.GdlSupportCalculatorBase mBaseCalculator;
+
+        public OptimizingGuidelineCalculator(west.support.state.GdlSupportCalculatorBase baseCalculator)
+        {
+            mBaseCalculator = baseCalculator; 
+        }
+
+        /// <summary>
+        /// Returns results for the best case found, with savings measured against the unmodified
+        /// baseline run.
+        /// </summary>
+        override public west.support.IGdlSupportResults CalculateSupportResults(west.support.SupportCase baseCase)
+        {
+
+            west.support.IGdlSupportResults resultsMfs = null;
+            //Perform MFJ calquations
+            west.support.SupportCase caseMfjMfs = cloneCaseWithDeepSettings(baseCase);
+            west.support.SupportCase resultcase = null;
+            decimal bestdedvalue = 0;
+
+            west.support.IGdlSupportResults resultsBaseline;
+            // Baseline run on an untouched clone, so every later saving is measured against the
+            // user's own settings.
+            resultsBaseline = mBaseCalculator.CalculateSupportResults(caseMfjMfs);
+            west.support.IGdlSupportResults resultsMfjMfs = null;
+
+            Dictionary<String, Decimal> nsiBaseline = new Dictionary<String, Decimal>();
+
+            // When the MFJ input is set, no release search is done and savings stay at zero.
+            if (caseMfjMfs.P1Settings.IsMfjIn)
+            {
+                resultcase = cloneCaseWithDeepSettings(baseCase);
+                resultsMfs = new west.support.OptimizedGuidelineResults(resultsBaseline, caseMfjMfs, baseCase);
+
+                foreach (Partner p in caseMfjMfs.PrimaryRelationship.Partners)
+                {
+                    nsiBaseline[p.Id] = resultsMfs.GetNsi(p, caseMfjMfs.PartnerSettings[p]);
+                }
+
+
+            }
+            else
+            {
+                // Start the search from no releases, so only the releases tried below count.
+                clearUser8332Releases(caseMfjMfs);
+
+
+                //clone the case with deeper settings
+                resultcase = cloneCaseWithDeepSettings(caseMfjMfs);
+
+                //calculation baseline 
+                west.support.IPartnerSettings ptnr1 = resultcase.P1Settings;
+                west.support.IPartnerSettings ptnr2 = resultcase.P2Settings;
+
+
+                // Both partners use limited exemption counting during the search; the baseline run
+                // keeps its own method.
+                caseMfjMfs.P2Settings.ExemptionCountMethod = caseMfjMfs.P1Settings.ExemptionCountMethod = west.tax.us.ExemptionCountMethod.UseLimited;
+                caseMfjMfs.FamilySupportSettings.ReleaseDependentExemptions = true;
+                resultsMfjMfs = mBaseCalculator.CalculateSupportResults(caseMfjMfs);
+
+                //record the guidline support per parnter for freak-outs
+                foreach (Partner p in caseMfjMfs.PrimaryRelationship.Partners)
+                {
+                    nsiBaseline[p.Id] = resultsMfjMfs.GetNsi(p, caseMfjMfs.PartnerSettings[p]);
+                }
+                //set base values to the limited exemption case
+                resultsMfs = resultsMfjMfs;
+
+                //try releasing each partner's exemptions 
+                if (caseMfjMfs.FamilySupportSettings.ReleaseDependentExemptions)
+                {
+                    // Starting bar for the search: a release set must beat the no-release case to
+                    // replace it.
+                    bestdedvalue = resultsMfjMfs.GetCombinedNsi(ptnr1, ptnr2) - resultsBaseline.GetCombinedNsi(ptnr1, ptnr2);
+
+                    foreach (Partner p in caseMfjMfs.PrimaryRelationship.Partners)
+                    {
+                        // Releases are reset per partner, so each pass only tries that partner's
+                        // custodial children.
+                        clearUser8332Releases(caseMfjMfs);
+                        List<Child> c = caseMfjMfs.GetCustodialSupportChildren(p);
+
+                        foreach (Child child in c)
+                        {
+                            // Releases add up within one partner's pass: each run keeps every
+                            // earlier child's release.
+                            caseMfjMfs.ChildSettings[child].User8332Release = ThreeWayOption.Yes;
+
+                            resultsMfjMfs = mBaseCalculator.CalculateSupportResults(caseMfjMfs);
+                            decimal dedvalue = resultsMfjMfs.GetCombinedNsi(ptnr1, ptnr2) - resultsBaseline.GetCombinedNsi(ptnr1, ptnr2);
+                            // Rounding to four places keeps tiny decimal differences from
+                            // replacing an equal result.
+                            if (Math.Round(dedvalue, 4) > bestdedvalue)
+                            {
+                                // Clone now, because later iterations keep changing caseMfjMfs.
+                                resultcase = cloneCaseWithDeepSettings(caseMfjMfs);
+                                resultsMfs = resultsMfjMfs;
+                                bestdedvalue = dedvalue; 
+
+
+                            }
+                        }
+                    }
+                }
+            }
+
+            {
+                //Assign result case with results for comparison
+                var results =
+                    new west.support.OptimizedGuidelineResults(resultsMfs, resultcase, baseCase);
+
+
+                results.CombinedNsiSavings = bestdedvalue;
+
+                foreach (Partner p in resultcase.PrimaryRelationship.Partners)
+                {
+                    decimal nsiResults = resultsMfs.GetNsi(p,resultcase.PartnerSettings[p]);
+                    // Saving against the baseline, which used the base case's own partner
+                    // settings.
+                    results.PartnerNsiSavings[p] = nsiResults - resultsBaseline.GetNsi(p,baseCase.PartnerSettings[p]);
+                    // Value of the chosen releases against the no-release limited run for the same
+                    // partner.
+                    results.PartnerDependentExemptionValue[p] = nsiResults - nsiBaseline[p.Id];
+                }
+
+                return results;
+            }
+        }
+
+        protected void clearUser8332Releases(west.support.SupportCase suppCase)
+        {
+            foreach (Child c in suppCase.PrimaryRelationship.ChildArray)
+            {
+                suppCase.ChildSettings[c].User8332Release = ThreeWayOption.No;
+            }
+        }
+
+
+
+        /// <summary>
+        /// Clone also copies child and partner settings, so changes to the clone's settings leave
+        /// the source case's settings untouched.
+        /// </summary>
+        protected virtual west.support.SupportCase cloneCaseWithDeepSettings(west.support.SupportCase suppCase)
+        {
+            west.support.SupportCase clone = (west.support.SupportCase)suppCase.Clone();
+
+            clone.ChildSettings = suppCase.CloneChildSettings();
+            clone.PartnerSettings = suppCase.ClonePartnerSettings();
+
+            return clone;
+        }
+
+    }
+
+
+
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Plain holder pairing a display title with its record id.
+/// </summary>
+public class SupportTaxRecordInfo
+{
+
+    public string Title { get; set; }
+    public string ID { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace west.support
+{
+    /// <summary>
+    /// Severity levels for case messages.
+    /// </summary>
+    public enum SuppCaseMsgLevel { Debug, Info, Warn, Error }
+}

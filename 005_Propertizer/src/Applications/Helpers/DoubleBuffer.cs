@@ -1,0 +1,8 @@
+using Propertizer.Applications.ViewModels;
+
+namespace Propertizer.Applications.Helpers
+{
+    class DoubleBuffer<T> : ViewModelBase
+    {
+    }
+}
