@@ -47,16 +47,20 @@ namespace calnera.license
 
     public CalneraSuiteApps App { get { return mApp; } }
 
-    /// <summary>Reads the first-use date of the program from disk; a first start records today.</summary>
+    /// <summary>
+    /// Reads the first-use date of the program from disk; a first start records today. A date later than
+    /// today, or a file that cannot be read, ends the evaluation.
+    /// </summary>
     public void Init(CalneraSuiteApps app, int year)
     {
       mApp = app;
-      DateTime stored;
-      if (File.Exists(UseDateFile) &&
-          DateTime.TryParseExact(File.ReadAllText(UseDateFile).Trim(), "yyyy-MM-dd", CultureInfo.InvariantCulture,
-                                 DateTimeStyles.None, out stored))
+      if (File.Exists(UseDateFile))
       {
-        mFirstUseDate = stored;
+        DateTime stored;
+        string text = null;
+        try { text = File.ReadAllText(UseDateFile).Trim(); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        bool readable = DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out stored);
+        mFirstUseDate = readable && stored <= DateTime.Today ? stored : DateTime.MinValue;
       }
       else
       {

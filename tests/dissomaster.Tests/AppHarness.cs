@@ -1,10 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using west.support;
+using Xceed.Grid;
 using Xunit;
 
 namespace dissomaster.Tests
@@ -44,6 +46,41 @@ namespace dissomaster.Tests
       } while ((c.Model.ModifiedSinceCalculation || c.Model.Results == null) && DateTime.Now < end);
       Pump();
       Assert.False(c.Model.ModifiedSinceCalculation, "the calculation did not finish");
+    }
+
+    /// <summary>A mouse event on a cell of a grid, as the grid gets it from the window.</summary>
+    public static void Mouse(GridControl grid, string handler, Cell cell, MouseButtons button = MouseButtons.Left)
+    {
+      var r = cell.ClientRectangle;
+      typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+        .Invoke(grid, new object[] { new MouseEventArgs(button, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0) });
+    }
+
+    /// <summary>A command key pressed in a control, handled as the form's key processing does.</summary>
+    public static void Key(Control control, Keys key)
+    {
+      var msg = System.Windows.Forms.Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+      object[] args = { msg, key };
+      typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, args);
+    }
+
+    /// <summary>Answers the next message box with the button given and returns its text.</summary>
+    public static Func<string> AnswerMessageBox(string button)
+    {
+      string seen = null;
+      var timer = new System.Windows.Forms.Timer { Interval = 50 };
+      timer.Tick += (s, e) =>
+      {
+        Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+        if (box != null)
+        {
+          timer.Stop();
+          seen = box.Text + ": " + string.Join(" ", box.Controls.Cast<Control>().Select(x => x.Text));
+          box.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick();
+        }
+      };
+      timer.Start();
+      return () => { timer.Stop(); return seen; };
     }
 
     /// <summary>The text of a PDF file, read by pdftotext.</summary>

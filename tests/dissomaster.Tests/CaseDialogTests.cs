@@ -78,20 +78,6 @@ namespace dissomaster.Tests
       typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
     }
 
-    static void Mouse(GridControl grid, string handler, Cell cell, MouseButtons button = MouseButtons.Left)
-    {
-      var r = cell.ClientRectangle;
-      typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
-        .Invoke(grid, new object[] { new MouseEventArgs(button, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0) });
-    }
-
-    static void Key(Control control, Keys key)
-    {
-      var msg = System.Windows.Forms.Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
-      object[] args = { msg, key };
-      typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, args);
-    }
-
     /// <summary>
     /// Opens a dialog (open), runs drive on it once it is shown modally, then closes it with close (or
     /// Close()); an assertion failed inside is rethrown here.

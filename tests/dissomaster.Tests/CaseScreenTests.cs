@@ -78,21 +78,6 @@ namespace dissomaster.Tests
       return row.Cells[2 + partner];
     }
 
-    static void Mouse(GridControl grid, string handler, Cell cell)
-    {
-      var r = cell.ClientRectangle;
-      typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
-        .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0) });
-    }
-
-    /// <summary>A command key pressed in a control, handled as the form's key processing does.</summary>
-    static void Key(Control control, Keys key)
-    {
-      var msg = System.Windows.Forms.Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
-      object[] args = { msg, key };
-      typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, args);
-    }
-
     /// <summary>Types a number into a cell of the input grid as a user does: click, type, Enter.</summary>
     static void TypeInto(DmCaseViewController c, string key, int partner, string text)
     {
@@ -178,25 +163,6 @@ namespace dissomaster.Tests
       {
         Assert.Equal(4100m, CaseModel.EffectiveDefaultCase.PrimaryRelationship.Partner1.Wages / 12);
       }
-    }
-
-    /// <summary>Answers the next message box with the button given and returns its text.</summary>
-    static Func<string> AnswerMessageBox(string button)
-    {
-      string seen = null;
-      var timer = new System.Windows.Forms.Timer { Interval = 50 };
-      timer.Tick += (s, e) =>
-      {
-        Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-        if (box != null)
-        {
-          timer.Stop();
-          seen = box.Text + ": " + string.Join(" ", box.Controls.Cast<Control>().Select(x => x.Text));
-          box.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick();
-        }
-      };
-      timer.Start();
-      return () => { timer.Stop(); return seen; };
     }
 
     [Fact]

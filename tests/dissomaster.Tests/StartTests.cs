@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using LitJson;
+using west.support;
 using Xunit;
 using static dissomaster.Tests.AppHarness;
 
@@ -51,6 +52,7 @@ namespace dissomaster.Tests
     [Fact]
     public void EvaluationIsAllowedUntilItRunsOutThenReportViewOnly()
     {
+      string file = Path.Combine(Path.GetTempPath(), "dm-eval-" + Guid.NewGuid() + ".dm");
       File.Delete(UseDateFile);
       RestartApp();
       DmApp.Global.UserPrefs["firstUseSeen"] = false;
@@ -61,6 +63,9 @@ namespace dissomaster.Tests
         Assert.True(main.AppController.evaluate());           // a fresh evaluation goes on to the first-use page
         Assert.Equal(DmApp.Global.EvalPeriod, DmApp.Global.DaysTilEvalExpiration);
         Assert.False(main.AppController.InReportViewerMode);
+        main.AppController.newCase();
+        Assert.True(main.ActiveCaseController.SaveCase(file));
+        main.ActiveCaseController.CloseCase(false);
       }
 
       File.WriteAllText(UseDateFile, DateTime.Today.AddDays(-DmApp.Global.EvalPeriod).ToString("yyyy-MM-dd"));
@@ -69,7 +74,40 @@ namespace dissomaster.Tests
         Assert.False(main.AppController.evaluate());
         Assert.True(DmApp.Global.InReportViewOnlyMode);
         Assert.True(main.AppController.InReportViewerMode);
+
+        main.Show();
+        Func<string> message = AnswerMessageBox("OK");
+        main.MnuFileNew.PerformClick();
+        Assert.NotNull(message());                            // it says so and opens nothing
+        Assert.Null(main.ActiveCaseController);
+
+        // an opened case is shown and reported, but takes no edit and is not written
+        byte[] saved = File.ReadAllBytes(file);
+        main.openCase(file);
+        DmCaseViewController c = main.ActiveCaseController;
+        WaitForCalculation(c);
+        var view = (CaseView2)c.CaseTab.Controls[0];
+        Xceed.Grid.Cell wages = view.CaseDataGrid.DataRows.Cast<Xceed.Grid.DataRow>().First(r => ((RowMeta)r.Tag).Key == "Wages").Cells[3];
+        Mouse(view.CaseDataGrid, "OnMouseDown", wages);
+        Mouse(view.CaseDataGrid, "OnMouseUp", wages);
+        Pump();
+        Assert.False(wages.IsBeingEdited);
+        Assert.True(view.TxtNotes.ReadOnly);
+        Assert.False(view.BtnRemoveChild.Enabled);
+        c.CaseComposite.p1.Wages = 5000m;
+        c.NotifyCaseModifiedAndCalculate();
+        main.MnuFileSave.PerformClick();
+        main.MnuFileSaveAsDefault.PerformClick();
+        Assert.Equal(saved, File.ReadAllBytes(file));
+        Assert.Null(CaseModel.UserDefaultCase);
+        c.CloseCase(false);
       }
+      File.Delete(file);
+
+      File.WriteAllText(UseDateFile, DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"));   // a first use that lies ahead
+      RestartApp();
+      Assert.Equal(0, DmApp.Global.DaysTilEvalExpiration);
+      Assert.True(DmApp.Global.InReportViewOnlyMode);
     }
 
     [Fact]

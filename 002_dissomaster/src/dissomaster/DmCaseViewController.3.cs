@@ -31,16 +31,18 @@ namespace dissomaster
             // for them elsewhere, and only the tab tooltip is refreshed.
             if (IsActiveCase)
             {
+                // After the evaluation a case can be looked at and reported, not edited or saved.
+                bool editable = !DmApp.Global.InReportViewOnlyMode;
                 // File Menu should not show case file name if CaseName is DefaultCase. 
                 string caseFilenameOrNewCase = CaseFilenameOrNewCase;
 
                 MainForm.MnuFileClose.Enabled = true;
                 MainForm.MnuFileClose.Text = "&Close " + caseFilenameOrNewCase;
-                MainForm.MnuFileSave.Enabled = true;
+                MainForm.MnuFileSave.Enabled = MainForm.TsbSaveCase.Enabled = editable;
                 MainForm.MnuFileSave.Text = "&Save " + caseFilenameOrNewCase;
-                MainForm.MnuFileSaveAs.Enabled = true;
+                MainForm.MnuFileSaveAs.Enabled = editable;
                 MainForm.MnuFileSaveAs.Text = "Save " + caseFilenameOrNewCase + " &As...";
-                MainForm.MnuFileSaveAsDefault.Enabled = true;
+                MainForm.MnuFileSaveAsDefault.Enabled = editable;
                 MainForm.MnuFileSaveAsDefault.Text = "Save " + caseFilenameOrNewCase + " As &Default";
 
                 MainForm.mnuFileShare.Enabled = true;
@@ -57,18 +59,18 @@ namespace dissomaster
                 MainForm.MnuReportsOvertimePartner1.Text = p1Name;
                 MainForm.MnuReportsOvertimePartner2.Text = p2Name;
 
-                MainForm.TsbClear.Enabled = true;
+                MainForm.TsbClear.Enabled = MainForm.TsbCsInclude.Enabled = editable;
 
                 MainForm.TsbIncludeCs.Enabled = true;
-                MainForm.TsbSs.Enabled = true;
+                MainForm.TsbSs.Enabled = editable;
                 MainForm.TsbPrint.Enabled = true;
 
-                MainForm.TsbSsMethod.Enabled = true;
+                MainForm.TsbSsMethod.Enabled = editable;
                 MainForm.TsbSsMethod.Text = SpousalSupportMethod;
 
-                MainForm.TsbRdp.Enabled = true;
+                MainForm.TsbRdp.Enabled = editable;
 
-                MainForm.TsbYear.Enabled = true;
+                MainForm.TsbYear.Enabled = editable;
                 MainForm.TsbYear.Text = Year.ToString();
 
                 MainForm.TsbPeriod.Enabled = true;
@@ -79,10 +81,10 @@ namespace dissomaster
                 // Undo needs at least two snapshots because the newest entry is the current state.
                 // With one entry there is nothing earlier to go back to, so Undo stays disabled.
                 // Redo needs only one entry.
-                MainForm.MnuEditUndo.Enabled = MainForm.TsbUndo.Enabled = mUndoList.Count > 1;
-                MainForm.MnuEditRedo.Enabled = MainForm.TsbRedo.Enabled = mRedoList.Count > 0;
+                MainForm.MnuEditUndo.Enabled = MainForm.TsbUndo.Enabled = editable && mUndoList.Count > 1;
+                MainForm.MnuEditRedo.Enabled = MainForm.TsbRedo.Enabled = editable && mRedoList.Count > 0;
 
-                MainForm.MnuEditLir.Enabled = true;
+                MainForm.MnuEditLir.Enabled = editable;
 
                 if (Model.SupportCase.IsRdp)
                 {

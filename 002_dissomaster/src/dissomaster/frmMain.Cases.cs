@@ -38,9 +38,27 @@ namespace dissomaster
 				controller.CaseFilePath = filename;
 			}
 			caseTab.Tag = controller;
+			if (DmApp.Global.InReportViewOnlyMode)
+			{
+				makeViewOnly(caseView);
+			}
 			controller.UpdateViewTitles();
 			mMainTabControl.TabPages.Add(caseTab);
 			mMainTabControl.SelectedTab = caseTab;
+		}
+
+		/// <summary>
+		/// After the evaluation a case can be looked at and reported, but its inputs take no edit.
+		/// </summary>
+		private static void makeViewOnly(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				if (c is TextBoxBase) ((TextBoxBase)c).ReadOnly = true;
+				else if (c is Xceed.Grid.GridControl) ((Xceed.Grid.GridControl)c).ReadOnly = true;
+				else if (c is ButtonBase || c is ListControl || c is DateTimePicker || c is LinkLabel) c.Enabled = false;
+				else makeViewOnly(c);
+			}
 		}
 
 		/// <summary>
@@ -81,7 +99,7 @@ namespace dissomaster
 		private void MnuFileSaveAsDefault_Click(object sender, EventArgs e)
 		{
 			DmCaseViewController controller = ActiveCaseController;
-			if (controller != null)
+			if (controller != null && !DmApp.Global.InReportViewOnlyMode)
 			{
 				controller.commit();
 				SupportCase defaultCase = (SupportCase)controller.Model.SupportCase.Clone(true);

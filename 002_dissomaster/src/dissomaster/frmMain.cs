@@ -76,8 +76,16 @@ namespace dissomaster
 			Close();
 		}
 
+		/// <summary>
+		/// A new case needs a licence or the evaluation still running (AppController.TryEvaluation's test).
+		/// </summary>
 		public void NewCase()
 		{
+			if (DmApp.Global.InReportViewOnlyMode)
+			{
+				MessageBox.Show(this, "The evaluation period has ended: cases can be opened and reported, not created or changed.", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+				return;
+			}
 			viewNewCase();
 		}
 

@@ -220,14 +220,15 @@ namespace Xceed.Grid
       }
     }
 
-    /// <summary>True when the cell, its row or its column is read-only.</summary>
+    /// <summary>True when the cell, its row, its column or its grid is read-only.</summary>
     public bool ReadOnly
     {
       get
       {
         return mReadOnly
           || (mParentRow != null && mParentRow.ReadOnly)
-          || (mParentColumn != null && mParentColumn.ReadOnly);
+          || (mParentColumn != null && mParentColumn.ReadOnly)
+          || (GridControl != null && GridControl.ReadOnly);
       }
       set
       {

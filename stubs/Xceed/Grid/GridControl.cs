@@ -193,6 +193,9 @@ namespace Xceed.Grid
       set { mSingleClickEdit = value; }
     }
 
+    /// <summary>When set, no cell of the grid can be edited.</summary>
+    public bool ReadOnly { get; set; }
+
     public Cell CurrentCell
     {
       get { return mCurrentCell; }

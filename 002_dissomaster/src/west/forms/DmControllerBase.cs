@@ -1707,6 +1707,11 @@ namespace west.forms
         public bool SaveCase(string filename)
         {
             bool retVal = false;
+            if (dissomaster.DmApp.Global.InReportViewOnlyMode)
+            {
+                // after the evaluation a case is looked at and reported, not written
+                return false;
+            }
 
             FileStream outFs = null;
 
