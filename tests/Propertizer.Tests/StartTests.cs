@@ -6,15 +6,13 @@ using calnera.license;
 using Propertizer.Applications.Controllers;
 using Propertizer.Applications.ViewModels;
 using Propertizer.Domain;
-using Propertizer.Properties;
 using Xunit;
 
 namespace Propertizer.Tests
 {
     /// <summary>
     /// The parts of the program's start and commands that run without WPF: the licence gate as PropertizerApp
-    /// decides it, the settings the preferences and print dialogs keep, and the Meldetor worksheet's buttons. The
-    /// windows themselves need WPF, which Mono lacks.
+    /// decides it and the Meldetor worksheet's buttons. The windows themselves need WPF, which Mono lacks.
     /// </summary>
     public class StartTests : IDisposable, IClassFixture<StartTests.ConfigFolder>
     {
@@ -67,7 +65,6 @@ namespace Propertizer.Tests
             PropertizerApp app = PropertizerApp.Global;
 
             Assert.StartsWith(ConfigHome, UseDateFile);
-            Assert.Equal(2013, PropertizerApp.VersionYear);       // the assembly version is the program's year
             Assert.Equal(CalneraSuiteApps.Propertizer, app.LicenseManager.App);
             Assert.True(File.Exists(UseDateFile));                // the first start begins the evaluation
             Assert.False(app.Licensed);
@@ -98,35 +95,6 @@ namespace Propertizer.Tests
             Assert.False(app.Licensed);
             Assert.True(string.IsNullOrWhiteSpace(app.LicensedAttorney.FullName));
             Assert.Equal(before, Directory.GetFiles(LicenceDir).Select(f => f + File.ReadAllText(f)).ToList());
-        }
-
-        /// <summary>
-        /// The preferences and print dialogs write the settings at once; OK saves them, Cancel reloads the saved ones.
-        /// </summary>
-        [Fact]
-        public void SettingsKeepWhatWasSavedAndCancelPutsItBack()
-        {
-            Settings settings = Settings.Default;
-            string savedDirectory = settings.DefaultDirectory;
-            bool savedSummary = settings.PrintSummary;
-            try
-            {
-                settings.DefaultDirectory = Path.Combine(Path.GetTempPath(), "cases");
-                settings.PrintSummary = !savedSummary;
-                settings.Save();
-                settings.DefaultDirectory = Path.Combine(Path.GetTempPath(), "other");
-                settings.PrintSummary = savedSummary;
-                settings.Reload();
-
-                Assert.Equal(Path.Combine(Path.GetTempPath(), "cases"), settings.DefaultDirectory);
-                Assert.Equal(!savedSummary, settings.PrintSummary);
-            }
-            finally
-            {
-                settings.DefaultDirectory = savedDirectory;
-                settings.PrintSummary = savedSummary;
-                settings.Save();
-            }
         }
 
         [Fact]

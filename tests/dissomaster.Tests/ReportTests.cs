@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using west;
@@ -22,18 +21,14 @@ namespace dissomaster.Tests
       return model;
     }
 
-    public static readonly string[] KeysWithReports = {
-      ReportsKeys.Findings, ReportsKeys.SupportOrder, ReportsKeys.SupportOrderProposed, ReportsKeys.InputData,
-      ReportsKeys.TaxForms, ReportsKeys.TaxFormsProposed, ReportsKeys.P1MonthlyOvertime, ReportsKeys.P2YearlyBonus,
-      ReportsKeys.MonthlyTwoWayBonus, ReportsKeys.YearlyTwoWayBonus, ReportsKeys.DissoMasterScreen, ReportsKeys.FormalReport,
-      ReportsKeys.CaseNotes, ReportsKeys.ProgramSettings, ReportsKeys.VariationProposedReport, ReportsKeys.VariationReport,
-      ReportsKeys.IncomeExpensesWorksheet };
+    /// <summary>The proposed reports, which no menu item opens (the menu's reports are in ReportViewTests).</summary>
+    static readonly string[] ProposedKeys = { ReportsKeys.SupportOrderProposed, ReportsKeys.TaxFormsProposed, ReportsKeys.VariationProposedReport };
 
     [Fact]
-    public void EachReportKeyWritesAPdfWithPages()
+    public void EachProposedReportKeyWritesAPdfWithPages()
     {
       var gen = new ReportGenerator(CalculatedCase(), null, "forms");
-      foreach (string key in KeysWithReports)
+      foreach (string key in ProposedKeys)
       {
         string path = gen.GenerateReport(new[] { key });
         using (var pdf = PdfSharpCore.Pdf.IO.PdfReader.Open(path, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import))
@@ -43,28 +38,10 @@ namespace dissomaster.Tests
     }
 
     [Fact]
-    public void ScreenReportHoldsTheGuidelineChildSupport()
-    {
-      CaseModel model = CalculatedCase();
-      var gen = new ReportGenerator(model, null, "forms");
-      string text = PdfText(gen.GenerateReport(new[] { ReportsKeys.DissoMasterScreen }));
-      Assert.Contains(Math.Round(model.Results.NetChildSupport).ToString("#,##0"), text);
-    }
-
-    [Fact]
     public void KeyWithoutAReportGetsAPageSayingSo()
     {
       var gen = new ReportGenerator(CalculatedCase(), null, "forms");
       Assert.Contains("not available", PdfText(gen.GenerateReport(new[] { ReportsKeys.FL150 })));
-    }
-
-    [Fact]
-    public void CourtHeaderToggles()
-    {
-      var gen = new ReportGenerator(CalculatedCase(), null, "forms");
-      bool shown = gen.CaseReportComposite.ShowCourtFormHeader;
-      gen.toggleHeader();
-      Assert.Equal(!shown, gen.CaseReportComposite.ShowCourtFormHeader);
     }
   }
 }

@@ -18,7 +18,7 @@ namespace dissomaster
 		}
 
 		// File
-		public MenuItem MnuFile, MnuFileNew, MnuFileOpen, mMnuFileRecent, MnuFileClose, MnuFileSave, MnuFileSaveAs,
+		public MenuItem MnuFile, MnuFileNew, MnuFileOpen, MnuFileClose, MnuFileSave, MnuFileSaveAs,
 			MnuFileSaveAsDefault, mnuFileShare, MnuFilePrint, MnuFileStartPage, MnuFileExit;
 		// Edit
 		public MenuItem MnuEdit, MnuEditUndo, MnuEditRedo, MnuEditLir, MnuEditLirHigh, MnuEditLirLow;
@@ -72,7 +72,6 @@ namespace dissomaster
 			// menus: case commands are enabled by the active case's controller
 			MnuFileNew = Item("&New", mnuFileNew_Click, Shortcut.CtrlN);
 			MnuFileOpen = Item("&Open...", mnuFileOpen_Click, Shortcut.CtrlO);
-			mMnuFileRecent = Item("&Recent Cases", null);
 			MnuFileClose = Item("&Close", null, Shortcut.CtrlW, false);
 			MnuFileSave = Item("&Save", null, Shortcut.CtrlS, false);
 			MnuFileSaveAs = Item("Save &As...", null, Shortcut.None, false);
@@ -81,7 +80,7 @@ namespace dissomaster
 			MnuFilePrint = Item("&Print", null, Shortcut.CtrlP, false);
 			MnuFileStartPage = Item("Start &Page", mnuFileStartPage_Click);
 			MnuFileExit = Item("E&xit", mnuFileExit_Click);
-			MnuFile = new MenuItem("&File", new MenuItem[] { MnuFileNew, MnuFileOpen, mMnuFileRecent, new MenuItem("-"),
+			MnuFile = new MenuItem("&File", new MenuItem[] { MnuFileNew, MnuFileOpen, new MenuItem("-"),
 				MnuFileClose, MnuFileSave, MnuFileSaveAs, MnuFileSaveAsDefault, mnuFileShare, new MenuItem("-"),
 				MnuFilePrint, new MenuItem("-"), MnuFileStartPage, MnuFileExit });
 

@@ -22,8 +22,6 @@ namespace dissomaster
 			FirstUse = !DmApp.Global.UserPrefs.Get(PREF_FIRSTUSE_SEEN, false);
 			InitializeComponent();
 			initCaseTabs();
-			DmApp.Global.RecentFilesChanged += (s, e) => updateRecentFilesMenu();
-			updateRecentFilesMenu();
 			updateLicenseStatusBar();
 			UpdateMainWindowTitle(this, EventArgs.Empty);
 		}
@@ -194,17 +192,6 @@ namespace dissomaster
 		}
 
 		#endregion
-
-		private void updateRecentFilesMenu()
-		{
-			mMnuFileRecent.MenuItems.Clear();
-			foreach (string path in RecentFiles)
-			{
-				string file = path;
-				mMnuFileRecent.MenuItems.Add(Path.GetFileName(file), (s, e) => openCase(file));
-			}
-			mMnuFileRecent.Enabled = mMnuFileRecent.MenuItems.Count > 0;
-		}
 
 		private void mnuFileNew_Click(object sender, EventArgs e) { NewCase(); }
 		private void mnuFileOpen_Click(object sender, EventArgs e) { OpenCase(); }

@@ -1172,11 +1172,11 @@ namespace west.tax
         /// </summary>
         public virtual decimal CalculateTaxableSpousalSupportIncome(IUsTaxSettings settings)
         {
-            // Starts at zero, so when neither support kind is marked Deductible in the settings
+            // Starts at zero, so when neither support kind is marked Taxable in the settings
             // the taxable support received is 0.
             decimal PaidSupportIncome = 0;
 
-            // Only the Deductible enum value counts; every other TaxabilityMode value leaves
+            // Only the Taxable enum value counts; every other TaxabilityMode value leaves
             // this kind of support out of income.
             if (settings.MaritalSupportReceivedIsTaxable == TaxabilityMode.Taxable)
                 PaidSupportIncome += settings.IsMfjIn ? MaritalSupportOutReceived : MaritalSupportReceived;

@@ -291,10 +291,10 @@ namespace west.util {
                     // come from writeGuidelineResultsJson.
                     if (gdlResults is OptimizedGuidelineResults) {
                             w.WriteProperty("optimized", true);
-                            // Remove(0, 1) removes the first character of the enum name, so T0
-                            // becomes "0". This throws if a tactic name is ever empty.
+                            // Remove(0, 1) removes the first character of the enum name, so T1
+                            // becomes "1". This throws if a tactic name is ever empty.
                             w.WriteProperty("tactic", suppCase.FamilySupportSettings.Tactic.ToString().Remove(0, 1));
-                            // No subtactic is written for T0 or T9. The same rule appears in the
+                            // No subtactic is written for T1 or T9. The same rule appears in the
                             // FamilySupportResults overload, and the two must stay in step.
                             if (suppCase.FamilySupportSettings.Tactic != FamilySupportCalculator.Tactic.T1 &&
                                 suppCase.FamilySupportSettings.Tactic != FamilySupportCalculator.Tactic.T9)

@@ -290,7 +290,7 @@ namespace west.reports
             }
             else
             {
-                // With any tactic other than StateCalculator, the proposed composite is cast to
+                // With any tactic other than T9, the proposed composite is cast to
                 // FsResultsReportComposite. The proposed columns then show nondeductible,
                 // deductible and total support, and the basic, addon and per-child proposed cells
                 // stay blank.

@@ -19,14 +19,12 @@ namespace west.reports
     {
         private CaseModel mModel;
         private string mFilepath;
-        private string mFormsDir;
         private CaseReportComposite mCaseReportComposite;
 
         public ReportGenerator(CaseModel model, string caseFilePath, string formsDir)
         {
             mModel = model;
             mFilepath = caseFilePath;
-            mFormsDir = formsDir;
             mCaseReportComposite = new CaseReportComposite(model);
         }
 

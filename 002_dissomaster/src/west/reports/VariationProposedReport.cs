@@ -76,7 +76,7 @@ namespace west.reports
 		protected virtual string TacticString()
 		{
 			string mainTacticStr = StringEnumerator<familysupport.FamilySupportCalculator.Tactic>.ToString(mCaseData.FamilySupportSettings.Tactic);
-			// The subtactic is added only for tactics other than TenPercentHouseTime, with no
+			// The subtactic is added only for tactics other than T9, with no
 			// separator before it.
 			string subTacticStr = (mCaseData.FamilySupportSettings.Tactic != familysupport.FamilySupportCalculator.Tactic.T9) ? mCaseData.FamilySupportSettings.Subtactic.ToString() : "";
 			return string.Format("Tactic {0}{1}", mainTacticStr, subTacticStr);

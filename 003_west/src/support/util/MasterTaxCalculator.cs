@@ -115,7 +115,7 @@ namespace west.support.util
                                     taxPayer = p.NewRelationship;
                                     p.NewRelationship.PrimaryPayer = p;
 
-                                    //create a Natalie-like MFJ return for the new spouse
+                                    //create an Out-type MFJ return for the new spouse
                                     Partner spouse = p.NewRelationship.GetMyPartner(p);
                                     PartnerSettings rdpSettings = new PartnerSettings(spouse, mSupportCase);
                                     rdpSettings.FilingStatus = rdpSettings.StateFilingStatus = FilingStatus.MarriedFilingJoint;
