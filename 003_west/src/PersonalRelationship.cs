@@ -429,9 +429,11 @@ namespace west
 			}
 			else
 			{
-				// With no children yet, the first child is born 120 months before today, making
-				// the child ten years old.
-				kid.DateOfBirth = DateTime.Today.AddMonths(-120);
+				// With no children yet, the first child is born ten years before the case's year
+				// (this year, or the tax fallback year when no calculator serves this year), on
+				// today's date, making the child ten years old.
+				int year = TaxCalculator.TaxCalculatorIsRegistered(Jurisdiction.US, DateTime.Today.Year) ? DateTime.Today.Year : TaxCalculator.FallbackYear;
+				kid.DateOfBirth = DateTime.Today.AddYears(year - 10 - DateTime.Today.Year);
 			}
 			AddChild(kid);
 			return kid;

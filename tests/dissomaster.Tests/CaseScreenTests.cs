@@ -134,6 +134,14 @@ namespace dissomaster.Tests
       Assert.Equal(6000m, InputCell(c, "Wages", 1).Value);
       Assert.True(ChildSupport(c) > 0m, "guideline child support for one child of the mother");
       Assert.Equal(c.CaseComposite.p1.Id, c.Model.Results.CsPayor.Id);
+
+      // a parent who does not work: no hours, no hourly rate, and the hours can be typed again
+      foreach (string key in new[] { "Wages", "WageHourlyRate" })
+        ((TreeDataRow)View(c).CaseDataGrid.DataRows.Cast<DataRow>().First(r => ((RowMeta)r.Tag).Key == key)).Expand();
+      TypeInto(c, "MinimumWageHrsPerWeek", 2, "0");
+      Assert.Equal(0m, c.CaseComposite.p2.WageHourlyRate);
+      TypeInto(c, "MinimumWageHrsPerWeek", 2, "20");
+      Assert.Equal(20d, c.CaseComposite.p2.MinimumWageHrsPerWeek);
     }
 
     [Fact]
@@ -292,10 +300,11 @@ namespace dissomaster.Tests
       CaseView2 view = View(c);
       view.TabsInput.SelectedTab = view.TabChildren;
       Pump();
+      Assert.Equal(c.Model.SupportCase.Year - 10, c.CaseComposite.Children.Values.Single().RawDateOfBirth.Year);
 
-      TreeNode add = view.TreKidsList.Nodes[0].Nodes.Cast<TreeNode>().Last();
-      typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-        .Invoke(view.TreKidsList, new object[] { new TreeNodeMouseClickEventArgs(add, MouseButtons.Left, 1, 0, 0) });
+      Action<TreeNode> clickLastChild = group => typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+        .Invoke(view.TreKidsList, new object[] { new TreeNodeMouseClickEventArgs(group.Nodes.Cast<TreeNode>().Last(), MouseButtons.Left, 1, 0, 0) });
+      clickLastChild(view.TreKidsList.Nodes[0]);
       WaitForCalculation(c);
       Assert.Equal(2, c.Model.SupportCase.PrimaryRelationship.Children.Count);
       Assert.Equal(2, InputCell(c, "CustodialChildrenCount", 2).Value);

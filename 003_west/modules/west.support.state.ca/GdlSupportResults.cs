@@ -363,9 +363,13 @@ namespace west.support.state.ca
             get { return signedFor(ReferencePartner, NetAddonSupport, AddonPayor); }
         }
 
+        /// <summary>
+        /// What the payer is presumed to pay: the basic child support (after any low-income
+        /// adjustment) plus the add-ons.
+        /// </summary>
         public decimal RelativeNetPresumedChildSupport
         {
-            get { return signedFor(ReferencePartner, mPresumedCs, mPresumedCsPayor); }
+            get { return RelativeNetChildSupport + RelativeNetAddonSupport; }
         }
 
         public decimal RelativeNetTotalSupport

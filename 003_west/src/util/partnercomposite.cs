@@ -1043,9 +1043,9 @@ namespace west.util
         {
             get
             {
-                // Derives the rate from annual wages, so the hours must be nonzero; a zero divisor
-                // throws on decimal division. For example, 52,000 / (40 * 52) = 25.00.
-                return this.CoreWages / (decimal)(this.MinimumWageHrsPerWeek * WeeksPerYear);
+                // Derives the rate from annual wages; with no hours the rate is 0. For example,
+                // 52,000 / (40 * 52) = 25.00.
+                return this.MinimumWageHrsPerWeek == 0 ? 0 : this.CoreWages / (decimal)(this.MinimumWageHrsPerWeek * WeeksPerYear);
             }
 
             set
