@@ -163,8 +163,8 @@ namespace dissomaster.Tests
       WaitForCalculation(mCase);
     }
 
-    /// <summary>A right click on a day, then the item of its context menu.</summary>
-    void DayMenu(TsCalendarManager cal, DateTime day, string item)
+    /// <summary>A right click on a day, then the item of its context menu (or of that item's submenu).</summary>
+    void DayMenu(TsCalendarManager cal, DateTime day, string item, string subItem = null)
     {
       cal.gotoDate(day);
       Cell cell = DayCell(cal, day);
@@ -172,7 +172,9 @@ namespace dissomaster.Tests
       Mouse(cell.ParentGrid, "OnMouseUp", cell, MouseButtons.Right);
       Pump();
       Assert.True(cal.CmnuCalDay.Visible, "the day's context menu is open");
-      cal.CmnuCalDay.Items.Cast<ToolStripItem>().First(i => i.Text == item).PerformClick();
+      ToolStripItem clicked = cal.CmnuCalDay.Items.Cast<ToolStripItem>().First(i => i.Text == item);
+      if (subItem != null) clicked = ((ToolStripMenuItem)clicked).DropDownItems.Cast<ToolStripItem>().First(i => i.Text == subItem);
+      clicked.PerformClick();
       cal.CmnuCalDay.Close();
       WaitForCalculation(mCase);
     }
@@ -217,6 +219,21 @@ namespace dissomaster.Tests
       Assert.Equal(Math.Round(sched.TotalVisitTime * 100m, 2), Child.TimeWithNcp);
       Assert.True(Child.TimeWithNcp > 25m, "weekends and holidays are over a quarter of the time");
       Assert.True(ChildSupport < noTime, "more time with the father lowers his child support");
+
+      // A weekday cleared for the entire schedule is cleared from the schedule's first day; one added
+      // for a month is added in that month only.
+      DateTime second = TimeshareCalendar.FirstDayOfMonth(sched.StartDate.AddMonths(2)).AddDays(1);
+      Calendar(cal =>
+      {
+        cal.BtnAddSched.PerformClick();
+        sched = cal.SelectedSchedule;
+        DayMenu(cal, sched.StartDate, "Add to month", "Every " + sched.StartDate.DayOfWeek);
+        DayMenu(cal, sched.StartDate.AddDays(7), "Clear " + sched.StartDate.DayOfWeek + "'s", "Entire schedule");
+        DayMenu(cal, second, "Add to month", "Every " + second.DayOfWeek);
+      });
+      Assert.Equal(0m, sched.DailyTime[sched.StartDate]);
+      Assert.Equal(24m * 60, sched.DailyTime[second]);
+      Assert.Equal(0m, sched.DailyTime.TryGetValue(second.AddDays(-7), out decimal before) ? before : 0m);   // the month before
     }
 
     [Fact]
@@ -344,6 +361,17 @@ namespace dissomaster.Tests
       Process.Start("chmod", "+x \"" + Path.Combine(bin, "xdg-email") + "\"").WaitForExit();
       Environment.SetEnvironmentVariable("PATH", bin + ":" + mPath);
 
+      // a case closed without saving its change ("No") is neither saved nor mailed
+      mMain.MnuFileNew.PerformClick();
+      DmCaseViewController closed = mMain.ActiveCaseController;
+      string closedFile = Path.Combine(mDir, "Closed.dm");
+      Assert.True(closed.SaveCase(closedFile));
+      closed.CaseComposite.p1.Wages = 1234m;
+      closed.NotifyCaseModifiedAndCalculate();
+      WaitForCalculation(closed);
+      closed.CloseCase(false);
+      mMain.MainTabControl.SelectedTab = mCase.CaseTab;
+
       mMain.mnuFileShare.PerformClick();
       DateTime end = DateTime.Now.AddSeconds(10);
       while (!File.Exists(args) && DateTime.Now < end)
@@ -360,6 +388,10 @@ namespace dissomaster.Tests
       Assert.Equal("Lee v Lee", mail[Array.IndexOf(mail, "--subject") + 1]);
       Assert.Equal(file, mail[Array.IndexOf(mail, "--attach") + 1]);
       Assert.Contains(mail, l => l.Contains("Please find attached the DissoMaster case file for the Lee v Lee case."));
+      using (Stream saved = File.OpenRead(closedFile))
+      {
+        Assert.Equal(0m, new west.CaseReader().Read(saved).PrimaryRelationship.Partner1.Wages);
+      }
     }
   }
 }

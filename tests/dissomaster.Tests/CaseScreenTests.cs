@@ -117,7 +117,10 @@ namespace dissomaster.Tests
     [Fact]
     public void NewCaseShowsItsGridsAndWagesTypedInTheGridGiveGuidelineChildSupport()
     {
+      mMain.AppController.setCounty("Marin");    // as on the start page
       DmCaseViewController c = NewCase();
+      Assert.Equal("Marin", c.Model.SupportCase.CourtInfo.County);
+      Assert.Equal("Marin", c.SpousalSupportMethod);
 
       Assert.Same(c.CaseTab, mMain.MainTabControl.SelectedTab);
       CaseView2 view = View(c);
@@ -222,6 +225,11 @@ namespace dissomaster.Tests
       mMain.MnuFileClose.PerformClick();
       Assert.NotNull(prompt());
       Assert.DoesNotContain(c.CaseTab, mMain.MainTabControl.TabPages.Cast<TabPage>());
+
+      NewCase();    // the closed case answers the View menu no more
+      bool partnerTabs = DmApp.Global.PartnerTabsMode;
+      mMain.MnuToggleCashFlowHeader.PerformClick();
+      Assert.NotEqual(partnerTabs, DmApp.Global.PartnerTabsMode);
     }
 
     [Fact]
@@ -314,6 +322,12 @@ namespace dissomaster.Tests
       WaitForCalculation(c);
       Assert.Single(c.Model.SupportCase.PrimaryRelationship.Children);
 
+      clickLastChild(view.TreKidsList.Nodes[1]);    // a hardship child of the father, its factor emptied
+      WaitForCalculation(c);
+      view.NumHsKidFactor.TextBoxArea.Text = "";
+      WaitForCalculation(c);
+      Assert.Equal(0d, ((west.util.ChildComposite)view.NumHsKidFactor.Tag).HardshipValue);
+
       view.TxtP1Name.Text = "Ann Lee";
       view.TxtNotes.Text = "Hearing on May 4.";
       WaitForCalculation(c);
@@ -328,6 +342,7 @@ namespace dissomaster.Tests
     {
       DmCaseViewController c = NewCase();
       CaseView2 view = View(c);
+      int inputWidth = view.TabsInput.Width;
 
       mMain.MnuThemeClassic.PerformClick();
       Assert.Equal(3, view.TlpTopLayout.ColumnCount);
@@ -335,6 +350,7 @@ namespace dissomaster.Tests
       mMain.MnuThemeDefault.PerformClick();
       Assert.Equal(2, view.TlpTopLayout.ColumnCount);
       Assert.Same(view.TabResults, view.TabsResults.TabPages[0]);
+      Assert.Equal(inputWidth, view.TabsInput.Width);
 
       DmApp.Global.FontSize = 11f;
       Assert.Equal(11f, view.CaseDataGrid.Font.Size);

@@ -39,11 +39,14 @@ namespace dissomaster
 
 		#region Togglers
 		private void MnuToggleCashFlowHeader_Click(object sender, EventArgs e) {
-			DmApp.Global.PartnerTabsMode = ! DmApp.Global.PartnerTabsMode;
-			loadCashFlowBrowser();
-			updateGdlCashFlowBrowser();
-			loadPropCashFlowBrowser();
-			updatePropCashFlowBrowser();
+			if (IsActiveCase)
+			{
+				DmApp.Global.PartnerTabsMode = ! DmApp.Global.PartnerTabsMode;
+				loadCashFlowBrowser();
+				updateGdlCashFlowBrowser();
+				loadPropCashFlowBrowser();
+				updatePropCashFlowBrowser();
+			}
 		}
 
 	
@@ -302,10 +305,11 @@ namespace dissomaster
 				mCaseView.TabsResults.SelectedIndex = 0;
 
 				tlpLayout.ColumnCount = 2;
+				// Classic's third column style goes; the other two are rewritten, so the styles
+				// match the new column count.
+				tlpLayout.ColumnStyles.RemoveAt(2);
 				for (int i = 0; i <= 1; i++)
 				{
-					// Missing column styles are added and existing ones are rewritten, so the
-					// styles match the new column count whatever the layout held before.
 					if (tlpLayout.ColumnStyles.Count < i + 1)
 					{
 						tlpLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
@@ -988,6 +992,8 @@ namespace dissomaster
 				MainForm.MnuFileSave.Click -= this.MnuFileSave_Click;
 				MainForm.MnuFileSaveAs.Click -= this.MnuFileSaveAs_Click;
 				MainForm.MnuFilePrint.Click -= this.MnuFilePrint_Click;
+				MainForm.mnuFileShare.Click -= this.mnuFileShare_Click;
+				MainForm.MnuFileClose.Click -= this.MnuFileClose_Click;
 				MainForm.MnuEditUndo.Click -= this.MnuEditUndo_Click;
 				MainForm.MnuEditRedo.Click -= this.MnuEditRedo_Click;
 				MainForm.MnuEditLirHigh.Click -= this.MnuEditLirHigh_Click;
@@ -1009,6 +1015,7 @@ namespace dissomaster
 				MainForm.MnuReportsProgramSettings.Click -= this.MnuReportsProgramSettings_Click;
 				MainForm.mnuReportsVariation.Click -= this.mnuReportsVariation_Click;
 				MainForm.mnuIEworksheet.Click -= this.mnuIEworksheet_Click;
+				MainForm.MnuToggleCashFlowHeader.Click -= this.MnuToggleCashFlowHeader_Click;
 				MainForm.TsbClear.ButtonClick -= new System.EventHandler(this.TsbClear_ButtonClick);
 				MainForm.TsbSaveCase.Click -= new System.EventHandler(this.TsbSaveCase_Click);
 				MainForm.TsbUndo.Click -= new System.EventHandler(this.TsbUndo_Click);
@@ -1029,6 +1036,7 @@ namespace dissomaster
 				MainForm.tsbSsMethodHumboldt.Click -= new System.EventHandler(this.tsbSsMethodHumboldt_Click);
 				MainForm.TsbSsMethodSantaClara.Click -= new System.EventHandler(this.TsbSsMethodSantaClara_Click);
 				MainForm.TsbSsMethodMarin.Click -= new System.EventHandler(this.TsbSsMethodMarin_Click);
+				MainForm.TsbSsMethodYolo.Click -= new System.EventHandler(this.TsbSsMethodYolo_Click);
 				MainForm.TsbSsMethodUserspecifiedFormula.Click -= new System.EventHandler(this.TsbSsMethodUserspecifiedFormula_Click);
 				MainForm.TsbSsMethodUserspecifiedPayment.Click -= new System.EventHandler(this.TsbSsMethodUserspecifiedPayment_Click);
 				MainForm.TsbYear.DropDownOpening -= new System.EventHandler(this.TsbYear_DropDownOpening);

@@ -711,9 +711,8 @@ namespace dissomaster
             if (ChangeEventsSuspended == false && mCaseView.RadTsSantaClaraOption.Tag is ChildComposite)
             {
                 ((ChildComposite)mCaseView.RadTsSantaClaraOption.Tag).NcpSantaClaraOption = opt;
-                // Choosing the option marks the case modified but does not recalculate. The mode
-                // radios and the numeric inputs below do trigger a recalculation.
-                NotifyCaseModified();
+                // Choosing the option recalculates, as the mode radios and the numeric inputs below do.
+                NotifyCaseModifiedAndCalculate();
             }
         }
 

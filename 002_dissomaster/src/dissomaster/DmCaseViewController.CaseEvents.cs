@@ -464,13 +464,12 @@ namespace dissomaster
 			DateTime endMonth = TimeshareCalendar.LastDayOfMonth(target.Value.Day);
 			DateTime begWeek = TimeshareCalendar.FirstDayOfWeek(target.Value.Day);
 			DateTime endWeek = TimeshareCalendar.LastDayOfWeek(target.Value.Day);
-			// Clearing across the whole schedule starts at the first matching weekday following
+			// Clearing across the whole schedule starts at the first matching weekday on or after
 			// the schedule start and runs to the schedule end date.
-			DateTime firstDOWinSched = TimeshareCalendar.FirstDayFollowing(mTsCalendarManger.SelectedSchedule.StartDate, target.Value.Day.DayOfWeek);
-			// Weekly appointments for the month start on the matching weekday at or before the
-			// first of the month, so the first in-month occurrence is included even when the month
-			// starts mid-week.
-			DateTime firstDOWinMonth = TimeshareCalendar.FirstDayPreceeding(begMonth, target.Value.Day.DayOfWeek);
+			DateTime firstDOWinSched = TimeshareCalendar.FirstDayFollowing(mTsCalendarManger.SelectedSchedule.StartDate.AddDays(-1), target.Value.Day.DayOfWeek);
+			// Weekly appointments for the month start on the first matching weekday of the month,
+			// so no day of the month before is set or cleared.
+			DateTime firstDOWinMonth = TimeshareCalendar.FirstDayOfMonth(begMonth, target.Value.Day.DayOfWeek);
 			DateTime endDate = mTsCalendarManger.SelectedSchedule.EndDate;
 
 			// Without clearing, items from earlier openings would pile up because the items are

@@ -136,8 +136,18 @@ namespace dissomaster {
             : base(null, caseView, mainForm) {
 
             // With no case given, the controller works on a deep clone of the effective default
-            // case, so edits to this case never change the shared default.
-            suppCase = suppCase ?? (SupportCase)CaseModel.EffectiveDefaultCase.Clone(doDeepCopy: true);
+            // case, so edits to this case never change the shared default. A new case takes the
+            // county chosen on the start page: its court county and the county's spousal support
+            // method.
+            if (suppCase == null)
+            {
+                suppCase = (SupportCase)CaseModel.EffectiveDefaultCase.Clone(doDeepCopy: true);
+                if (DmApp.Global.County != null)
+                {
+                    suppCase.CourtInfo.County = DmApp.Global.County;
+                    suppCase.SpousalSupportMethod = west.support.state.ca.GdlSupportCalculator.getSpousalSupportMethodAsString(DmApp.Global.County);
+                }
+            }
             
             // The model has to exist before the jurisdiction is set and before the handlers below
             // are attached, because mModel.CaseModified and mModel.NewCase are subscribed further
@@ -430,6 +440,9 @@ namespace dissomaster {
         }
 
         private void mnuFileShare_Click(object sender, EventArgs e) {
+            if (!IsActiveCase) {
+                return;
+            }
 
             // A file is attached only after the case is saved. Saving happens when there are
             // unsaved changes or when the case has never had a path, so the attachment is the

@@ -55,8 +55,8 @@ namespace Xceed.Editors
   }
 
   /// <summary>
-  /// A numeric input box. <see cref="Value"/> is null while the box is empty, otherwise the typed number as a
-  /// double; it accepts any number type when set.
+  /// A numeric input box. <see cref="Value"/> is the typed number as a double, 0 while the box is empty; it
+  /// accepts any number type when set.
   /// </summary>
   public class WinNumericTextBox : UserControl
   {
@@ -81,10 +81,10 @@ namespace Xceed.Editors
       layoutArea();
     }
 
-    /// <summary>The number shown, as a double, or null when the box is empty.</summary>
+    /// <summary>The number shown, as a double, or 0 when the box is empty.</summary>
     public object Value
     {
-      get { return mValue.HasValue ? (object)decimal.ToDouble(mValue.Value) : null; }
+      get { return decimal.ToDouble(mValue ?? 0m); }
       set
       {
         decimal? newValue = null;
