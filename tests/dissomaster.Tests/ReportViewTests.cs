@@ -89,6 +89,14 @@ namespace dissomaster.Tests
         { mMain.MnuReportsTwoWayBonusAnnual, ReportsKeys.YearlyTwoWayBonus }, { mMain.MnuReportsTwoWayBonusMpnthly, ReportsKeys.MonthlyTwoWayBonus },
         { mMain.MnuReportsCaseNotes, ReportsKeys.CaseNotes }, { mMain.MnuReportsProgramSettings, ReportsKeys.ProgramSettings },
         { mMain.mnuReportsVariation, ReportsKeys.VariationReport }, { mMain.mnuIEworksheet, ReportsKeys.IncomeExpensesWorksheet } };
+      // the father's interest, the mother's rent and child care, and she works no hours
+      mCase.CaseComposite.p1.TaxableInterest = 150m;
+      mCase.CaseComposite.p2.RentalIncome = 700m;
+      mCase.CaseComposite.p2.ChildCareAddons = 200m;
+      mCase.CaseComposite.p2.MinimumWageHrsPerWeek = 0;
+      mCase.NotifyCaseModifiedAndCalculate();
+      WaitForCalculation(mCase);
+      var texts = new Dictionary<string, string>();
       int n = 0;
       foreach (var item in items)
       {
@@ -98,8 +106,10 @@ namespace dissomaster.Tests
         Assert.Same(mCase.ReportTab, mMain.MainTabControl.SelectedTab);
         using (var doc = PdfSharpCore.Pdf.IO.PdfReader.Open(pdf, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import))
           Assert.True(doc.PageCount > 0, item.Value);
-        Assert.DoesNotContain("not available", PdfText(pdf));
+        Assert.DoesNotContain("not available", texts[item.Value] = PdfText(pdf));
       }
+      Assert.Matches(@"Dividends/Interest\s+\$150\s+\$0\s", texts[ReportsKeys.IncomeExpensesWorksheet]);
+      Assert.Matches(@"Rental property income\s+\$0\s+\$700\s", texts[ReportsKeys.IncomeExpensesWorksheet]);
       Assert.Equal(2, mMain.MainTabControl.TabPages.Count - 1);   // the case and one report tab beside the start page
 
       // the Ctrl+D shortcut, and the screen report holds the case's guideline child support
@@ -107,6 +117,13 @@ namespace dissomaster.Tests
       string screen = ReportOf(ReportsKeys.DissoMasterScreen, () =>
         typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mMain, new object[] { new KeyEventArgs(Keys.Control | Keys.D) }));
       Assert.Contains(Math.Round(mCase.Model.Results.NetChildSupport / 12).ToString("#,##0"), PdfText(screen));   // yearly figure, monthly report
+      // the presumed child support is the basic child support and the add-ons (all paid by the father)
+      var r = mCase.Model.Results;
+      Assert.True(r.NetAddonSupport > 0m);
+      decimal presumed = Math.Round((r.NetChildSupport + r.NetAddonSupport) / 12), total = presumed + Math.Round(r.NetSpousalSupport / 12);
+      Assert.Matches(@"Presumed\s+" + presumed.ToString("#,##0") + @"\s", PdfText(screen));
+      Assert.Matches(@"Total\s+" + total.ToString("#,##0") + @"\s", PdfText(screen));
+      Assert.Equal(total, decimal.Parse(JsonMapper.ToObject(mCase.getResultsAsJson())["guideline"]["guideline"]["results"]["total"].ToJson()));
     }
 
     [Fact]
@@ -156,7 +173,14 @@ namespace dissomaster.Tests
     {
       mMain.MnuReportsDissoMaster.PerformClick();
       Assert.Contains("2008, Yearly", PdfText(ReportOf(ReportsKeys.DissoMasterScreen, () => PageController.togglePeriod())));
-      Assert.Contains("2008, Monthly", PdfText(ReportOf(ReportsKeys.DissoMasterScreen, () => PageController.togglePeriod())));
+      string monthly = PdfText(ReportOf(ReportsKeys.DissoMasterScreen, () => PageController.togglePeriod()));
+      Assert.Contains("2008, Monthly", monthly);
+      Assert.Contains("9,000", monthly);
+
+      // cleared with the report tab open, the next report is of the cleared case
+      mMain.TsbClear.PerformButtonClick();
+      WaitForCalculation(mCase);
+      Assert.DoesNotContain("9,000", PdfText(ReportOf(ReportsKeys.DissoMasterScreen, () => PageController.setReport(ReportsKeys.DissoMasterScreen))));
     }
 
     [Fact]
@@ -168,8 +192,19 @@ namespace dissomaster.Tests
         if (dlg != null) ((Button)dlg.AcceptButton).PerformClick();
       };
       timer.Start();
+      mMain.MnuReportsFindings.PerformClick();    // a report tab is open while the case tab prints
+      mMain.MainTabControl.SelectedTab = mCase.CaseTab;
       ReportOf(ReportsKeys.DissoMasterScreen, () => mMain.MnuFilePrint.PerformClick());
       Assert.Empty(Application.OpenForms.OfType<PdfPrintForm>());
+
+      // a Save As after that reaches the report tab's footer, beside the plain version
+      string file = Path.Combine(Path.GetTempPath(), "Lee v Lee " + Guid.NewGuid().ToString("N") + ".dm");
+      Assert.True(mCase.SaveCase(file));
+      File.Delete(file);
+      string findings = PdfText(ReportOf(ReportsKeys.Findings, () => PageController.setReport(ReportsKeys.Findings)));
+      Assert.Contains(Path.GetFileName(file), findings);
+      Assert.Contains("2008.1.0", findings);
+      Assert.DoesNotContain("2008.1.0+", findings);
 
       mMain.MnuReportsFindings.PerformClick();
       Assert.Empty(PdfsWrittenBy(ReportsKeys.DissoMasterScreen, () => mMain.MnuFilePrint.PerformClick()));

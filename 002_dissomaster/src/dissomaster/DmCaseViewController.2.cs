@@ -238,8 +238,8 @@ namespace dissomaster
 				}
 				else
 				{
-					mReportGenerator = new ReportGenerator(Model, CaseFilePath, System.IO.Path.Combine(Application.StartupPath, "forms"));
-					string path = mReportGenerator.GenerateReport(new string[] { ReportsKeys.DissoMasterScreen });
+					ReportGenerator generator = new ReportGenerator(Model, CaseFilePath, System.IO.Path.Combine(Application.StartupPath, "forms"));
+					string path = generator.GenerateReport(new string[] { ReportsKeys.DissoMasterScreen });
 					PdfPrintForm printForm = new PdfPrintForm(path);
 					printForm.Text = "Print DissoMaster Report";
 					printForm.ShowDialog();
@@ -569,7 +569,7 @@ namespace dissomaster
 
 		protected void UpdateReportViewer() {
 			if (ReportViewer != null) {
-				((ReportView)ReportViewer).ReportGenerator = new ReportGenerator(Model, CaseFilePath, System.IO.Path.Combine(Application.StartupPath, "forms"));
+				((ReportView)ReportViewer).ReportGenerator = mReportGenerator = new ReportGenerator(Model, CaseFilePath, System.IO.Path.Combine(Application.StartupPath, "forms"));
 			}
 		}
 		protected void RefreshReportViewer() {
@@ -686,6 +686,7 @@ namespace dissomaster
 			if (IsActiveCase)
 			{
 				clearToShippedDefaultCase();
+				UpdateReportViewer();
 			}
 		}
 		private void TsbClearToUserDefaultSettings_Click(object sender, EventArgs e) {
@@ -699,12 +700,14 @@ namespace dissomaster
 			if (IsActiveCase)
 			{
 				clearToDefaultCase();
+				UpdateReportViewer();
 			}
 		}
 		private void TsbClear_ButtonClick(object sender, EventArgs e) {
 			if (IsActiveCase)
 			{
 				clearToDefaultCase();
+				UpdateReportViewer();
 			}
 		}
 

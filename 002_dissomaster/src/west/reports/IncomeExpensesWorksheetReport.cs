@@ -96,8 +96,8 @@ namespace west.reports
             // Section 6
             Section s6 = addSection(doc, page, s5.Bottom + mDefaultVSpacing, new ColInfo(mDefaultColWidths, new string[] { "6. Investment Income" }, mDefaultColColors),
                     new string[][] {
-                new string[] { "<p indent=10>a. Dividends/Interest</p>", dollarFormat(P1.AnnualWages), dollarFormat(P2.AnnualWages) },
-                new string[] { "<p indent=10>e. Rental property income</p>", dollarFormat(P1.MaritalSupportOutReceived), dollarFormat(P2.AnnualWages) }
+                new string[] { "<p indent=10>a. Dividends/Interest</p>", dollarFormat(P1.OrdinaryDividends + P1.TaxableInterest + P1.TaxExemptInterest), dollarFormat(P2.OrdinaryDividends + P2.TaxableInterest + P2.TaxExemptInterest) },
+                new string[] { "<p indent=10>e. Rental property income</p>", dollarFormat(P1.RentalIncome), dollarFormat(P2.RentalIncome) }
                     }); //Section6
 
             // Section 7
