@@ -102,7 +102,10 @@ namespace dissomaster.Tests
     [Fact]
     public void NewCaseShowsItsGridsAndWagesTypedInTheGridGiveGuidelineChildSupport()
     {
+      mMain.AppController.setCounty("Marin");    // as on the start page
       DmCaseViewController c = NewCase();
+      Assert.Equal("Marin", c.Model.SupportCase.CourtInfo.County);
+      Assert.Equal("Marin", c.SpousalSupportMethod);
 
       Assert.Same(c.CaseTab, mMain.MainTabControl.SelectedTab);
       CaseView2 view = View(c);
@@ -119,6 +122,14 @@ namespace dissomaster.Tests
       Assert.Equal(6000m, InputCell(c, "Wages", 1).Value);
       Assert.True(ChildSupport(c) > 0m, "guideline child support for one child of the mother");
       Assert.Equal(c.CaseComposite.p1.Id, c.Model.Results.CsPayor.Id);
+
+      // a parent who does not work: no hours, no hourly rate, and the hours can be typed again
+      foreach (string key in new[] { "Wages", "WageHourlyRate" })
+        ((TreeDataRow)View(c).CaseDataGrid.DataRows.Cast<DataRow>().First(r => ((RowMeta)r.Tag).Key == key)).Expand();
+      TypeInto(c, "MinimumWageHrsPerWeek", 2, "0");
+      Assert.Equal(0m, c.CaseComposite.p2.WageHourlyRate);
+      TypeInto(c, "MinimumWageHrsPerWeek", 2, "20");
+      Assert.Equal(20d, c.CaseComposite.p2.MinimumWageHrsPerWeek);
     }
 
     [Fact]
@@ -180,6 +191,11 @@ namespace dissomaster.Tests
       mMain.MnuFileClose.PerformClick();
       Assert.NotNull(prompt());
       Assert.DoesNotContain(c.CaseTab, mMain.MainTabControl.TabPages.Cast<TabPage>());
+
+      NewCase();    // the closed case answers the View menu no more
+      bool partnerTabs = DmApp.Global.PartnerTabsMode;
+      mMain.MnuToggleCashFlowHeader.PerformClick();
+      Assert.NotEqual(partnerTabs, DmApp.Global.PartnerTabsMode);
     }
 
     [Fact]
@@ -258,10 +274,11 @@ namespace dissomaster.Tests
       CaseView2 view = View(c);
       view.TabsInput.SelectedTab = view.TabChildren;
       Pump();
+      Assert.Equal(c.Model.SupportCase.Year - 10, c.CaseComposite.Children.Values.Single().RawDateOfBirth.Year);
 
-      TreeNode add = view.TreKidsList.Nodes[0].Nodes.Cast<TreeNode>().Last();
-      typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-        .Invoke(view.TreKidsList, new object[] { new TreeNodeMouseClickEventArgs(add, MouseButtons.Left, 1, 0, 0) });
+      Action<TreeNode> clickLastChild = group => typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+        .Invoke(view.TreKidsList, new object[] { new TreeNodeMouseClickEventArgs(group.Nodes.Cast<TreeNode>().Last(), MouseButtons.Left, 1, 0, 0) });
+      clickLastChild(view.TreKidsList.Nodes[0]);
       WaitForCalculation(c);
       Assert.Equal(2, c.Model.SupportCase.PrimaryRelationship.Children.Count);
       Assert.Equal(2, InputCell(c, "CustodialChildrenCount", 2).Value);
@@ -270,6 +287,12 @@ namespace dissomaster.Tests
       view.BtnRemoveChild.PerformClick();
       WaitForCalculation(c);
       Assert.Single(c.Model.SupportCase.PrimaryRelationship.Children);
+
+      clickLastChild(view.TreKidsList.Nodes[1]);    // a hardship child of the father, its factor emptied
+      WaitForCalculation(c);
+      view.NumHsKidFactor.TextBoxArea.Text = "";
+      WaitForCalculation(c);
+      Assert.Equal(0d, ((west.util.ChildComposite)view.NumHsKidFactor.Tag).HardshipValue);
 
       view.TxtP1Name.Text = "Ann Lee";
       view.TxtNotes.Text = "Hearing on May 4.";
@@ -285,6 +308,7 @@ namespace dissomaster.Tests
     {
       DmCaseViewController c = NewCase();
       CaseView2 view = View(c);
+      int inputWidth = view.TabsInput.Width;
 
       mMain.MnuThemeClassic.PerformClick();
       Assert.Equal(3, view.TlpTopLayout.ColumnCount);
@@ -292,6 +316,7 @@ namespace dissomaster.Tests
       mMain.MnuThemeDefault.PerformClick();
       Assert.Equal(2, view.TlpTopLayout.ColumnCount);
       Assert.Same(view.TabResults, view.TabsResults.TabPages[0]);
+      Assert.Equal(inputWidth, view.TabsInput.Width);
 
       DmApp.Global.FontSize = 11f;
       Assert.Equal(11f, view.CaseDataGrid.Font.Size);
