@@ -19,6 +19,7 @@ namespace dissomaster.Tests
     static readonly string CalneraDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Calnera");
     static readonly string UseDateFile = Path.Combine(CalneraDir, "license", "Dissomaster.firstuse");
     readonly string mSavedUseDate = File.Exists(UseDateFile) ? File.ReadAllText(UseDateFile) : null;
+    readonly byte[] mSavedPrefs = File.Exists(PrefsFile) ? File.ReadAllBytes(PrefsFile) : null;
 
     static frmMain StartMainWindow()
     {
@@ -31,6 +32,7 @@ namespace dissomaster.Tests
     public void Dispose()
     {
       if (mSavedUseDate == null) File.Delete(UseDateFile); else File.WriteAllText(UseDateFile, mSavedUseDate);
+      if (mSavedPrefs == null) File.Delete(PrefsFile); else File.WriteAllBytes(PrefsFile, mSavedPrefs);
       RestartApp();
     }
 
