@@ -87,15 +87,23 @@ namespace Propertizer.Tests
                 initialFMV = 200000m, initialLoan = 160000m, marriageFMV = 250000m, marriageLoan = 150000m,
                 separationFMV = 400000m, separationLoan = 110000m
             };
+            // Community worksheet items: one fits among the vehicles, one needs two lines of the
+            // jewelry section's one and goes to the continuation sheet.
+            AddItem("Shop", CategoryEnum.VEHICLES, 0m).fmvMethod = FMVMethod.FMVMeldetorWS;
             AddItem("Boat", CategoryEnum.VEHICLES, 20000m).SeparateProperty = SeparatePropertyItemDeclaration.PartyTwo;
+            var ring = AddItem("Ring", CategoryEnum.JEWELRY, 0m);
+            ring.fmvMethod = FMVMethod.FMVMeldetorWS;
+            ring.MeldetorProperty = rental.MeldetorProperty;
             AddItem("Student loan", CategoryEnum.STUDENT_LOAN, 0m, 8000m);
             AddItem("Painting", CategoryEnum.JEWELRY, 5000m).IsExcludedFromSettlement = true;
+            AddItem("Visa", CategoryEnum.CREDIT_CARDS, 0m, 3000m);
+            AddItem("401(k)", CategoryEnum.PROFIT_SHARING, 40000m);
 
             var fl142 = new FL142();
             fl142.Populate();
             var pdf = Written(Pdf(fl142));
 
-            Assert.Equal(FamilyLawFormNumber.fl142_unlocked, Template(fl142));
+            Assert.Equal(FamilyLawFormNumber.fl142_with_continuation, Template(fl142));
             Assert.Equal("Carla Diaz", Text(pdf, "FillText272"));
             Assert.Equal("Fresno", Text(pdf, "FillText274"));
             Assert.Equal("FL-0042", Text(pdf, "FillText262"));
@@ -103,7 +111,7 @@ namespace Propertizer.Tests
             Assert.Equal("Bob Lee", Text(pdf, "FillText273"));
             Assert.True(Checked(pdf, "CheckBox123"));
             Assert.False(Checked(pdf, "CheckBox124"));
-            Assert.False(Checked(pdf, "CheckBox125"));
+            Assert.True(Checked(pdf, "CheckBox125"));
 
             // A two-line name keeps the other columns level; the worksheet item takes a community and
             // a separate row.
@@ -111,15 +119,24 @@ namespace Propertizer.Tests
             Assert.Equal(new[] { "", "", "", "", "P" }, Lines(pdf, "FillText250"));
             Assert.Equal(new[] { "350,000", "120,000", "", "70,000", "330,000" }, Lines(pdf, "FillText252"));
             Assert.Equal(new[] { "200,000", "0", "", "0", "110,000" }, Lines(pdf, "FillText253"));
-            Assert.Equal(new[] { "Boat" }, Lines(pdf, "FillText400a"));
-            Assert.Equal(new[] { "R" }, Lines(pdf, "FillText236"));
+            Assert.Equal(new[] { "Shop", "Shop", "Boat" }, Lines(pdf, "FillText400a"));
+            Assert.Equal(new[] { "", "", "R" }, Lines(pdf, "FillText236"));
             Assert.Equal(new[] { "Student loan" }, Lines(pdf, "FillText114e"));
             Assert.Equal(new[] { "8,000" }, Lines(pdf, "FillText99"));
             Assert.Equal("", Text(pdf, "FillText273c"));
+            Assert.Equal(new[] { "Visa" }, Lines(pdf, "FillText114a"));
+            Assert.Equal(new[] { "3,000" }, Lines(pdf, "FillText111"));
+            Assert.Equal("", Text(pdf, "FillText400n"));
+            Assert.Equal(new[] { "401(k)" }, Lines(pdf, "FillText400J"));
+            Assert.Equal(new[] { "Ring", "Ring" }, Lines(pdf, "Description"));
+            Assert.Equal(new[] { "70,000", "330,000" }, Lines(pdf, "FMV"));
+            Assert.Equal("70,000", Text(pdf, "TotalFMV"));
+            Assert.Equal("70,000", Text(pdf, "FillText154"));
 
-            Assert.Equal("560,000", Text(pdf, "FillText152"));
+
+            Assert.Equal("670,000", Text(pdf, "FillText152"));
             Assert.Equal("200,000", Text(pdf, "FillText151"));
-            Assert.Equal("8,000", Text(pdf, "FillText119"));
+            Assert.Equal("11,000", Text(pdf, "FillText119"));
             Assert.Equal("Ann Lee", Text(pdf, "FillText24a"));
         }
 

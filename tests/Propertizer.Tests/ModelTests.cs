@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using Propertizer.Applications.ViewModels;
 using Propertizer.Domain;
+using Propertizer.Properties;
 using Xunit;
 
 namespace Propertizer.Tests
@@ -45,23 +47,36 @@ namespace Propertizer.Tests
         public void NewCaseIsEmptyAndNumbersItemsFromOne()
         {
             PropertizerModel.Instance.items.Add(new PropertyItem());
+            string savedDefault = Settings.Default.DefaultAttorney;
             int raised = 0;
             ModelChangedHandler handler = () => raised++;
             PropertizerModel.onModelChanged += handler;
             try
             {
+                // Case Settings, "Save this attorney as the default"; then File > New.
+                new AttorneyViewModel(new Attorney { Firstname = "Carla" }).SaveAttorneyAsDefault();
                 PropertizerModel.Reset();
             }
             finally
             {
                 PropertizerModel.onModelChanged -= handler;
+                Settings.Default.DefaultAttorney = savedDefault;
+                Settings.Default.Save();
             }
 
             var model = PropertizerModel.Instance;
             Assert.Equal(1, raised);
             Assert.Empty(model.items);
+            Assert.Equal("Carla", model.attorney.Firstname);
             Assert.Equal(1, AddItem("first", 1m).Number);
             Assert.Equal(2, AddItem("second", 1m).Number);
+            // A blank row on constant ratio has no ratio to keep: it is split equally.
+            var blank = AddItem("Property Item", 0m);
+            blank.Method = DivisionMethod.MaintainRatio;
+            Assert.Equal(0m, blank.getPreTaxEquity(PartyNumber.One));
+            Assert.Equal(0m, blank.getPreTaxEquity(PartyNumber.Two));
+            blank.FMV = 800m;
+            Assert.Equal(400m, blank.getPreTaxEquity(PartyNumber.One));
             Assert.Same(model.PartyOne, model.Petitioner);
             Assert.Same(model.PartyTwo, model.Respondent);
             Assert.Equal(PartyNumber.Two, model.GetParty(PartyNumber.Two).Number);

@@ -269,10 +269,13 @@ namespace Propertizer.Domain {
         #region Case handling
 
         /// <summary>
-        /// Starts a new, empty case; item numbering starts again at 1.
+        /// Starts a new, empty case with the saved default attorney, if any; item numbering starts
+        /// again at 1.
         /// </summary>
         public static void Reset() {
             instance = new PropertizerModel();
+            if (!String.IsNullOrEmpty(Properties.Settings.Default.DefaultAttorney))
+                instance.attorney = (Attorney)new XmlSerializer(typeof(Attorney)).Deserialize(new StringReader(Properties.Settings.Default.DefaultAttorney));
             PropertyItem.ID = 1;
             RaiseModelChanged();
         }

@@ -451,8 +451,8 @@ namespace Propertizer.Domain
 			}
 			catch (DivideByZeroException)
 			{
-				// Both shares set to -1 mark a ratio that could not be computed.
-				partners[(int)0].pretaxShare = partners[(int)1].pretaxShare = -1;
+				// With no ratio to keep, the equity is split equally.
+				DivideEqually();
 			}
 
 		}

@@ -163,9 +163,8 @@ namespace Propertizer.Applications.Helpers
         };
 
         /// <summary>
-        /// Several categories share OTHER_ASSETS. A category with no key here is skipped both when
-        /// counting lines and when printing, so its item appears in the footer totals but in no
-        /// row.
+        /// Equipment and items of no category share OTHER_ASSETS; every other category has its own
+        /// section.
         /// </summary>
         internal static Dictionary<CategoryEnum, FL142_Section> CategoryToSectionMap = new Dictionary<CategoryEnum, FL142_Section>()
         {
@@ -188,7 +187,9 @@ namespace Propertizer.Applications.Helpers
             { CategoryEnum.TAX_LIABILITY, FL142_Section.TAX_LIABILITY},
             { CategoryEnum.SUPPORT_ARREARAGES, FL142_Section.SUPPORT_ARREARAGES},
             { CategoryEnum.LOANS_UNSECURED, FL142_Section.LOANS_UNSECURED},
-            { CategoryEnum.CREDIT_CARDS, FL142_Section.OTHER_ASSETS},
+            { CategoryEnum.CREDIT_CARDS, FL142_Section.CREDIT_CARDS},
+            { CategoryEnum.PROFIT_SHARING, FL142_Section.PROFIT_SHARING},
+            { CategoryEnum.TAX_REFUND, FL142_Section.TAX_REFUND},
             { CategoryEnum.OTHER_DEBTS, FL142_Section.OTHER_DEBTS},
             { CategoryEnum.NO_CATEGORY, FL142_Section.OTHER_ASSETS}
         };
@@ -219,9 +220,9 @@ namespace Propertizer.Applications.Helpers
 
             foreach (PropertyItem item in this.ItemsToPrint)
             {
-                // One line for the name, plus one for each newLineRegEx match. A name with two
-                // line breaks takes 3 lines.
-                int lines_consumed = 1;
+                // One line for the name (two for a Meldetor item's community and separate rows, as
+                // FitsInSection counts), plus one for each newLineRegEx match.
+                int lines_consumed = item.IsMeldetorItem ? 2 : 1;
                 lines_consumed += newLineRegEx.Matches(item.Name).Count;
 
                 try
@@ -260,8 +261,8 @@ namespace Propertizer.Applications.Helpers
                 return FamilyLawFormNumber.fl142_unlocked;
             }
 
-            // Integer division plus one. 1 to 45 overflow lines give 1 sheet, 46 to 91 give 2.
-            this.numberOfContinuationSheetsToPrint = (int)(sections_overflowed / 46) + 1;
+            // Rounded up: 1 to 46 overflow lines give 1 sheet, 47 to 92 give 2.
+            this.numberOfContinuationSheetsToPrint = (int)Math.Ceiling((double)sections_overflowed / FL142_Continuation.MAX_LINES_PER_142_CONTINUATION);
             return FamilyLawFormNumber.fl142_with_continuation;
         }
 
@@ -430,9 +431,8 @@ namespace Propertizer.Applications.Helpers
 
 
             temp_field = this.fl142_fields.First(p => p.section == FL142.CategoryToSectionMap[item.Category] && p.colum == FL142_Column.Separate);
-            // The SeparateProperty value is used as an index into model.partyInfo, so the
-            // declaration's integer values must line up with that list's order.
-            temp_field.value.AppendLine(model.partyInfo[(int)item.SeparateProperty].RoleAsChar);
+            // Community items leave the owner column blank, as in BuildFieldValues.
+            temp_field.value.AppendLine(item.SeparateProperty == SeparatePropertyItemDeclaration.Community ? "" : model.partyInfo[(int)item.SeparateProperty].RoleAsChar);
             temp_field.Pad(lines_consumed);
 
             temp_field = this.fl142_fields.First(p => p.section == FL142.CategoryToSectionMap[item.Category] && p.colum == FL142_Column.Date);

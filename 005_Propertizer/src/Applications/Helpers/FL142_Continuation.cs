@@ -82,11 +82,10 @@ namespace Propertizer.Applications.Helpers {
         }
 
         private void PopulateItems(List<PropertyItem> items) {
-            // Keeps the caller's list itself, not a copy, so later removals also change the
-            // caller's list.
-            this.items = items;
-            // Loops over a copy because BuildMeldetorValue removes entries from items, and removing
-            // from the list being enumerated would throw.
+            // Keeps a copy, so removing an entry that moves on leaves the caller's list whole.
+            this.items = items.ToList();
+            // Loops over a copy because the builders remove entries from items, and removing from
+            // the list being enumerated would throw.
             foreach(var item in this.items.ToList()) {
                 try {
                     if(item.IsMeldetorItem) {
@@ -177,7 +176,7 @@ namespace Propertizer.Applications.Helpers {
             /* Separate */
             fl142_field = fl142_continuation_fields.First(p => p.colum == FL142_Column.Separate);
             fl142_field.value.AppendLine(
-                model.partyInfo[(int)item.SeparateProperty].RoleAsChar);
+                item.SeparateProperty == SeparatePropertyItemDeclaration.Community ? "" : model.partyInfo[(int)item.SeparateProperty].RoleAsChar);
             fl142_field.Pad(linesToPrint);
 
             /* Date */
@@ -213,6 +212,7 @@ namespace Propertizer.Applications.Helpers {
             var fl142_field = fl142_continuation_fields.First(p => p.colum == FL142_Column.Description);
             if(!fl142_field.FitsInSection(item)) {
                 overflowItems.Add(item);
+                items.Remove(item);
                 return;
             }
 

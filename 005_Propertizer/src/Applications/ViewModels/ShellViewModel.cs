@@ -355,14 +355,16 @@ namespace Propertizer.Applications.ViewModels {
         }
 
         /// <summary>
-        /// A template loads through the same OpenFile path as a case, so FileName becomes the
-        /// template's own path.
+        /// A template loads through the same OpenFile path as a case; the loaded case then drops
+        /// the template's path, so Save asks for a name instead of overwriting the template.
         /// </summary>
         void OpenTemplateFile() {
             OnCommandExecuting(this, "OpenTemplateFile");
             var fileDialog = new OpenFileDialog { DefaultExt = ".pzr", Filter = FileFilter, InitialDirectory = Settings.Default.DefaultTemplateDirectory };
             if (fileDialog.ShowDialog().Value) {
                 OpenFile(fileDialog.FileName);
+                if (PropertizerModel.Instance.FilePath == fileDialog.FileName)
+                    FileName = null;
             }
         }
 

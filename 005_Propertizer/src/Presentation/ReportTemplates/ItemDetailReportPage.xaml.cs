@@ -279,11 +279,10 @@ namespace Propertizer.Presentation.ReportTemplates
         private void addPropertyGroupRow(CategoryEnum category, IList<PropertyItem> items, int row)
         {
 
-            // The sum is divided by the category's total equity, so a category whose equity sums
-            // to zero makes this decimal division throw. For example, 30,000 of 120,000 equity
-            // prints as 25% under "p0".
+            // The sum is divided by the category's total equity; a category whose equity sums to
+            // zero prints 0%. For example, 30,000 of 120,000 equity prints as 25% under "p0".
             Action<int, Func<PropertyItem, decimal>> addPercentlGroupRow = (col, selector) =>
-                PropertyItems.Children.Add(CreateHeaderTextBlock((items.Sum(selector) / items.Sum(x => x.Equity)
+                PropertyItems.Children.Add(CreateHeaderTextBlock((items.Sum(x => x.Equity) == 0 ? 0m : items.Sum(selector) / items.Sum(x => x.Equity)
                                     ).ToString(percentFormat), row, col, HorizontalAlignment.Right));
 
             Action<int, Func<PropertyItem, decimal>> addCommaIfNotPercentLGroupRow = (returnval, selector) =>

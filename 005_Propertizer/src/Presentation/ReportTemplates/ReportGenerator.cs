@@ -277,8 +277,8 @@ namespace Propertizer.Presentation.ReportTemplates
 
         /// <summary>
         /// This runs after the continuation loop, so the continuation sums and the page count
-        /// include every fl142_cont page. It overwrites the blank page count and unchecked mark set
-        /// in PopulateFl142_3 and PopulateFl142_4.
+        /// include every fl142_cont page. Only when such a page was added does it overwrite the
+        /// blank page count and unchecked mark set in PopulateFl142_3 and PopulateFl142_4.
         /// </summary>
         private void PrintFL142Totals()
         {
@@ -308,8 +308,11 @@ namespace Propertizer.Presentation.ReportTemplates
             f4.appendTextToTextBlock("LblTotalDebts", totalDebtsOnly.ToString(NUMBER_FORMAT), false);
             f4.appendTextToTextBlock("LblDate", DateTime.Now.ToShortDateString(), false);
             f4.appendTextToTextBlock("LblNameOfFiler", PropertizerModel.Instance.caseInfo.Client, false);
-            f4.setImageVisibility("ContPagesCheckMarkImage", true);
-            f4.appendTextToTextBlock("LblNumberOfContPages", indexes.Count().ToString(), true);
+            if (containsContinuation(typeof(fl142_cont)))
+            {
+                f4.setImageVisibility("ContPagesCheckMarkImage", true);
+                f4.appendTextToTextBlock("LblNumberOfContPages", indexes.Count().ToString(), true);
+            }
 
             f3.appendTextToTextBlock("LblTotalContFmv", totalContFmv.ToString(NUMBER_FORMAT), false);
             f3.appendTextToTextBlock("LblTotalContDebt", totalContDebt.ToString(NUMBER_FORMAT), false);
