@@ -87,10 +87,12 @@ namespace Propertizer.Tests
                 initialFMV = 200000m, initialLoan = 160000m, marriageFMV = 250000m, marriageLoan = 150000m,
                 separationFMV = 400000m, separationLoan = 110000m
             };
-            // Community worksheet items: one fits among the vehicles, one needs two lines of the
-            // jewelry section's one and goes to the continuation sheet.
-            AddItem("Shop", CategoryEnum.VEHICLES, 0m).fmvMethod = FMVMethod.FMVMeldetorWS;
+            // Community worksheet items: one exactly fills the vehicles section's six lines, one needs
+            // two lines of the jewelry section's one and goes to the continuation sheet.
             AddItem("Boat", CategoryEnum.VEHICLES, 20000m).SeparateProperty = SeparatePropertyItemDeclaration.PartyTwo;
+            foreach (var car in new[] { "Car", "Van", "Truck" })
+                AddItem(car, CategoryEnum.VEHICLES, 0m);
+            AddItem("Shop", CategoryEnum.VEHICLES, 0m).fmvMethod = FMVMethod.FMVMeldetorWS;
             var ring = AddItem("Ring", CategoryEnum.JEWELRY, 0m);
             ring.fmvMethod = FMVMethod.FMVMeldetorWS;
             ring.MeldetorProperty = rental.MeldetorProperty;
@@ -119,8 +121,8 @@ namespace Propertizer.Tests
             Assert.Equal(new[] { "", "", "", "", "P" }, Lines(pdf, "FillText250"));
             Assert.Equal(new[] { "350,000", "120,000", "", "70,000", "330,000" }, Lines(pdf, "FillText252"));
             Assert.Equal(new[] { "200,000", "0", "", "0", "110,000" }, Lines(pdf, "FillText253"));
-            Assert.Equal(new[] { "Shop", "Shop", "Boat" }, Lines(pdf, "FillText400a"));
-            Assert.Equal(new[] { "", "", "R" }, Lines(pdf, "FillText236"));
+            Assert.Equal(new[] { "Boat", "Car", "Van", "Truck", "Shop", "Shop" }, Lines(pdf, "FillText400a"));
+            Assert.Equal(new[] { "R" }, Lines(pdf, "FillText236"));
             Assert.Equal(new[] { "Student loan" }, Lines(pdf, "FillText114e"));
             Assert.Equal(new[] { "8,000" }, Lines(pdf, "FillText99"));
             Assert.Equal("", Text(pdf, "FillText273c"));
@@ -149,6 +151,12 @@ namespace Propertizer.Tests
             PropertizerModel.Instance.items[8].Method = DivisionMethod.AllToPartner;
             PropertizerModel.Instance.items[8].divisionPartner = PartyNumber.Two;
             PropertizerModel.Instance.caseInfo.propertyType = PropertyDeclaration.SeparateProperty;
+            // No sections of their own: the 401(k) prints under retirement, the rest under "Other
+            // assets and debts".
+            AddItem("Visa", CategoryEnum.CREDIT_CARDS, 0m, 3000m);
+            AddItem("Student loan", CategoryEnum.STUDENT_LOAN, 0m, 8000m);
+            AddItem("Tax refund", CategoryEnum.TAX_REFUND, 2000m);
+            AddItem("401(k)", CategoryEnum.PROFIT_SHARING, 40000m);
 
             var fl160 = new FL160();
             fl160.Populate();
@@ -161,10 +169,13 @@ namespace Propertizer.Tests
             Assert.Equal(new[] { "1 Lot 8", "1 Lot 9" }, Lines(pdf, "DescriptionOne"));
             Assert.Equal(new[] { "3,950", "0" }, Lines(pdf, "PetitionerOne"));
             Assert.Equal(new[] { "3,950", "8,900" }, Lines(pdf, "RespondentOne"));
+            Assert.Equal(new[] { "Visa", "Student loan", "Tax refund" }, Lines(pdf, "FillText383"));
+            Assert.Equal(new[] { "3,000", "8,000", "0" }, Lines(pdf, "FillText385"));
+            Assert.Equal(new[] { "401(k)" }, Lines(pdf, "FillText311"));
             Assert.Equal("Lee, Ann and Bob", Text(pdf, "PartyNames"));
             Assert.True(Checked(pdf, "SeparateCheckBox"));
             Assert.Equal("17,000", Text(pdf, "FillText414"));
-            Assert.Equal("45,000", Text(pdf, "FillText780"));
+            Assert.Equal("87,000", Text(pdf, "FillText780"));
             Assert.Equal("12,850", Text(pdf, "FillText418"));
         }
 

@@ -417,15 +417,7 @@ namespace Propertizer.Applications.Helpers
             temp_field.Pad(lines_consumed);
 
 
-            // The separate row needs its own room, so the section is checked again.
             temp_field = this.fl142_fields.First(p => p.section == FL142.CategoryToSectionMap[item.Category] && p.colum == FL142_Column.Description);
-
-            if (!temp_field.FitsInSection(item))
-            {
-                Console.WriteLine("Sending " + item.Name + " to overflow.");
-                this.overflowItems.Add(item);
-                return;
-            }
 
             temp_field.AppendLine(item.Name);
 

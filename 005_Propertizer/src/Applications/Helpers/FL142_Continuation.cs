@@ -162,13 +162,7 @@ namespace Propertizer.Applications.Helpers {
 
             /* ------------------ Split into two different things ------------ */
 
-            /* if this entry can't fit on the rest of this section we're going to send it to overflow*/
             fl142_field = fl142_continuation_fields.First(p => p.colum == FL142_Column.Description);
-            // Checked again because the community row has already used lines on this sheet.
-            if(!fl142_field.FitsInSection(item)) {
-                overflowItems.Add(item);
-                return;
-            }
 
             /* Description */
             fl142_field.AppendLine(item.Name);

@@ -127,8 +127,8 @@ namespace Propertizer.Applications.Helpers
 
         /// <summary>
         /// Checking, savings, credit union and cash all share BANKING, so their lines add up
-        /// against its 3-line capacity. An item whose category is not listed is left out of line
-        /// counting and out of the section fields.
+        /// against its 3-line capacity. Profit-sharing, tax refunds and debts have no section of
+        /// their own on the form: they go to retirement and to "Other assets and debts".
         /// </summary>
         internal static Dictionary<CategoryEnum, FL160_Section> CategoryToSectionMap = new Dictionary<CategoryEnum, FL160_Section>
         {
@@ -144,10 +144,18 @@ namespace Propertizer.Applications.Helpers
             { CategoryEnum.EQUIPMENT, FL160_Section.EQUIPMENT },
             { CategoryEnum.STOCKS, FL160_Section.STOCKS },
             { CategoryEnum.RETIREMENT, FL160_Section.RETIREMENT },
+            { CategoryEnum.PROFIT_SHARING, FL160_Section.RETIREMENT },
             { CategoryEnum.RECEIVABLE, FL160_Section.RECEIVABLE },
             { CategoryEnum.PARTNERSHIPS, FL160_Section.PARTNERSHIPS },
             { CategoryEnum.OTHER_ASSETS, FL160_Section.OTHER_ASSETS },
             { CategoryEnum.NO_CATEGORY, FL160_Section.OTHER_ASSETS },
+            { CategoryEnum.TAX_REFUND, FL160_Section.OTHER_ASSETS },
+            { CategoryEnum.STUDENT_LOAN, FL160_Section.OTHER_ASSETS },
+            { CategoryEnum.TAX_LIABILITY, FL160_Section.OTHER_ASSETS },
+            { CategoryEnum.SUPPORT_ARREARAGES, FL160_Section.OTHER_ASSETS },
+            { CategoryEnum.LOANS_UNSECURED, FL160_Section.OTHER_ASSETS },
+            { CategoryEnum.CREDIT_CARDS, FL160_Section.OTHER_ASSETS },
+            { CategoryEnum.OTHER_DEBTS, FL160_Section.OTHER_ASSETS },
         };
 
         public FL160() 

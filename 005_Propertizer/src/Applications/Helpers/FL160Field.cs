@@ -119,7 +119,8 @@ namespace Propertizer.Applications.Helpers {
 
         internal bool FitsInSection(PropertyItem item) {
             var numberOfLines = this.newLineRegEx.Matches(item.Name).Count;
-            var newlineInNameiceses =  1;
+            // A Meldetor entry prints two rows, community and separate, so it needs room for both.
+            var newlineInNameiceses =  item.IsMeldetorItem ? 2 : 1;
 
             return (numberOfLines + newlineInNameiceses + Lines) <= FL142_Continuation.MAX_LINES_PER_142_CONTINUATION;
         }
