@@ -238,7 +238,6 @@ namespace Propertizer.Applications.Helpers
                 }
                 catch (KeyNotFoundException)
                 {
-                    // An item whose category has no section takes no space on the form.
                     continue;
                 }
             }

@@ -182,8 +182,6 @@ namespace Propertizer.Applications.Helpers
                 //Names may contain multiple lines (marked with br's:"\r\n")
                 expectedCount += newLineRegEx.Matches(item.Name).Count;
 
-                // An item whose category has no section throws here. It is skipped and adds no
-                // lines.
                 try
                 {
                     // Count lines in form sections.
@@ -333,7 +331,6 @@ namespace Propertizer.Applications.Helpers
         {
             foreach (var item in ItemsToPrint)
             {
-                // An item whose category has no section is dropped here and appears in no section.
                 try
                 {
                     BuildFieldValues(item);
