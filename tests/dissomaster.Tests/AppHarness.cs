@@ -25,6 +25,17 @@ namespace dissomaster.Tests
       CaseModel.UserDefaultCase = null;
     }
 
+    /// <summary>The main window as Program.Main starts it, shown, with its first messages run.</summary>
+    public static frmMain ShowMainWindow()
+    {
+      RestartApp();
+      var main = new frmMain();
+      main.AppController = new AppController(main);
+      main.Show();
+      Pump();
+      return main;
+    }
+
     /// <summary>Runs the messages waiting and the idle-time updates, as the program's message loop does.</summary>
     public static void Pump(int rounds = 20)
     {

@@ -35,11 +35,7 @@ namespace dissomaster.Tests
     public CaseDialogTests()
     {
       Directory.CreateDirectory(mDir);
-      RestartApp();
-      mMain = new frmMain();
-      mMain.AppController = new AppController(mMain);
-      mMain.Show();
-      Pump();
+      mMain = ShowMainWindow();
       mMain.MnuFileNew.PerformClick();
       mCase = mMain.ActiveCaseController;
       mCase.CaseComposite.p1.Wages = 6000m;

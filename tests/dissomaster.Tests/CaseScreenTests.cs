@@ -28,11 +28,7 @@ namespace dissomaster.Tests
     public CaseScreenTests()
     {
       Directory.CreateDirectory(mDir);
-      RestartApp();
-      mMain = new frmMain();
-      mMain.AppController = new AppController(mMain);
-      mMain.Show();
-      Pump();
+      mMain = ShowMainWindow();
     }
 
     public void Dispose()

@@ -27,21 +27,13 @@ namespace dissomaster.Tests
     /// <summary>A new case with both parents' wages, calculated.</summary>
     public ReportViewTests()
     {
-      RestartApp();
-      mMain = new frmMain();
-      mMain.AppController = new AppController(mMain);
-      mMain.Show();
-      Pump();
+      mMain = ShowMainWindow();
       mMain.MnuFileNew.PerformClick();
       mCase = mMain.ActiveCaseController;
       mCase.CaseComposite.p1.Wages = 9000m;
       mCase.CaseComposite.p2.Wages = 3000m;
       mCase.NotifyCaseModifiedAndCalculate();
-      DateTime end = DateTime.Now.AddSeconds(30);
-      do
-      {
-        Pump(2);
-      } while ((mCase.Model.ModifiedSinceCalculation || mCase.Model.Results == null) && DateTime.Now < end);
+      WaitForCalculation(mCase);
       Assert.True(mCase.Model.Results.NetChildSupport > 0m);
     }
 
