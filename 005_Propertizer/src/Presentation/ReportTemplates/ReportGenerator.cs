@@ -658,11 +658,12 @@ namespace Propertizer.Presentation.ReportTemplates
             var items = GetItems();
 
             List<PropertyItem> itemsForGrid = items.Where(x => x.Category == categoryEnum).ToList<PropertyItem>();
-            // Uncategorized items have no grid of their own. Assets land in OTHER_ASSETS and debts
-            // in OTHER_DEBTS after the items explicitly in that category.
+            // Equipment and uncategorized items have no grid of their own. Equipment and
+            // uncategorized assets land in OTHER_ASSETS and uncategorized debts in OTHER_DEBTS after
+            // the items explicitly in that category.
             if (categoryEnum == CategoryEnum.OTHER_ASSETS)
             {
-                itemsForGrid.AddRange(items.Where(x => x.IsUncategorized && x.IsAsset));
+                itemsForGrid.AddRange(items.Where(x => x.Category == CategoryEnum.EQUIPMENT || x.IsUncategorized && x.IsAsset));
             }
             else if (categoryEnum == CategoryEnum.OTHER_DEBTS)
             {
