@@ -179,14 +179,20 @@ namespace dissomaster.Tests
       TypeInto(c, "Wages", 1, "3000");
 
       Func<string> prompt = AnswerMessageBox("Cancel");
-      mMain.MnuFileClose.PerformClick();
+      mMain.MainTabControl.CloseTab(c.CaseTab);     // the x on the tab
       Assert.StartsWith("Save file confirmation", prompt());
       Assert.Contains(c.CaseTab, mMain.MainTabControl.TabPages.Cast<TabPage>());
+      prompt = AnswerMessageBox("Cancel");
+      mMain.MnuFileExit.PerformClick();
+      Assert.StartsWith("Save file confirmation", prompt());
+      Assert.False(mMain.IsDisposed);
 
       prompt = AnswerMessageBox("No");
       mMain.MnuFileClose.PerformClick();
       Assert.NotNull(prompt());
       Assert.DoesNotContain(c.CaseTab, mMain.MainTabControl.TabPages.Cast<TabPage>());
+      Assert.Equal("&Close", mMain.MnuFileClose.Text);   // the case commands are as the window starts them
+      Assert.False(mMain.MnuFileSave.Enabled || mMain.MnuReportsFormal.Enabled || mMain.TsbPrint.Enabled);
 
       NewCase();    // the closed case answers the View menu no more
       bool partnerTabs = DmApp.Global.PartnerTabsMode;

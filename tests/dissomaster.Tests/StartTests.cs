@@ -96,13 +96,19 @@ namespace dissomaster.Tests
         Assert.False(wages.IsBeingEdited);
         Assert.True(view.TxtNotes.ReadOnly);
         Assert.False(view.BtnRemoveChild.Enabled);
+        int children = c.CaseComposite.Children.Count;
+        typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.TreKidsList,
+          new object[] { new TreeNodeMouseClickEventArgs(view.TreKidsList.Nodes[0].Nodes.Cast<TreeNode>().Last(), MouseButtons.Left, 1, 0, 0) });
+        Assert.Equal(children, c.CaseComposite.Children.Count);   // "[click to add child]" adds none
         c.CaseComposite.p1.Wages = 5000m;
         c.NotifyCaseModifiedAndCalculate();
         main.MnuFileSave.PerformClick();
         main.MnuFileSaveAsDefault.PerformClick();
         Assert.Equal(saved, File.ReadAllBytes(file));
         Assert.Null(CaseModel.UserDefaultCase);
-        c.CloseCase(false);
+        message = AnswerMessageBox("Yes");
+        Assert.True(c.CloseCase(true));                       // nothing to save: no prompt
+        Assert.Null(message());
       }
       File.Delete(file);
 

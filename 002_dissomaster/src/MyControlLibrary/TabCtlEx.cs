@@ -20,7 +20,9 @@ namespace MyControlLibrary
 
 	/// <summary>
 	/// A tab control that draws a close button on each tab header. A click on it raises OnClosing
-	/// and then, unless cancelled, OnClose; the handlers remove the page.
+	/// and then, unless cancelled, OnClose; the handlers remove the page. OnClose handlers run
+	/// last-subscribed first and stop at a Cancel, so a page's own handler (subscribed after the
+	/// window's, which removes the page) can keep the page.
 	/// </summary>
 	public class TabCtlEx : TabControl
 	{
@@ -81,7 +83,11 @@ namespace MyControlLibrary
 			}
 			if (!args.Cancel && OnClose != null)
 			{
-				OnClose(this, args);
+				Delegate[] handlers = OnClose.GetInvocationList();
+				for (int i = handlers.Length - 1; i >= 0 && !args.Cancel; i--)
+				{
+					((OnHeaderCloseDelegate)handlers[i])(this, args);
+				}
 			}
 		}
 	}

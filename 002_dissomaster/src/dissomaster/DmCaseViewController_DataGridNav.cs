@@ -168,6 +168,10 @@ namespace dissomaster {
       #region child properties
 
       private void TreKidsList_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e) {
+         // After the evaluation the tree only selects children; its add nodes add none.
+         if (DmApp.Global.InReportViewOnlyMode) {
+            return;
+         }
          if (e.Node == mInKidAdd) {
             Child kid = CaseComposite.AddGuidelineChild();
             NotifyCaseModifiedAndCalculate();

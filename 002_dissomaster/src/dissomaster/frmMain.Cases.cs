@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -20,6 +21,40 @@ namespace dissomaster
 			loadUserDefaultCase();
 			MnuFileSaveAsDefault.Click += MnuFileSaveAsDefault_Click;
 			FormClosing += frmMain_FormClosing;
+			initCaseCommandsReset();
+		}
+
+		/// <summary>
+		/// The case commands that a case's controller names and enables go back to how the window
+		/// starts them once the last case tab is gone.
+		/// </summary>
+		private void initCaseCommandsReset()
+		{
+			List<Action> reset = new List<Action>();
+			List<MenuItem> menus = new List<MenuItem> { MnuFileClose, MnuFileSave, MnuFileSaveAs, MnuFileSaveAsDefault,
+				mnuFileShare, MnuFilePrint, MnuEditUndo, MnuEditRedo, MnuEditLir, MnuViewReportViewer,
+				MnuReportsOvertimePartner1, MnuReportsOvertimePartner2, MnuReportsBonusPartner1, MnuReportsBonusPartner2 };
+			menus.AddRange(MnuReports.MenuItems.Cast<MenuItem>());
+			foreach (MenuItem mi in menus)
+			{
+				string text = mi.Text;
+				bool enabled = mi.Enabled;
+				reset.Add(() => { mi.Text = text; mi.Enabled = enabled; });
+			}
+			foreach (ToolStripItem ti in MainToolStrip.Items)
+			{
+				string text = ti.Text;
+				bool enabled = ti.Enabled;
+				Image image = ti.Image;
+				reset.Add(() => { ti.Text = text; ti.Enabled = enabled; ti.Image = image; });
+			}
+			mMainTabControl.ControlRemoved += delegate
+			{
+				if (!mMainTabControl.TabPages.Cast<TabPage>().Any(p => p.Tag is DmCaseViewController))
+				{
+					reset.ForEach(a => a());
+				}
+			};
 		}
 
 		/// <summary>

@@ -1645,14 +1645,15 @@ namespace west.forms
         { }
 
         /// <summary>
-        /// Asks to save only when the case changed since the last save. The default button is
-        /// Cancel. The method returns false when the user cancels or the chosen save fails, and
-        /// true when there were no changes or the user chose No.
+        /// Asks to save only when the case changed since the last save and can be saved (not after
+        /// the evaluation). The default button is Cancel. The method returns false when the user
+        /// cancels or the chosen save fails, and true when there were no changes or the user chose
+        /// No.
         /// </summary>
         protected bool confirmSaveCase()
         {
             bool retVal = true;
-            if (Model.ModifiedSinceSave)
+            if (Model.ModifiedSinceSave && !dissomaster.DmApp.Global.InReportViewOnlyMode)
             {
                 string message = "Do you want to save " + getCaseFilenameOrNewCase() + "?";
                 DialogResult result = MessageBox.Show(message,
