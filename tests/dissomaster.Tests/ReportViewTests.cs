@@ -116,6 +116,36 @@ namespace dissomaster.Tests
       Assert.Matches(@"Presumed\s+" + presumed.ToString("#,##0") + @"\s", PdfText(screen));
       Assert.Matches(@"Total\s+" + total.ToString("#,##0") + @"\s", PdfText(screen));
       Assert.Equal(total, decimal.Parse(JsonMapper.ToObject(mCase.getResultsAsJson())["guideline"]["guideline"]["results"]["total"].ToJson()));
+      // and so are the presumed figures of the Formal and Findings reports and the results page, and the
+      // child's presumed amount; then again with a low-income adjustment (the father earns little, the low end taken)
+      for (int pass = 0; pass < 2; pass++)
+      {
+        if (pass == 1)
+        {
+          mCase.CaseComposite.p1.Wages = 800m;
+          mCase.CaseComposite.p2.Wages = 0m;
+          mMain.MnuEditLirLow.PerformClick();
+          WaitForCalculation(mCase);
+          r = mCase.Model.Results;
+          Assert.True(r.QualifiesForLirAdjustment && r.NetChildSupport < r.ChildSupportLowIncomeRange[1]);
+          screen = ReportOf(ReportsKeys.DissoMasterScreen, () => mMain.MnuReportsDissoMaster.PerformClick());
+          texts[ReportsKeys.FormalReport] = PdfText(ReportOf(ReportsKeys.FormalReport, () => mMain.MnuReportsFormal.PerformClick()));
+          texts[ReportsKeys.Findings] = PdfText(ReportOf(ReportsKeys.Findings, () => mMain.MnuReportsFindings.PerformClick()));
+        }
+        west.Child child = mCase.Model.SupportCase.PrimaryRelationship.Children.Values.Single();
+        Assert.Equal(r.NetChildSupport + r.NetAddonSupport, r.NetPresumedChildSupport);
+        Assert.Equal(r.RelativeNetPresumedChildSupport, r.GetRelativePresumedChildSupportForChild(child));
+        Assert.Equal(r.CsPayor.Id, r.PresumedCsPayor.Id);
+        Assert.Equal(r.CsPayor.Id, r.GetPresumedChildSupportPayorForChild(child).Id);
+        presumed = Math.Round(r.NetPresumedChildSupport / 12);
+        string shown = presumed.ToString("#,##0");
+        Assert.Matches(@"Presumed\s+" + shown + @"\s(.*\n){3}.*Per Kid.*\n.*Child 1\s+" + shown + @"\s", PdfText(screen));
+        Assert.Matches(@"Presumed child support\s+\$" + shown + @"\s(.*\n){5}.*Child 1\s+\$" + shown + @"\s", texts[ReportsKeys.FormalReport]);
+        Assert.Matches(@"Average for All Children.*pays \$" + shown + @"\s+Per Child\s+Presumed Child Support\s+Child 1.*pays \$" + shown + @"\s", texts[ReportsKeys.Findings]);
+        JsonData results = JsonMapper.ToObject(mCase.getResultsAsJson())["guideline"]["guideline"]["results"];
+        Assert.Equal(presumed, decimal.Parse(results["presumedsupport"].ToJson()));
+        Assert.Equal(presumed, decimal.Parse(results["allocation"][0]["presumedsupport"].ToJson()));
+      }
     }
 
     [Fact]

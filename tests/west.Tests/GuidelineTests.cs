@@ -80,7 +80,7 @@ namespace west.Tests
 
       Assert.True(r.QualifiesForLirAdjustment);
       Assert.Equal(12000m, r.LirThreshold);
-      Assert.Equal(2700m, r.NetPresumedChildSupport);
+      Assert.Equal(2430m, r.NetPresumedChildSupport);
       Assert.Equal(new[] { 2430m, 2700m }, r.ChildSupportLowIncomeRange);
       Assert.Equal(ChildSupportLirAdjustment.Low, r.EffectiveCsLowIncomeRange);
       Assert.Equal(2430m, r.NetChildSupport);

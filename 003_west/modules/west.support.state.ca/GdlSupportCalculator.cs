@@ -405,7 +405,6 @@ namespace west.support.state.ca
             else if (yearly < 0)
                 cs.PresumedPayor = le;
             cs.Presumed = Math.Abs(yearly);
-            cs.PresumedPerChild = allocate(kids, cs.Presumed);
 
             cs.Payor = cs.PresumedPayor;
             cs.Amount = cs.Presumed;
@@ -680,7 +679,6 @@ namespace west.support.state.ca
         public CsStatus Status = CsStatus.Valid;
         public Partner PresumedPayor;
         public decimal Presumed;
-        public Dictionary<string, decimal> PresumedPerChild = new Dictionary<string, decimal>();
         public Partner Payor;
         public decimal Amount;
         public Dictionary<string, decimal> PerChild = new Dictionary<string, decimal>();

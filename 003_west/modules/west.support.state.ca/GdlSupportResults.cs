@@ -33,11 +33,6 @@ namespace west.support.state.ca
         private SsCalcStatus mSsStatus = SsCalcStatus.Disabled;
         private bool mSsIsAdjusted;
 
-        // Presumed (formula) child support, before the low-income adjustment or a user amount.
-        private Partner mPresumedCsPayor;
-        private decimal mPresumedCs;
-        private Dictionary<string, decimal> mPresumedCsPerChild = new Dictionary<string, decimal>();
-
         private decimal[] mLirRange = new decimal[] { 0, 0 };
         private ChildSupportLirAdjustment mEffectiveLir = ChildSupportLirAdjustment.None;
         private decimal mLirThreshold;
@@ -98,17 +93,13 @@ namespace west.support.state.ca
         }
 
         /// <summary>
-        /// Writes the child support of one stage: the presumed amount and its allocation, the
-        /// ordered amount and its allocation to the children, and the low-income figures.
+        /// Writes the child support of one stage: the amount and its allocation to the children,
+        /// and the low-income figures.
         /// </summary>
         internal void SetChildSupport(ChildSupportFigures cs)
         {
             SetChildSupportPayment(cs.Payor, cs.Amount);
             mCsStatus = cs.Status;
-
-            mPresumedCsPayor = cs.PresumedPayor == null ? null : mRelationship.GetPartner(cs.PresumedPayor.Id);
-            mPresumedCs = cs.Presumed;
-            mPresumedCsPerChild = new Dictionary<string, decimal>(cs.PresumedPerChild);
 
             foreach (PartnerSupportResults psr in mPartnerResults.Values)
             {
@@ -204,6 +195,15 @@ namespace west.support.state.ca
             if (p == null)
                 return amount;
             return signedFor(p, amount, payor);
+        }
+
+        /// <summary>
+        /// Who pays an amount signed from the reference partner's side.
+        /// </summary>
+        private Partner payorOfRelative(decimal relative)
+        {
+            if (relative == 0) return null;
+            return relative > 0 ? ReferencePartner : Other(ReferencePartner);
         }
 
         /// <summary>
@@ -340,12 +340,12 @@ namespace west.support.state.ca
 
         public decimal NetPresumedChildSupport
         {
-            get { return mPresumedCs; }
+            get { return Math.Abs(RelativeNetPresumedChildSupport); }
         }
 
         public Partner PresumedCsPayor
         {
-            get { return mPresumedCsPayor; }
+            get { return payorOfRelative(RelativeNetPresumedChildSupport); }
         }
 
         public decimal RelativeNetChildSupport
@@ -409,7 +409,7 @@ namespace west.support.state.ca
 
         public decimal GetNetPresumedChildSupportRelativeTo(Partner p)
         {
-            return relativeTo(p, mPresumedCs, mPresumedCsPayor);
+            return relativeTo(p, NetPresumedChildSupport, PresumedCsPayor);
         }
 
         public decimal GetNetTotalSupportRelativeTo(Partner p)
@@ -417,15 +417,18 @@ namespace west.support.state.ca
             return relativeTo(p, NetTotalSupport, TotalSupportPayor);
         }
 
+        /// <summary>
+        /// The child's share of the basic child support plus the child's add-ons.
+        /// </summary>
         public decimal GetRelativePresumedChildSupportForChild(Child k)
         {
-            decimal amount = mPresumedCsPerChild.ContainsKey(k.Id) ? mPresumedCsPerChild[k.Id] : 0;
-            return signedFor(ReferencePartner, amount, mPresumedCsPayor);
+            ChildFinances cf = mFinances.ChildFinances[k.Id];
+            return signedFor(ReferencePartner, cf.ChildSupportDue, cf.ChildSupportPayor) + GetRelativeAddonSupportForChild(k);
         }
 
         public Partner GetPresumedChildSupportPayorForChild(Child k)
         {
-            return mPresumedCsPerChild.ContainsKey(k.Id) && mPresumedCsPerChild[k.Id] != 0 ? mPresumedCsPayor : null;
+            return payorOfRelative(GetRelativePresumedChildSupportForChild(k));
         }
 
         public decimal GetRelativeAddonSupportForChild(Child k)
@@ -636,7 +639,6 @@ namespace west.support.state.ca
             copy.mPartnerResults = new Dictionary<string, PartnerSupportResults>();
             foreach (KeyValuePair<string, PartnerSupportResults> kv in mPartnerResults)
                 copy.mPartnerResults[kv.Key] = (PartnerSupportResults)kv.Value.Clone();
-            copy.mPresumedCsPerChild = new Dictionary<string, decimal>(mPresumedCsPerChild);
             copy.mLirRange = (decimal[])mLirRange.Clone();
             return copy;
         }
