@@ -384,12 +384,7 @@ namespace west.support.state.ca
 
         public Partner TotalSupportPayor
         {
-            get
-            {
-                decimal total = RelativeNetTotalSupport;
-                if (total == 0) return null;
-                return total > 0 ? ReferencePartner : Other(ReferencePartner);
-            }
+            get { return payorOfRelative(RelativeNetTotalSupport); }
         }
 
         public decimal GetNetChildSupportRelativeTo(Partner p)
