@@ -67,6 +67,13 @@ namespace dissomaster.Tests
         .Invoke(grid, new object[] { new MouseEventArgs(button, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0) });
     }
 
+    /// <summary>A click on the last node of a group of the children tree, its "[click to add child]".</summary>
+    public static void ClickAddChild(TreeView tree, TreeNode group)
+    {
+      typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+        .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(group.Nodes.Cast<TreeNode>().Last(), MouseButtons.Left, 1, 0, 0) });
+    }
+
     /// <summary>A command key pressed in a control, handled as the form's key processing does.</summary>
     public static void Key(Control control, Keys key)
     {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using LitJson;
@@ -278,9 +277,7 @@ namespace dissomaster.Tests
       Pump();
       Assert.Equal(c.Model.SupportCase.Year - 10, c.CaseComposite.Children.Values.Single().RawDateOfBirth.Year);
 
-      Action<TreeNode> clickLastChild = group => typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-        .Invoke(view.TreKidsList, new object[] { new TreeNodeMouseClickEventArgs(group.Nodes.Cast<TreeNode>().Last(), MouseButtons.Left, 1, 0, 0) });
-      clickLastChild(view.TreKidsList.Nodes[0]);
+      ClickAddChild(view.TreKidsList, view.TreKidsList.Nodes[0]);
       WaitForCalculation(c);
       Assert.Equal(2, c.Model.SupportCase.PrimaryRelationship.Children.Count);
       Assert.Equal(2, InputCell(c, "CustodialChildrenCount", 2).Value);
@@ -290,7 +287,7 @@ namespace dissomaster.Tests
       WaitForCalculation(c);
       Assert.Single(c.Model.SupportCase.PrimaryRelationship.Children);
 
-      clickLastChild(view.TreKidsList.Nodes[1]);    // a hardship child of the father, its factor emptied
+      ClickAddChild(view.TreKidsList, view.TreKidsList.Nodes[1]);    // a hardship child of the father, its factor emptied
       WaitForCalculation(c);
       view.NumHsKidFactor.TextBoxArea.Text = "";
       WaitForCalculation(c);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using LitJson;
 using west.support;
@@ -97,8 +96,7 @@ namespace dissomaster.Tests
         Assert.True(view.TxtNotes.ReadOnly);
         Assert.False(view.BtnRemoveChild.Enabled);
         int children = c.CaseComposite.Children.Count;
-        typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view.TreKidsList,
-          new object[] { new TreeNodeMouseClickEventArgs(view.TreKidsList.Nodes[0].Nodes.Cast<TreeNode>().Last(), MouseButtons.Left, 1, 0, 0) });
+        ClickAddChild(view.TreKidsList, view.TreKidsList.Nodes[0]);
         Assert.Equal(children, c.CaseComposite.Children.Count);   // "[click to add child]" adds none
         c.CaseComposite.p1.Wages = 5000m;
         c.NotifyCaseModifiedAndCalculate();
