@@ -93,7 +93,9 @@ namespace dissomaster
 				model.Jurisdiction = meta.Juris;
 			}
 			else {
-				Debugger.Break();
+				if (Debugger.IsAttached) {
+					Debugger.Break();
+				}
 				mLogger.Error("Module for {0} not found.", juris);
 			}
 
