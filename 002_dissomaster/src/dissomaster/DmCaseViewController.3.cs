@@ -829,7 +829,7 @@ namespace dissomaster
             var control = (sender as Xceed.Editors.WinNumericTextBox);
             // Values outside 0 to 100 cancel validation, which keeps focus in the box and shows
             // the error. The bounds themselves are accepted, so 0 and 100 both pass.
-            if (((double)control.Value) > 100 || ((double)control.Value) < 0)
+            if (Convert.ToDouble(control.Value) > 100 || Convert.ToDouble(control.Value) < 0)
             {
                 e.Cancel = true;
                 MainForm.MainErrorProvider.SetError((Control)sender, "The value must be between 0 and 100, inclusive.");
