@@ -436,7 +436,7 @@ namespace dissomaster
         private TreeDataRow addInputRow(TreeDataRow row)
         {
             TreeDataRow r = CaseDataGrid.DataRows.AddNew() as TreeDataRow;
-            return row;
+            return r;
         }
 
         private TreeDataRow addInputRow(String key, String description, RowCreationInfo rowInfo, String helpAnchor, TreeDataRow parentRow)
