@@ -88,8 +88,9 @@ namespace dissomaster
 
 		private void CustomBoolEditor_KeyUp(object sender, KeyEventArgs e)
 		{
-			// Any key release toggles, not only Space or Return.
-			toggle(sender as LinkLabel);
+			// Only a Space or Return release toggles.
+			if (e.KeyCode == Keys.Space || e.KeyCode == Keys.Return)
+				toggle(sender as LinkLabel);
 		}
 
 		protected override void DeactivateControlCore(Control control, Xceed.Grid.Cell cell)
