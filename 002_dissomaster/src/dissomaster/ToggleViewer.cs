@@ -237,7 +237,7 @@ namespace dissomaster {
             int num = 0;
             if (cell.Value != null)
             {
-                string valueText = this.GetValueText((T)cell.Value);
+                string valueText = this.GetValueText(cell.Value is T ? (T)cell.Value : default(T));
                 num = graphics.MeasureString(valueText, cell.Font).ToSize().Width;
             }
             // With no value the width is the padding alone, 2 + 2 = 4 with the default padding.
