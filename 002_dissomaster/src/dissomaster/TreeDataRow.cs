@@ -44,7 +44,7 @@ namespace dissomaster
 		/// </summary>
 		protected override Cell CreateCell( Column parentColumn )
 		{
-			var cell = new DataCell();
+			DataCell cell;
 			if ( parentColumn.Index == 0 )
 			{
 			    cell = new TreeDataCell( parentColumn );
@@ -58,7 +58,7 @@ namespace dissomaster
 			    cell.MouseLeave += treeCol_MouseLeave;
 			}
 			else
-				cell = new DataCell();
+				cell = new DataCell( parentColumn );
 
 			return cell;
 		}

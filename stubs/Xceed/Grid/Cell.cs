@@ -92,10 +92,6 @@ namespace Xceed.Grid
     public event EditLeftEventHandler EditLeft;
     public event CellValidationErrorEventHandler ValidationError;
 
-    protected Cell()
-    {
-    }
-
     protected Cell(Column parentColumn)
     {
       mParentColumn = parentColumn;
@@ -495,10 +491,6 @@ namespace Xceed.Grid
   /// <summary>A cell of a data row.</summary>
   public class DataCell : Cell
   {
-    public DataCell()
-    {
-    }
-
     public DataCell(Column parentColumn) : base(parentColumn)
     {
     }
