@@ -79,7 +79,7 @@ namespace dissomaster
 			txtStart.Text = settings.StartValue.ToString("#,0");
 			txtEnd.Text = settings.EndValue.ToString("#,0");
 			txtIncrement.Text = settings.Increment.ToString("#,0");
-			txtDiscount.Text = settings.SsDiscount.ToString("#,0");
+			txtDiscount.Text = settings.SsDiscount.ToString();
 		}
 
 		private void commit() {
@@ -238,6 +238,30 @@ namespace dissomaster
 		private void txtIncrement_Validated(object sender, EventArgs e)
 		{
 			errorProvider1.SetError(txtIncrement, "");
+		}
+
+		/// <summary>
+		/// validate that the ss discount holds a number
+		/// </summary>
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		private void txtDiscount_Validating(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			decimal value;
+			if (!decimal.TryParse(txtDiscount.Text, out value)){
+				e.Cancel = true;
+				errorProvider1.SetError(txtDiscount, "SS discount must be a number");
+			}
+		}
+
+		/// <summary>
+		/// clear error message on ss discount if validation passed
+		/// </summary>
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		private void txtDiscount_Validated(object sender, EventArgs e)
+		{
+			errorProvider1.SetError(txtDiscount, "");
 		}
 		#endregion
 
@@ -439,6 +463,8 @@ namespace dissomaster
 			this.txtDiscount.TabIndex = 39;
 			this.txtDiscount.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
 			this.txtDiscount.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtSsDiscount_KeyPress);
+			this.txtDiscount.Validating += new System.ComponentModel.CancelEventHandler(this.txtDiscount_Validating);
+			this.txtDiscount.Validated += new System.EventHandler(this.txtDiscount_Validated);
 			// 
 			// txtIncrement
 			// 
