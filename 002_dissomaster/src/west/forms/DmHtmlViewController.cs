@@ -157,7 +157,8 @@ namespace west.forms
             {
                 // Keeps the folder of the current file and replaces only the name, adding
                 // DM_FILE_EXTENSION; value is used as given.
-                this.mCaseFilePath = Path.Combine(Path.GetDirectoryName(this.mCaseFilePath), value) + DM_FILE_EXTENSION;
+                string dir = String.IsNullOrEmpty(this.mCaseFilePath) ? "" : Path.GetDirectoryName(this.mCaseFilePath);
+                this.mCaseFilePath = Path.Combine(dir ?? "", value) + DM_FILE_EXTENSION;
                 UpdateViewTitles();
             }
         }
@@ -382,9 +383,9 @@ namespace west.forms
 
             foreach (FsTaxRecord rec in results.FsTaxTable)
             {
-                // Every cell uses {0}, so each column shows the deductible payment; the format
+                // Each cell shows its own value; the format
                 // shows negatives in parentheses with no decimals, e.g. -120 as (120).
-                sb.AppendFormat("<tr><td>{0:#0;(#0)}</td><td>{0:#0;(#0)}</td><td>{0:#0;(#0)}</td><td>{0:#0;(#0)}</td><td>{0:#0;(#0)}</td><td>{0:#0;(#0)}</td><td>{0:#0;(#0)}</td></tr>",
+                sb.AppendFormat("<tr><td>{0:#0;(#0)}</td><td>{1:#0;(#0)}</td><td>{2:#0;(#0)}</td><td>{3:#0;(#0)}</td><td>{4:#0;(#0)}</td><td>{5:#0;(#0)}</td><td>{6:#0;(#0)}</td></tr>",
                     rec.DeductiblePayment, rec.NondeductiblePayment, rec.DeductiblePayment + rec.NondeductiblePayment,
                     rec.NetSpendable[0], rec.NetSpendable[1], rec.NetSpendable[0] + rec.NetSpendable[1],
                     rec.TotalTax);
