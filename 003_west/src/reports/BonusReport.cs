@@ -494,7 +494,7 @@ namespace west.reports
 
             for (decimal p2Bonus = P2BonusReportSettings.StartValue; p2Bonus <= P2BonusReportSettings.EndValue; p2Bonus += P2BonusReportSettings.getIncrement(p2Bonus)) {
                 if (Worker != null) {
-                    int progress = (int)((decimal)n++ / (decimal)P2BonusReportSettings.NumberOfIntervals * 100);
+                    int progress = (int)((decimal)n++ / (decimal)Math.Max ( 1, P2BonusReportSettings.NumberOfIntervals ) * 100);
                     Worker.ReportProgress ( progress );
 
                     if ( Worker.CancellationPending ) { return null; }

@@ -140,8 +140,8 @@ namespace west.reports
             // pages in the loop below.
             float theight = mFooterTop - yPos - mDefaultVSpacing;
             Table tbl = new Table(0, yPos, page.Dimensions.Body.Width, theight);
-            // Seven columns making 522pt, which fits the body width. The last header cell spans
-            // two of them, so the header row has six cells against seven data columns.
+            // Seven columns making 522pt, which fits the body width. Each header cell sits above
+            // one of them, so the header row has seven cells against seven data columns.
             tbl.Columns.Add(90);
             tbl.Columns.Add(54);
             tbl.Columns.Add(72);
@@ -158,7 +158,7 @@ namespace west.reports
             row.Cells.Add(mCaseData.SpousalSupportMethod + String.Format(" {0}", ss), Fonts.TimesBold, 12.0F).Align = CellAlign.Center;
             Cell c = row.Cells.Add(String.Format("Total Basic {0}", cs), Fonts.TimesBold, 12.0F); c.Align = CellAlign.Center;
             Cell c1 = row.Cells.Add(String.Format("Total {0}", ss), Fonts.TimesBold, 12.0F); c1.Align = CellAlign.Center;
-            c1.ColumnSpan = 2;
+            c1.ColumnSpan = 1;
 
             foreach (var detail in details)
             {
