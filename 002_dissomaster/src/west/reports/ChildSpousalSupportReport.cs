@@ -168,6 +168,7 @@ namespace west.reports {
                     });
                 // createDataTable only builds the table, so it has to be added to the page
                 // explicitly.
+                page1 = unadjustedSupportSection.Page;
                 page1.Elements.Add(supportListingTable);
 
 
