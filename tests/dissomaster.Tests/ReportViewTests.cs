@@ -102,6 +102,7 @@ namespace dissomaster.Tests
       }
       Assert.Matches(@"Dividends/Interest\s+\$150\s+\$0\s", texts[ReportsKeys.IncomeExpensesWorksheet]);
       Assert.Matches(@"Rental property income\s+\$0\s+\$700\s", texts[ReportsKeys.IncomeExpensesWorksheet]);
+      Assert.Single(texts[ReportsKeys.FormalReport].Split('\n'), l => l.Contains("Recurring other medical"));
       Assert.Equal(2, mMain.MainTabControl.TabPages.Count - 1);   // the case and one report tab beside the start page
 
       // the Ctrl+D shortcut, and the screen report holds the case's guideline child support

@@ -134,7 +134,6 @@ namespace west.reports
                    new []{"Recurring property taxes paid","T",  dollarFormat(p1.PropertyTax), dollarFormat(p2.PropertyTax)},
                    new []{"Recurring interest expense","T",  dollarFormat(p1.DeductibleInterestExpense), dollarFormat(p2.DeductibleInterestExpense)},
                    new []{"Recurring charitable contribution dedcutions","T",  dollarFormat(p1.CharitableContributions), dollarFormat(p2.CharitableContributions)},
-                   new []{"Recurring other medical, dental, and drug expenses","T",  dollarFormat(p1.MedicalExpenses), dollarFormat(p2.MedicalExpenses)},
                    new []{"Recurring miscellaneous expenses","T",  dollarFormat(p1.MiscellaneuosItemizedDeductions), dollarFormat(p2.MiscellaneuosItemizedDeductions)},
                    new []{"Union dues required for employment","B",  dollarFormat(p1.MandatoryUnionDues), dollarFormat(p2.MandatoryUnionDues)},
                    new []{"Mandatory retirement/pension contributions","B/G",  dollarFormat(p1.MandatoryRetirementContributions), dollarFormat(p2.MandatoryRetirementContributions)},
