@@ -123,8 +123,6 @@ namespace west.reports
         {
             Template template = new Template();
 
-            // The columns use indices 0 and 1, so table.Columns[2] below refers to a column that
-            // is not added here.
             Table table = new Table(0, 0, 540, 300);
             table.Columns.Add(349.2f);
             table.Columns.Add(190.8f);
@@ -155,7 +153,7 @@ namespace west.reports
                 caseNumBuilder.Append(string.Format("<B>{0}</B>", caseNum));
             }
 
-            FormattedTextArea textArea = new FormattedTextArea(caseNumBuilder.ToString(), 0, 0, table.Columns[2].Width, 32.4f,
+            FormattedTextArea textArea = new FormattedTextArea(caseNumBuilder.ToString(), 0, 0, table.Columns[1].Width, 32.4f,
                                                           new FormattedTextAreaStyle(mDefaultFontFamily, 11f, false));
             textArea.Height = textArea.GetRequiredHeight();
 
@@ -235,13 +233,13 @@ namespace west.reports
             // part leaves no stray ", ".
             var cityStateComma = string.IsNullOrEmpty(city) || string.IsNullOrEmpty(state) ? "" : ",";
 
-            addr.AppendFormat("<P><B>{0}</B></P>", fullname);
-            addr.AppendFormat("<P><B>{0}</B></P>", agency);
-            addr.AppendFormat("<P><B>{0}</B></P>", street);
+            addr.AppendFormat("<P><B>{0}</B></P>", System.Web.HttpUtility.HtmlEncode(fullname));
+            addr.AppendFormat("<P><B>{0}</B></P>", System.Web.HttpUtility.HtmlEncode(agency));
+            addr.AppendFormat("<P><B>{0}</B></P>", System.Web.HttpUtility.HtmlEncode(street));
             // An empty second street line is left out, so it does not take up a blank line in the
             // address block.
-            if (street2 != null && street2 != "") addr.AppendFormat("<P><B>{0}</B></P>", street2);
-            addr.AppendFormat("<P><B>{0}{1} {2} {3}</B></P>", city, cityStateComma, state, zip);
+            if (street2 != null && street2 != "") addr.AppendFormat("<P><B>{0}</B></P>", System.Web.HttpUtility.HtmlEncode(street2));
+            addr.AppendFormat("<P><B>{0}{1} {2} {3}</B></P>", System.Web.HttpUtility.HtmlEncode(city), cityStateComma, System.Web.HttpUtility.HtmlEncode(state), System.Web.HttpUtility.HtmlEncode(zip));
 
             Row row5 = table2.Rows.Add();
             string role = getAgentRole();
