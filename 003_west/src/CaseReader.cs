@@ -434,10 +434,11 @@ namespace west
             // look up property info
             PropertyInfo propInfo = CurObject.GetType().GetProperty(propName);
             // The property is looked up by name on the current object's runtime type.
-            if (CurObject == null && propInfo == null)
+            if (CurObject == null || propInfo == null)
             {
                 mXmlRdr.Skip();
                 mLogger.Error(string.Format("Could not get property named {0} from CurObject {1}.", propName, CurObject.GetType().Name));
+                return;
             }
             // if empty element, skip to end
             if (mXmlRdr.IsEmptyElement)

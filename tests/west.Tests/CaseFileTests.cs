@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text;
 using NLog;
 using NLog.Targets;
 using west;
@@ -24,8 +25,10 @@ namespace west.Tests
 
       var mem = new MemoryStream();
       new CaseXmlWriter(mem).WriteCase(sc);
-      mem.Position = 0;
-      SupportCase back = new CaseReader().Read(mem);
+      // A property that this version does not know is skipped, and the rest still reads.
+      string xml = Encoding.UTF8.GetString(mem.ToArray()).Replace("<p name=\"Wages\">",
+        "<p name=\"NoSuchProperty\"><o><p name=\"Name\"><t>x</t></p></o></p><p name=\"Wages\">");
+      SupportCase back = new CaseReader().Read(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
 
       Assert.Equal(2008, back.Year);
       Assert.Equal("Ann", back.P1.Name);
