@@ -158,15 +158,15 @@ namespace west
 		}
 
 		/// <summary>
-		/// Sorts oldest first, with ties broken by name. A null name on this child throws when the
-		/// dates of birth are equal.
+		/// Sorts oldest first, with ties broken by name. A null name sorts before any other name
+		/// when the dates of birth are equal.
 		/// </summary>
 		public int CompareTo(object obj) {
 			if (obj is Child) {
 				Child temp = (Child)obj;
 				int result = mDateOfBirth.CompareTo(temp.DateOfBirth);
 				if (result == 0) {  // DOB is the same, compare names
-					return mName.CompareTo(temp.Name);
+					return string.Compare(mName, temp.Name);
 				}
 				else  {  // DOBs are different
 					return result;
