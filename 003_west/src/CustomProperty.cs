@@ -105,7 +105,7 @@ namespace west
         /// </summary>
         public void ResetValues()
         {
-            foreach ( string id in mInstanceValues.Keys )
+            foreach ( string id in new List<string>( mInstanceValues.Keys ) )
             {
                 mInstanceValues[id] = mDefaultValue;
             }
