@@ -69,6 +69,8 @@ namespace west
                 // keeps its own method.
                 caseMfjMfs.P2Settings.ExemptionCountMethod = caseMfjMfs.P1Settings.ExemptionCountMethod = west.tax.us.ExemptionCountMethod.AutomaticForDependents;
                 caseMfjMfs.FamilySupportSettings.ReleaseDependentExemptions = true;
+                resultcase.P2Settings.ExemptionCountMethod = resultcase.P1Settings.ExemptionCountMethod = west.tax.us.ExemptionCountMethod.AutomaticForDependents;
+                resultcase.FamilySupportSettings.ReleaseDependentExemptions = true;
                 resultsMfjMfs = mBaseCalculator.CalculateSupportResults(caseMfjMfs);
 
                 //record the guidline support per parnter for freak-outs
