@@ -134,11 +134,11 @@ namespace west
             // The age starts one below the year difference and gains the year back only once the
             // birthday's day of year has been reached. Born on day 100 of 1990, on day 99 of 2020
             // this gives 29 and on day 100 it gives 30. Comparing day of year can shift by a day
-            // across leap years. For ages of 1 or less, that is when the starting value is not
-            // positive, the birthday is not added back.
+            // across leap years. The birthday is added back at every age, including when the
+            // starting value is not positive.
             int age = date.Year - mDateOfBirth.Year - 1;
 
-            return (short)((age > 0 && date.DayOfYear - mDateOfBirth.DayOfYear >= 0) ? age + 1 : age);
+            return (short)((date.DayOfYear - mDateOfBirth.DayOfYear >= 0) ? age + 1 : age);
         }
     }
 
