@@ -45,12 +45,12 @@ namespace west
 
 
         /// <summary>
-        /// The cache is shared across all enum types keyed only by string, so the same string in
-        /// two enums returns whichever was cached first and the cast can fail; an unknown string
-        /// throws KeyNotFoundException. The static dictionary is also unlocked.
+        /// The cache is shared across all enum types, keyed by the enum type name and the string;
+        /// an unknown string throws KeyNotFoundException. The static dictionary is also unlocked.
         /// </summary>
         public static T GetEnumValue<T>(string s) {
-            if (!mCache.ContainsKey(s)) {
+            string prefix = typeof(T).FullName + "|";
+            if (!mCache.ContainsKey(prefix + s)) {
 				foreach (T enumValue in Enum.GetValues(typeof(T)))
                 {
 					T srcEnumVal = (T)enumValue;        
@@ -59,13 +59,13 @@ namespace west
                     StringValue[] attrs = fi.GetCustomAttributes(typeof(StringValue), false) as StringValue[];
                     if (attrs.Length > 0) {
                         string sValue = attrs[0].Value.ToString();
-                        mCache[sValue] = srcEnumVal;
+                        mCache[prefix + sValue] = srcEnumVal;
                     } else {
-                        mCache[srcEnumVal.ToString()] = srcEnumVal;
+                        mCache[prefix + srcEnumVal.ToString()] = srcEnumVal;
                     }
                 }
             }
-            return (T)mCache[s];
+            return (T)mCache[prefix + s];
         }
     }
 
