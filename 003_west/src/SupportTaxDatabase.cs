@@ -160,10 +160,13 @@ namespace west
 				}
 				else
 				{
+					DataBaseSource = SupportTaxDatabaseSource.Database;
 					result = copyDatabaseToTempDir(result);
 				}
 
 				RenameTable(result);
+				CloseConnection();
+				_connection = null;
 				_dbPath = result.FullName;
 			}
 		}
@@ -341,6 +344,11 @@ namespace west
 						}
 					}
 
+					if(whereCaseMatch.Count == 0)
+					{
+						whereCaseMatch.Add("1=0");
+					}
+
 					var filter = " WHERE " + String.Join(" OR ", whereCaseMatch.ToArray());
 
 					sql += filter;
@@ -392,18 +400,21 @@ namespace west
 			// name cannot change the query.
 			string sql = string.Format("Select CASE_ID from {0} WHERE CASE_TITLE=?", ResolveTableName(SupportTaxTable.Common));
 
-			var command = new OleDbCommand(sql, DbConnection);
-			command.Parameters.AddWithValue("?", CaseName ?? string.Empty);
-			var dr = command.ExecuteReader();
-
-			var caseID = string.Empty;
-			// If several cases share a title, the last row read wins. If none matches, the result
-			// is an empty string.
-			while(dr.Read())
+			using(var command = new OleDbCommand(sql, DbConnection))
 			{
-				caseID = dr["CASE_ID"].ToString();
+				command.Parameters.AddWithValue("?", CaseName ?? string.Empty);
+				using(var dr = command.ExecuteReader())
+				{
+					var caseID = string.Empty;
+					// If several cases share a title, the last row read wins. If none matches, the result
+					// is an empty string.
+					while(dr.Read())
+					{
+						caseID = dr["CASE_ID"].ToString();
+					}
+					return caseID;
+				}
 			}
-			return caseID;
 		}
 
 		private List<SupportCase> CreateSupportCases(List<SupportTaxRecordInfo> p)
@@ -418,6 +429,7 @@ namespace west
 			{
 				try
 				{
+					dbImportErrors.Clear();
 					var supportCase = populateSupportCaseWithData(ds, row["CASE_ID"].ToString());
 
 					supportCase.Messages.AddRange(dbImportErrors);
