@@ -61,8 +61,13 @@ namespace west
 			return base.ToString();
 		}
 
+		public override int GetHashCode()
+		{
+			return PeriodsPerYear ^ (Display == null ? 0 : Display.GetHashCode());
+		}
+
 		/// <summary>
-		/// Equals is overridden without GetHashCode, so two equal instances may hash differently in
+		/// Equals is overridden together with GetHashCode, so two equal instances hash alike in
 		/// dictionaries.
 		/// </summary>
 		public override bool Equals(object other)
