@@ -141,6 +141,11 @@ namespace west.Tests
       FamilySupportResults fs = new FamilySupportCalculator(sc, r).Calculate();
       decimal gdlShare = r.GetNsi(sc.P1, sc.P1Settings) / r.GetCombinedNsi(sc.P1Settings, sc.P2Settings);
       Assert.Equal((double)gdlShare, (double)(fs.GetNsi(sc.P1) / fs.CombinedNsi), 4);
+      // Subtactic c: the high earner pays at least the C amount, here above the best deductible payment.
+      sc.FamilySupportSettings.Subtactic = FamilySupportCalculator.Subtactic.c;
+      sc.FamilySupportSettings.SubtacticCPayment.Partner = sc.P1;
+      sc.FamilySupportSettings.SubtacticCPayment.Payment = 40000m;
+      Assert.Equal(40000m, new FamilySupportCalculator(sc, r).Calculate().NetDeductibleSupport);
 
       JsonData json = JsonMapper.ToObject(new SupportResultsToolkit().toJson(sc, r, model.OptimizedResults));
       JsonData gdl = json["guideline"]["guideline"]["results"];

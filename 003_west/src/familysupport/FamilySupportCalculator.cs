@@ -217,6 +217,7 @@ namespace west.familysupport
 				// mResults holds the last trial, which may not be the winner. It is reset to the
 				// winning result before withholding and paychecks use it.
 				mResults = optResult;
+				mOptCase = optResult.OptimizedSupportCase;
 			}
 
 			// Compute optimal withholding
@@ -434,7 +435,7 @@ namespace west.familysupport
 
 				case FamilySupportCalculator.Subtactic.c:
 					// VARC - (in these calcs) FS is optimal unless A pays less than C, in which case C is optimal
-					if ((fs > fsSettings.SubtacticCPayment.Payment) && (mResults.BaseHiEarner == fsSettings.SubtacticCPayment.Partner))
+					if ((fs < fsSettings.SubtacticCPayment.Payment) && (mResults.BaseHiEarner == fsSettings.SubtacticCPayment.Partner))
 						fs = fsSettings.SubtacticCPayment.Payment;
 					break;
 
