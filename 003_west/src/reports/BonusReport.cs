@@ -447,7 +447,7 @@ namespace west.reports
                     if ( Worker != null ) {
                         // Progress is based on NumberOfIntervals, which truncates, so with uneven
                         // ranges the reported value can pass 100 on the last row.
-                        int progress = (int)((decimal)n++ / (decimal)ReportSettings.NumberOfIntervals * 100);
+                        int progress = (int)((decimal)n++ / (decimal)Math.Max ( 1, ReportSettings.NumberOfIntervals ) * 100);
                         Worker.ReportProgress ( progress );
 
                         if ( Worker.CancellationPending ) { return null; }
@@ -515,6 +515,10 @@ namespace west.reports
                 ret.Add (
                     new TwoWayBonusSupportDetails ( p2Bonus, tmpDetailItem)
                     );
+
+                // A zero step would repeat the same bonus forever, so the loop stops after one
+                // row.
+                if ( P2BonusReportSettings.getIncrement ( p2Bonus ) == 0 ) { break; }
             }
 
             return ret;
