@@ -603,6 +603,13 @@ namespace west
 
         private void ReadValueElement(IDictionary d, object k)
         {
+            // A null value is written as an empty v element with isnull set.
+            if (mXmlRdr.IsEmptyElement)
+            {
+                d[k] = null;
+                mXmlRdr.Skip();
+                return;
+            }
             mXmlRdr.ReadStartElement();
 
             // validate element type is primitive

@@ -143,8 +143,8 @@ namespace west.support
 				// 0 always exists.
 				DMSerializationAttribute ds = (DMSerializationAttribute)(pattr[0]);
 				// examine all interfaces supported by pinfo
-				bool islist = false;
-				bool isdict = false;
+				bool islist = pinfo.PropertyType == typeof(System.Collections.IList);
+				bool isdict = pinfo.PropertyType == typeof(System.Collections.IDictionary);
 				System.Type [] pinterfs = pinfo.PropertyType.GetInterfaces();
 				foreach ( System.Type pinterf in pinterfs)
 				{
@@ -177,6 +177,11 @@ namespace west.support
 						mXw.WriteAttributeString(NameAttributeName, pinfo.Name);
 						mXw.WriteStartElement(ArrayElementName);
 						IList ary = (IList)(pinfo.GetValue(o, null));
+						if (ary == null)
+						{
+							mXw.WriteAttributeString(IsNullAttributeName, "true");
+							ary = new object[0];
+						}
 						int i = 0;
 						foreach (object arrayItem in ary)
 						{
@@ -291,15 +296,22 @@ namespace west.support
 					mXw.WriteStartElement(ValueElementName);
 					// The value's runtime type name is recorded even for primitives, because the t
 					// element holds only the ToString text.
-					mXw.WriteAttributeString(TypeAttributeName, de.Value.GetType().FullName);
-					Type vType = de.Value.GetType();
-					if (vType.IsPrimitive || vType.IsValueType || vType == typeof(string))
+					if (de.Value == null)
 					{
-						writePrimitive(de.Value.ToString());
+						mXw.WriteAttributeString(IsNullAttributeName, "true");
 					}
 					else
 					{
-						writeOuterObject(de.Value, prefix, noRefs);
+						mXw.WriteAttributeString(TypeAttributeName, de.Value.GetType().FullName);
+						Type vType = de.Value.GetType();
+						if (vType.IsPrimitive || vType.IsValueType || vType == typeof(string))
+						{
+							writePrimitive(de.Value.ToString());
+						}
+						else
+						{
+							writeOuterObject(de.Value, prefix, noRefs);
+						}
 					}
 	
 					mXw.WriteEndElement();
