@@ -123,10 +123,9 @@ namespace west.support
 			int endCount = Math.Max(0, currKids.Count-countToRemove);
 			if (endCount < currKids.Count)
 			{
-				// After sorting by date of birth and reversing, the queue yields the youngest
-				// first. Those children are removed until endCount remain.
+				// After sorting by date of birth, the queue yields the oldest first. Those children
+				// are removed until endCount remain.
 				currKids.Sort(SupportUtility.CompareChildrenByDob);
-				currKids.Reverse();
 				Queue<Child> kidsQ = new Queue<Child>(currKids);
 				mCm.fireChildrenChangingEvent();
 				while(kidsQ.Count > endCount)
