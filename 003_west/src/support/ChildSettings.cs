@@ -146,7 +146,7 @@ namespace west.support
         public west.support.timeshare.TimeshareSchedule TimeshareSchedule
         {
             get {
-                if ( mTsSchedId == null || !mCase.TimeshareSchedules.ContainsKey(mTsSchedId) )
+                if ( mTsSchedId == null || mCase == null || !mCase.TimeshareSchedules.ContainsKey(mTsSchedId) )
                 {
                     return null;
                 }
