@@ -409,10 +409,14 @@ namespace west.support {
 		{
 			mPrimaryRelationship.OnAddedChild += OnAddedChild;
 			mPrimaryRelationship.OnRemovedChild += OnRemovedChild;
-			mPrimaryRelationship.Partner1.NewRelationship.OnAddedChild += OnAddedChild;
-			mPrimaryRelationship.Partner1.NewRelationship.OnRemovedChild += OnRemovedChild;
-			mPrimaryRelationship.Partner2.NewRelationship.OnAddedChild += OnAddedChild;
-			mPrimaryRelationship.Partner2.NewRelationship.OnRemovedChild += OnRemovedChild;
+			if (mPrimaryRelationship.Partner1.NewRelationship != null) {
+				mPrimaryRelationship.Partner1.NewRelationship.OnAddedChild += OnAddedChild;
+				mPrimaryRelationship.Partner1.NewRelationship.OnRemovedChild += OnRemovedChild;
+			}
+			if (mPrimaryRelationship.Partner2.NewRelationship != null) {
+				mPrimaryRelationship.Partner2.NewRelationship.OnAddedChild += OnAddedChild;
+				mPrimaryRelationship.Partner2.NewRelationship.OnRemovedChild += OnRemovedChild;
+			}
 		}
 
 		/// <summary>
@@ -692,7 +696,8 @@ namespace west.support {
 		public List<Child> GetAllCustodialChildren(Partner parent)
 		{
 			List<Child> children = GetCustodialSupportChildren (parent);
-			children.AddRange (GetCustodialChildren (parent.NewRelationship, parent));
+			if (parent.NewRelationship != null)
+				children.AddRange (GetCustodialChildren (parent.NewRelationship, parent));
 			return children;
 		}
 
