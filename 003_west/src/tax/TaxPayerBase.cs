@@ -305,11 +305,10 @@ namespace west.tax
         [DMSerialization()]
         public virtual decimal MaritalSupportOutReceived
         {
-            // Also backed by mAlimonyReceived rather than mMaritalSupportOutReceived, so
-            // CalculateTaxableSpousalSupportIncome returns the same figure whether IsMfjIn is set
-            // or not.
-            get { return mAlimonyReceived; }
-            set { mAlimonyReceived = value; }
+            // Backed by mMaritalSupportOutReceived, which CalculateTaxableSpousalSupportIncome
+            // uses when IsMfjIn is set.
+            get { return mMaritalSupportOutReceived; }
+            set { mMaritalSupportOutReceived = value; }
         }
 
         [DMSerialization()]
