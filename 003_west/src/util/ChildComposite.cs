@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 
@@ -34,9 +35,9 @@ namespace west.util {
         /// </summary>
         public    string  IsoDateOfBirth               { get { return XmlConvert.ToString(mChild.DateOfBirth, XmlDateTimeSerializationMode.Local); } set { mChild.DateOfBirth = XmlConvert.ToDateTime(value, XmlDateTimeSerializationMode.Local); } }
         /// <summary>
-        /// Parsing uses the current culture, while output is always month/day/year.
+        /// Parsing and output both use the invariant culture, so text is month/day/year.
         /// </summary>
-        public    string  DateOfBirth                  { get { return mChild.DateOfBirth.ToString("M/d/yyyy"); } set { mChild.DateOfBirth = DateTime.Parse(value); } }
+        public    string  DateOfBirth                  { get { return mChild.DateOfBirth.ToString("M/d/yyyy", CultureInfo.InvariantCulture); } set { mChild.DateOfBirth = DateTime.Parse(value, CultureInfo.InvariantCulture); } }
         /// <summary>
         /// Age is measured on the last day of the tax year, not today.
         /// </summary>
