@@ -109,8 +109,8 @@ namespace west.util
         }
 
         /// <summary>
-        /// The savings have already been converted to the report period, while the combined NSI is
-        /// not. Both are computed against the best case's settings. The result is 0 when combined
+        /// The savings and the combined NSI are both taken before conversion to the report period.
+        /// Both are computed against the best case's settings. The result is 0 when combined
         /// NSI is 0.
         /// </summary>
         public decimal PercentCombinedSavedNsiOverGuideline
@@ -120,7 +120,7 @@ namespace west.util
                 var gCombinedNsi = OptResults.GetCombinedNsi( BestCase.P1Settings, BestCase.P2Settings );
                 if ( gCombinedNsi != 0 )
                 {
-                    return CombinedNsiSavings / OptResults.GetCombinedNsi( BestCase.P1Settings, BestCase.P2Settings ) * 100;
+                    return OptResults.CombinedNsiSavings / OptResults.GetCombinedNsi( BestCase.P1Settings, BestCase.P2Settings ) * 100;
                 }
                 return 0M;
             }
