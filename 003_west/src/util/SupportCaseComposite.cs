@@ -374,10 +374,10 @@ namespace west.util {
         }
         
         /// <summary>
-        /// mPartnerData has no null key, so this throws when PrimaryClient is unset. The null check
-        /// in PrimaryClientNameOrRole never sees null; it throws first.
+        /// mPartnerData has no null key, so this returns null without a lookup when PrimaryClient
+        /// is unset. The null check in PrimaryClientNameOrRole relies on that.
         /// </summary>
-        public PartnerComposite PrimaryClient { get { return mPartnerData[mCase.PrimaryClient]; } }
+        public PartnerComposite PrimaryClient { get { return mCase.PrimaryClient == null ? null : mPartnerData[mCase.PrimaryClient]; } }
 
         // legal representation
         public LegalRepresentationType LegalRepresentationType { get { return mCase.LegalRepresentationType; } set { mCase.LegalRepresentationType = value; } }
