@@ -1887,12 +1887,12 @@ namespace west.util
         {
             get
             {
-                return this.display(this.mPartner.HardshipDependentChildrenCount);
+                return this.mPartner.HardshipDependentChildrenCount;
             }
 
             set
             {
-                this.mPartner.HardshipDependentChildrenCount = this.normalize(value);
+                this.mPartner.HardshipDependentChildrenCount = value;
             }
         }
 
