@@ -118,18 +118,18 @@ namespace west.util
 				if( String.IsNullOrEmpty(mID) )
 				{
 					// Escapes each symbol so it matches literally in the alternation; IndexOf
-					// finds the entry's own index, so each slot is escaped in place.
+					// finds the entry's own index, so each slot is escaped in the copy.
+					string[] escaped = (string[])replaceables.Clone();
 					for(int i=0;i < replaceables.Length; i++)
 					{
 						String s = replaceables[i];
 						int idx = Array.IndexOf(replaceables,s);
-						// The array is modified permanently, so this must run only once per
-						// instance, which the empty-ID check ensures; a second pass would escape
-						// the escapes.
-						replaceables[idx] = Regex.Escape(s); 
+						// Only the copy is modified, so the symbol list stays unescaped and
+						// this may run again whenever the ID is empty.
+						escaped[idx] = Regex.Escape(s); 
 					}
 
-					string pattern = String.Join( "|", replaceables);
+					string pattern = String.Join( "|", escaped);
 					// Example: a Name of "Net (monthly)" becomes "Netmonthly". A null Name throws
 					// here.
 					mID = Regex.Replace(Name, pattern,String.Empty);
@@ -283,6 +283,12 @@ namespace west.util
 		{
 			get { return mFsPayment.Payor; }
 			set { mFsPayment.Payor = value; }
+		}
+
+		public override PartnerComposite Payor
+		{
+			get { return base.Payor; }
+			set { RawPayor = (value==null) ? null : value.Partner; }
 		}
 	}
 
