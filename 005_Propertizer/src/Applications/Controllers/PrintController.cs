@@ -48,9 +48,9 @@ namespace Propertizer.Applications.Controllers
             
             if (dlg.ShowDialog() == true) {
                 PrintQueue queue = dlg.PrintQueue;
-                // One ticket object is shared by every page, and only its orientation is changed
-                // per page.
-                PrintTicket ticket = dlg.PrintQueue.DefaultPrintTicket;
+                // The dialog's ticket is copied for every page, and only the copy's orientation
+                // is changed per page.
+                PrintTicket ticket = dlg.PrintTicket;
                 queue.CurrentJobSettings.Description = "Propertizer Report";  
 
                 XpsDocumentWriter writer = PrintQueue.CreateXpsDocumentWriter(queue);
@@ -62,7 +62,7 @@ namespace Propertizer.Applications.Controllers
                         // pages is reported to the user, and the ticket is left unset for that
                         // call.
                         PageContent page = doc.Pages[e.Sequence - 1];
-                        e.CurrentPrintTicket = ticket;
+                        e.CurrentPrintTicket = ticket.Clone();
                         // A page counts as landscape only when its height equals LANDSCAPE.Height.
                         // Every other height prints portrait.
                         e.CurrentPrintTicket.PageOrientation = (page.Height == FamilyLawFormBase.LANDSCAPE.Height) ?
