@@ -99,6 +99,7 @@ namespace Propertizer.Applications.ViewModels
 
                 RemoveItemCommand.RaiseCanExecuteChanged();
                 InsertNewItemCommand.RaiseCanExecuteChanged();
+                MinimizePaymentCommand.RaiseCanExecuteChanged();
             }
         }
 
@@ -207,7 +208,7 @@ namespace Propertizer.Applications.ViewModels
             {
                 // The match is by full text, names included.
                 int index = Array.IndexOf(DivisonSchemes, value);
-                if (!SelectedItemNotNull || index == SelectedItem.DivisionIndex)
+                if (!SelectedItemNotNull || index < 0 || index == SelectedItem.DivisionIndex)
                     return;
 
                 SelectedItem.DivisionIndex = index;
