@@ -60,8 +60,8 @@ namespace Propertizer.Applications.ViewModels
 			StringCollection temp = new StringCollection();
 			foreach (MenuItem c in this)
 			{
-				// Headers hold only file names, so the saved collection has no folders.
-				temp.Add(c.Header.ToString());
+				// The command parameter holds the full path; the header is only the file name.
+				temp.Add((c.CommandParameter ?? c.Header).ToString());
 			}
 			return temp;
 		}
