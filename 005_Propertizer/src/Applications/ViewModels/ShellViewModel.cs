@@ -294,7 +294,7 @@ namespace Propertizer.Applications.ViewModels {
                 MessageBoxResult result = MessageBox.Show("Save Changes to " + FileName + "?", "Propertizer", MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
                 if (result == MessageBoxResult.Yes) {
                     Save();
-                    return true;
+                    return !ChangesMadeSinceLastSave;
                 }
                 if (result == MessageBoxResult.Cancel) {
                     return false;
