@@ -15,7 +15,9 @@ namespace Propertizer.Presentation.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return parameter.ToString();
+            if (value is bool && (bool)value)
+                return int.Parse(parameter as string);
+            return Binding.DoNothing;
         }
     }
 }
