@@ -291,6 +291,8 @@ namespace Propertizer.Presentation.ReportTemplates
         internal void resetChildren()
         {
             // The next get of FixedPage or PageContent builds new ones.
+            if (mFixedPage != null)
+                mFixedPage.Children.Remove(this);
             mFixedPage = null;
             mPageContent = null;
         }
