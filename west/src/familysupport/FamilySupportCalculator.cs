@@ -22,18 +22,18 @@ namespace west.familysupport
 		/// </summary>
 		[NonSerialized]
 
-		private CalculateEvent at;
+		private CalculateEvent mCalculated;
 		public event CalculateEvent Calculated
 		{
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 			add
 			{
-				at += value;
+				mCalculated += value;
 			}
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 			remove
 			{
-				at -= value;
+				mCalculated -= value;
 			}
 		}
 
@@ -839,7 +839,7 @@ namespace west.familysupport
 		{
 			// The delegate is copied before the null check, so an unsubscribe in the meantime
 			// cannot null it.
-			var tmp = at;
+			var tmp = mCalculated;
 			if (tmp != null)
 			{
 				tmp(results);

@@ -11,7 +11,7 @@ namespace west.support.state
 		public delegate void CalculateEvent(IGdlSupportResults results);
 		[NonSerialized]
 
-		private CalculateEvent au;
+		private CalculateEvent mCalculated;
 		public event CalculateEvent Calculated
 		{
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
@@ -19,12 +19,12 @@ namespace west.support.state
 			{
 				// Synchronized accessors lock on the instance, so a concurrent subscribe or
 				// unsubscribe is not lost.
-				au = (CalculateEvent)Delegate.Combine(au, value);
+				mCalculated = (CalculateEvent)Delegate.Combine(mCalculated, value);
 			}
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 			remove
 			{
-				au = (CalculateEvent)Delegate.Remove(au, value);
+				mCalculated = (CalculateEvent)Delegate.Remove(mCalculated, value);
 			}
 		}
 
@@ -47,9 +47,9 @@ namespace west.support.state
 		public virtual void FireCalculatedEvent(IGdlSupportResults results)
 		{
 			// Reads the field twice, so a handler removed in between could leave it null.
-			if (au != null)
+			if (mCalculated != null)
 			{
-				au(results);
+				mCalculated(results);
 			}
 		}
 
