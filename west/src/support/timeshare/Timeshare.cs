@@ -1,5 +1,3 @@
-using Yielded = System.Collections.Generic;
-
 using System.Globalization;
 using System;
 using System.Collections.Generic;
@@ -147,7 +145,7 @@ namespace west.support.timeshare
             return dows[n];
         }
 
-        public static Yielded.IEnumerable<DateTime> AllDatesInMonth(int year, int month)
+        public static IEnumerable<DateTime> AllDatesInMonth(int year, int month)
         {
             int days = DateTime.DaysInMonth(year, month);
             for (int day = 1; day <= days; day++)
