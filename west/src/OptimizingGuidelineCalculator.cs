@@ -24,11 +24,11 @@ namespace west
         override public west.support.IGdlSupportResults CalculateSupportResults(west.support.SupportCase baseCase)
         {
 
-            west.support.IGdlSupportResults resultsMfs = null;
+            west.support.IGdlSupportResults bestResults = null;
             //Perform MFJ calquations
             west.support.SupportCase caseMfjMfs = cloneCaseWithDeepSettings(baseCase);
-            west.support.SupportCase resultcase = null;
-            decimal bestdedvalue = 0;
+            west.support.SupportCase bestCase = null;
+            decimal bestNsiGain = 0;
 
             west.support.IGdlSupportResults resultsBaseline;
             // Baseline run on an untouched clone, so every later saving is measured against the
@@ -41,12 +41,12 @@ namespace west
             // When the MFJ input is set, no release search is done and savings stay at zero.
             if (caseMfjMfs.P1Settings.IsMfjIn)
             {
-                resultcase = cloneCaseWithDeepSettings(baseCase);
-                resultsMfs = new west.OptimizedGuidelineResults(resultsBaseline, caseMfjMfs, baseCase);
+                bestCase = cloneCaseWithDeepSettings(baseCase);
+                bestResults = new west.OptimizedGuidelineResults(resultsBaseline, caseMfjMfs, baseCase);
 
                 foreach (Partner p in caseMfjMfs.PrimaryRelationship.Partners)
                 {
-                    nsiBaseline[p.Id] = resultsMfs.GetNsi(p, caseMfjMfs.PartnerSettings[p]);
+                    nsiBaseline[p.Id] = bestResults.GetNsi(p, caseMfjMfs.PartnerSettings[p]);
                 }
 
 
@@ -58,19 +58,19 @@ namespace west
 
 
                 //clone the case with deeper settings
-                resultcase = cloneCaseWithDeepSettings(caseMfjMfs);
+                bestCase = cloneCaseWithDeepSettings(caseMfjMfs);
 
                 //calculation baseline 
-                west.support.IPartnerSettings ptnr1 = resultcase.P1Settings;
-                west.support.IPartnerSettings ptnr2 = resultcase.P2Settings;
+                west.support.IPartnerSettings p1Settings = bestCase.P1Settings;
+                west.support.IPartnerSettings p2Settings = bestCase.P2Settings;
 
 
                 // Both partners use limited exemption counting during the search; the baseline run
                 // keeps its own method.
                 caseMfjMfs.P2Settings.ExemptionCountMethod = caseMfjMfs.P1Settings.ExemptionCountMethod = west.tax.us.ExemptionCountMethod.AutomaticForDependents;
                 caseMfjMfs.FamilySupportSettings.ReleaseDependentExemptions = true;
-                resultcase.P2Settings.ExemptionCountMethod = resultcase.P1Settings.ExemptionCountMethod = west.tax.us.ExemptionCountMethod.AutomaticForDependents;
-                resultcase.FamilySupportSettings.ReleaseDependentExemptions = true;
+                bestCase.P2Settings.ExemptionCountMethod = bestCase.P1Settings.ExemptionCountMethod = west.tax.us.ExemptionCountMethod.AutomaticForDependents;
+                bestCase.FamilySupportSettings.ReleaseDependentExemptions = true;
                 resultsMfjMfs = mBaseCalculator.CalculateSupportResults(caseMfjMfs);
 
                 //record the guidline support per parnter for freak-outs
@@ -79,14 +79,14 @@ namespace west
                     nsiBaseline[p.Id] = resultsMfjMfs.GetNsi(p, caseMfjMfs.PartnerSettings[p]);
                 }
                 //set base values to the limited exemption case
-                resultsMfs = resultsMfjMfs;
+                bestResults = resultsMfjMfs;
 
                 //try releasing each partner's exemptions 
                 if (caseMfjMfs.FamilySupportSettings.ReleaseDependentExemptions)
                 {
                     // Starting bar for the search: a release set must beat the no-release case to
                     // replace it.
-                    bestdedvalue = resultsMfjMfs.GetCombinedNsi(ptnr1, ptnr2) - resultsBaseline.GetCombinedNsi(ptnr1, ptnr2);
+                    bestNsiGain = resultsMfjMfs.GetCombinedNsi(p1Settings, p2Settings) - resultsBaseline.GetCombinedNsi(p1Settings, p2Settings);
 
                     foreach (Partner p in caseMfjMfs.PrimaryRelationship.Partners)
                     {
@@ -102,15 +102,15 @@ namespace west
                             caseMfjMfs.ChildSettings[child].User8332Release = ThreeWayOption.Yes;
 
                             resultsMfjMfs = mBaseCalculator.CalculateSupportResults(caseMfjMfs);
-                            decimal dedvalue = resultsMfjMfs.GetCombinedNsi(ptnr1, ptnr2) - resultsBaseline.GetCombinedNsi(ptnr1, ptnr2);
+                            decimal nsiGain = resultsMfjMfs.GetCombinedNsi(p1Settings, p2Settings) - resultsBaseline.GetCombinedNsi(p1Settings, p2Settings);
                             // Rounding to four places keeps tiny decimal differences from
                             // replacing an equal result.
-                            if (Math.Round(dedvalue, 4) > bestdedvalue)
+                            if (Math.Round(nsiGain, 4) > bestNsiGain)
                             {
                                 // Clone now, because later iterations keep changing caseMfjMfs.
-                                resultcase = cloneCaseWithDeepSettings(caseMfjMfs);
-                                resultsMfs = resultsMfjMfs;
-                                bestdedvalue = dedvalue; 
+                                bestCase = cloneCaseWithDeepSettings(caseMfjMfs);
+                                bestResults = resultsMfjMfs;
+                                bestNsiGain = nsiGain; 
 
 
                             }
@@ -122,14 +122,14 @@ namespace west
             {
                 //Assign result case with results for comparison
                 var results =
-                    new west.OptimizedGuidelineResults(resultsMfs, resultcase, baseCase);
+                    new west.OptimizedGuidelineResults(bestResults, bestCase, baseCase);
 
 
-                results.CombinedNsiSavings = bestdedvalue;
+                results.CombinedNsiSavings = bestNsiGain;
 
-                foreach (Partner p in resultcase.PrimaryRelationship.Partners)
+                foreach (Partner p in bestCase.PrimaryRelationship.Partners)
                 {
-                    decimal nsiResults = resultsMfs.GetNsi(p,resultcase.PartnerSettings[p]);
+                    decimal nsiResults = bestResults.GetNsi(p,bestCase.PartnerSettings[p]);
                     // Saving against the baseline, which used the base case's own partner
                     // settings.
                     results.PartnerNsiSavings[p] = nsiResults - resultsBaseline.GetNsi(p,baseCase.PartnerSettings[p]);

@@ -318,11 +318,11 @@ namespace west
 		{
 			get
 			{
-				Child[] kida = new Child[mChildren.Count];
-				mChildren.Values.CopyTo(kida, 0);
+				Child[] sortedKids = new Child[mChildren.Count];
+				mChildren.Values.CopyTo(sortedKids, 0);
 				// Sorting relies on Child implementing IComparable; it throws otherwise.
-				Array.Sort(kida);
-				return kida;
+				Array.Sort(sortedKids);
+				return sortedKids;
 			}
 		}
 
@@ -403,16 +403,16 @@ namespace west
 		public Child AddChild()
 		{
 			Child kid = new Child(this);
-			Child[] kidss = ChildArray;
+			Child[] existingKids = ChildArray;
 
 			// The name is generated before the child is added, so the generator sees only the
 			// existing children.
 			kid.Name = mKidNameGenerator.GenerateName(mChildren.Values);
-			if (kidss.Length > 0 )
+			if (existingKids.Length > 0 )
 			{
-				DateTime maxDate = kidss[0].DateOfBirth;
+				DateTime maxDate = existingKids[0].DateOfBirth;
 
-				foreach( Child k in kidss )
+				foreach( Child k in existingKids )
 				{
 					if (k.DateOfBirth > maxDate )
 						maxDate = k.DateOfBirth;

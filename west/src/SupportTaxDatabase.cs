@@ -583,7 +583,7 @@ namespace west
 
 		private void PopulatePartnerATI(
 			Partner partner,
-			PartnerSettings p2Settings,
+			PartnerSettings settings,
 			DataRow dataRow)
 		{
 			var parser = GetDecimalParser(dataRow);
@@ -641,14 +641,14 @@ namespace west
 			int assignedToM = 0;
 			foreach(var child in children)
 			{
-				var childRelationship = new Child
+				var kid = new Child
 				{
 					Name = child["NAME"].ToString()
 				};
 
 				DateTime dt;
 				if (DateTime.TryParse(child["KIDDOB"].ToString(), out dt))
-					childRelationship.DateOfBirth = dt;
+					kid.DateOfBirth = dt;
 
 				// A hardship child goes into a partner's new relationship, not the shared one. A
 				// wife share of exactly 0 places it with P1, and any other value places it with
@@ -660,13 +660,13 @@ namespace west
 				{
 					if (wifePercentTime == 0m)
 					{
-						supportCase.P1.NewRelationship.AddChild(childRelationship);
-						supportCase.ChildSettings[childRelationship].Custodian = supportCase.P1;
+						supportCase.P1.NewRelationship.AddChild(kid);
+						supportCase.ChildSettings[kid].Custodian = supportCase.P1;
 					}
 					else
 					{
-						supportCase.P2.NewRelationship.AddChild(childRelationship);
-						supportCase.ChildSettings[childRelationship].Custodian = supportCase.P2;
+						supportCase.P2.NewRelationship.AddChild(kid);
+						supportCase.ChildSettings[kid].Custodian = supportCase.P2;
 					}
 					continue;
 				}
@@ -710,8 +710,8 @@ namespace west
 					assignToM();
 				}
 
-				supportCase.PrimaryRelationship.AddChild(childRelationship);
-				var settings = (IChildSettings) supportCase.ChildSettings[childRelationship];
+				supportCase.PrimaryRelationship.AddChild(kid);
+				var settings = (IChildSettings) supportCase.ChildSettings[kid];
 				settings.TimeWithNcp = timeWithNcp;
 				settings.Custodian = custodian;
 			}
@@ -749,14 +749,14 @@ namespace west
 				var otherPartner = supportCase.PrimaryRelationship.GetMyPartner(partner.Key);
 				// The non-custodial time comes from the other partner's PERCNTTIME. For example,
 				// 20 becomes 0.20.
-				var percentUnmarriedTime  = decimal.Parse(dict[otherPartner]["PERCNTTIME"].ToString());
+				var otherPartnerPercentTime  = decimal.Parse(dict[otherPartner]["PERCNTTIME"].ToString());
 
 				for(int i = 0; i < childrenCount; i++)
 				{
 					var child = supportCase.PrimaryRelationship.AddChild();
 					var setting = (IChildSettings) supportCase.ChildSettings[child];
 					setting.Custodian   = partner.Key;
-					setting.TimeWithNcp = percentUnmarriedTime / 100m;
+					setting.TimeWithNcp = otherPartnerPercentTime / 100m;
 				}
 
 				for(int i = 0; i < hardshipChildrenCount; i++)
@@ -871,10 +871,10 @@ namespace west
 				: new System.Action<decimal>((x) => { partner.ImputedIncomeForCs += x; });
 			impslfemDecimalAction(impselfemp);
 
-			bool impasstsrttx = boolparser("IMPASSTSTX");
+			bool impasststx = boolparser("IMPASSTSTX");
 			decimal impassets = parser("IMPASSETS");
 
-			System.Action<decimal> impassetsDecimalAction = impasstsrttx
+			System.Action<decimal> impassetsDecimalAction = impasststx
 				? new System.Action<decimal>((x) => { partner.MiscTaxableIncome += x; })
 				: new System.Action<decimal>((x) => { partner.ImputedIncomeForCs += x; });
 			impassetsDecimalAction(impassets);
@@ -1026,10 +1026,10 @@ namespace west
 			throw new ArgumentOutOfRangeException("stxDeduction");
 		}
 
-		private void UnmappedString(string p, string p_2, DataRow dataRow)
+		private void UnmappedString(string key, string desc, DataRow dataRow)
 		{
-			if(dataRow[p].ToString().Length != 0)
-				ImportError(p, p_2);
+			if(dataRow[key].ToString().Length != 0)
+				ImportError(key, desc);
 		}
 
 		/// <summary>

@@ -506,14 +506,14 @@ namespace west.familysupport
             {
                 decimal delta = mResults.RelativeNetNondeductibleSupport - nondeductibleTarget;
 
-                bool fsChanged = !west.util.MathUtil.CompareSign(delta, previousDelta);
-                bool cyleChanged = System.Math.Abs(delta) > System.Math.Abs(previousDelta);
+                bool signChanged = !west.util.MathUtil.CompareSign(delta, previousDelta);
+                bool gapGrew = System.Math.Abs(delta) > System.Math.Abs(previousDelta);
 
-                if (cyleChanged)
+                if (gapGrew)
                 {
                     // The direction flips when the sign changes, or when the gap grows during the
                     // first 4 sign changes, or after more than 5 growing passes in a row.
-                    if (fsChanged || (cyleChanged && signChanges < 4 || nsCycles > 5))
+                    if (signChanged || (gapGrew && signChanges < 4 || nsCycles > 5))
                     {
                         increaseFsD = !increaseFsD;
                         signChanges++;

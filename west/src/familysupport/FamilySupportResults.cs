@@ -223,9 +223,9 @@ namespace west.familysupport
             // Net spendable income is GNI minus net support owed, where owed is positive and
             // received is negative, plus imputed income. Example: GNI 5000, pays 800, imputed 200
             // gives 4400.
-            decimal gniSs = GetGni(p) - GetNetSupportOwed(p) + p.ImputedIncomeForCs;
+            decimal nsi = GetGni(p) - GetNetSupportOwed(p) + p.ImputedIncomeForCs;
             mRelationship.SpousalSupportOrder = priorOrder;
-            return gniSs;
+            return nsi;
         }
 
         public decimal GetPercentOfCombinedSpendable(Partner p, IPartnerSettings pSettings, IPartnerSettings p2Settings)
@@ -260,11 +260,11 @@ namespace west.familysupport
             // Cost is the net support this partner pays, plus guideline tax with the trial
             // payments, minus presupport tax. Example: pays 1000, tax 3000 against 3400 before
             // gives 600.
-            decimal totalTaxesLiability = mPartnerResults[p.Id].TotalSupportOwed - mPartnerResults[p.SupportPartner.Id].TotalSupportOwed;
-            totalTaxesLiability += SupportUtility.ComputeGuidelineTaxLiability(
+            decimal cost = mPartnerResults[p.Id].TotalSupportOwed - mPartnerResults[p.SupportPartner.Id].TotalSupportOwed;
+            cost += SupportUtility.ComputeGuidelineTaxLiability(
                     p, (PartnerSettings)mBaseCase.PartnerSettings[p], mFinances.PartnerFinances[p.Id].TaxPackage).ProratedTotal;
-            totalTaxesLiability -= mGdlResults.PresupportFinances.PartnerFinances[p.Id].TaxLiability.ProratedTotal;
-            return totalTaxesLiability;
+            cost -= mGdlResults.PresupportFinances.PartnerFinances[p.Id].TaxLiability.ProratedTotal;
+            return cost;
         }
 
         /// <summary>
@@ -333,15 +333,15 @@ namespace west.familysupport
         {
             get
             {
-                // The names say nsi, but the values are GNI before support. A tie gives null here,
+                // Compares GNI before support. A tie gives null here,
                 // which the Effective variants resolve to Partner1.
-                decimal nsi1 = GetGni(mRelationship.Partner1);
-                decimal nsi2 = GetGni(mRelationship.Partner2);
-                if (nsi1 > nsi2)
+                decimal gni1 = GetGni(mRelationship.Partner1);
+                decimal gni2 = GetGni(mRelationship.Partner2);
+                if (gni1 > gni2)
                 {
                     return mRelationship.Partner1;
                 }
-                else if (nsi1 < nsi2)
+                else if (gni1 < gni2)
                 {
                     return mRelationship.Partner2;
                 }
@@ -500,9 +500,9 @@ namespace west.familysupport
             {
                 // Positive means the base high earner pays net; negative means the base low earner
                 // pays; zero means no net payor.
-                decimal netSs = RelativeNetTotalSupport;
-                if (netSs == 0) return null;
-                if (netSs > 0) return BaseHiEarner;
+                decimal netTotal = RelativeNetTotalSupport;
+                if (netTotal == 0) return null;
+                if (netTotal > 0) return BaseHiEarner;
                 return BaseLoEarner;
             }
         }
@@ -706,14 +706,14 @@ namespace west.familysupport
 
         public decimal GetNetChildSupportRelativeTo(Partner p)
         {
-            decimal lirs = this.NetChildSupport;
+            decimal cs = this.NetChildSupport;
             // The sign flips when p is not the payor. With a nonzero amount and a non-null p, a
             // null CsPayor would throw.
-            if (lirs != 0 && p != null && p.Id != CsPayor.Id)
+            if (cs != 0 && p != null && p.Id != CsPayor.Id)
             {
-                lirs *= -1;
+                cs *= -1;
             }
-            return lirs;
+            return cs;
         }
 
         public decimal GetNetSpousalSupportRelativeTo(Partner p)

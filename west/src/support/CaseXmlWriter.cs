@@ -350,25 +350,25 @@ namespace west.support
 		// DMSerialization attribute.
 		protected PropertyInfo[] getWritableProperties(Object o)
 		{
-			ArrayList pa = new ArrayList();
+			ArrayList writable = new ArrayList();
 			Type t = o.GetType();
-			PropertyInfo[] ppro_info = t.GetProperties(BindingFlags.Public | BindingFlags.Instance);
-			foreach (PropertyInfo ppi in ppro_info)
+			PropertyInfo[] properties = t.GetProperties(BindingFlags.Public | BindingFlags.Instance);
+			foreach (PropertyInfo pi in properties)
 			{
 				// Obtain all the DMSerialization attributes for this property (should be just one).
-				object[] attributes = ppi.GetCustomAttributes(typeof(DMSerializationAttribute), false);
+				object[] attributes = pi.GetCustomAttributes(typeof(DMSerializationAttribute), false);
 
 				foreach (Object attr in attributes)
 				{
 					if (attr is DMSerializationAttribute)
 					{
-						pa.Add(ppi);
+						writable.Add(pi);
 					}
 				}
 			}
 			// Properties are returned in reflection order, which sets the element order in the
 			// output.
-			return  (PropertyInfo[])(pa.ToArray(typeof(PropertyInfo)));
+			return  (PropertyInfo[])(writable.ToArray(typeof(PropertyInfo)));
 		}
 
 		//		===================================================================

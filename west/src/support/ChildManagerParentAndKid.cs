@@ -18,7 +18,7 @@ namespace west.support
 		private Partner mParent;
 		private PartnerSettings mSettings;
 		private ChildManager mCm;
-		private PersonalRelationship mPimeRelationship;
+		private PersonalRelationship mPrimaryRelationship;
 		private Dictionary<Child, IChildSettings> mKidsSettings;
 
 		public ChildManagerParent(Partner p, ChildManager cm)
@@ -26,7 +26,7 @@ namespace west.support
 			mParent = p;
 			mCm = cm;
 			mSettings = (PartnerSettings)mCm.mSuppCase.PartnerSettings[mParent];
-			mPimeRelationship = mCm.mSuppCase.PrimaryRelationship;
+			mPrimaryRelationship = mCm.mSuppCase.PrimaryRelationship;
 			mKidsSettings = mCm.mSuppCase.ChildSettings;
 		}
 
@@ -80,7 +80,7 @@ namespace west.support
 		{
 			List<Child> rv = new List<Child>();
 			IChildSettings setting;
-			foreach(Child kid in mPimeRelationship.Children.Values)
+			foreach(Child kid in mPrimaryRelationship.Children.Values)
 			{
 				// Every child of the primary relationship must have an entry in ChildSettings, or
 				// this lookup throws.
@@ -110,7 +110,7 @@ namespace west.support
 				mCm.fireChildrenChangingEvent();
 				for (int i=0; i<childrenToAdd; i++)
 				{
-					Child newKid = mPimeRelationship.AddChild();
+					Child newKid = mPrimaryRelationship.AddChild();
 					mKidsSettings[newKid].Custodian = mParent;
 				}
 				mCm.fireChildrenChangedEvent();
@@ -131,7 +131,7 @@ namespace west.support
 				while(kidsQ.Count > endCount)
 				{
 					Child kid = kidsQ.Dequeue();
-					this.mPimeRelationship.RemoveChild(kid);
+					this.mPrimaryRelationship.RemoveChild(kid);
 				}
 				mCm.fireChildrenChangedEvent();
 			}
@@ -145,7 +145,7 @@ namespace west.support
 				mCm.fireChildrenChangingEvent();
 				foreach(Child kid in GetCustodialChildren())
 				{
-					this.mPimeRelationship.RemoveChild(kid);
+					this.mPrimaryRelationship.RemoveChild(kid);
 				}
 				mCm.fireChildrenChangedEvent();
 			}
@@ -157,12 +157,12 @@ namespace west.support
 			// returned as a 0-100 percent.
 			decimal rv = new decimal(0,0,0,false,2);
 			int kidsCount = 0;
-			if (mPimeRelationship.Children == null || mPimeRelationship.Children.Count == 0)
+			if (mPrimaryRelationship.Children == null || mPrimaryRelationship.Children.Count == 0)
 			{
 				return new decimal(0,0,0,false,1);
 			}
 			IChildSettings kidSettings;
-			foreach(Child kid in mPimeRelationship.Children.Values)
+			foreach(Child kid in mPrimaryRelationship.Children.Values)
 			{
 				kidSettings = mKidsSettings[kid];
 				// The comparison is by reference, while GetCustodialChildren compares by Id.
@@ -189,12 +189,12 @@ namespace west.support
 		/// </summary>
 		public void SetCustodialTimeForNcKids(decimal pct)
 		{
-			if (mPimeRelationship.Children == null || mPimeRelationship.Children.Count == 0)
+			if (mPrimaryRelationship.Children == null || mPrimaryRelationship.Children.Count == 0)
 			{
 				return;
 			}
 			IChildSettings kidSettings;
-			foreach(Child kid in mPimeRelationship.Children.Values)
+			foreach(Child kid in mPrimaryRelationship.Children.Values)
 			{
 				kidSettings = mKidsSettings[kid];
 				if (kidSettings.Custodian != mParent)

@@ -550,8 +550,8 @@ namespace west.support {
 			bool retval = false;
 			// Dependents that are not Child objects never count as in this partner's custody.
 			if ( k is Child ) {
-				var does = (ChildSettings) mSupportCase.ChildSettings[k as Child];
-				retval = does.Custodian.Id == mPartner.Id;
+				var settings = (ChildSettings) mSupportCase.ChildSettings[k as Child];
+				retval = settings.Custodian.Id == mPartner.Id;
 			}
 			else
 				retval = false;
@@ -572,12 +572,12 @@ namespace west.support {
 		public bool ReceivesExemption( ITaxDependent k, bool includeMfjInExemptions ) {
 			bool retval = false;
 			if ( k is Child ) {
-				var does = k as Child;
-				var settings = (ChildSettings) mSupportCase.ChildSettings[does];
-				if ( !mPartner.Children.ContainsKey( does.Id ) ) {
+				var child = k as Child;
+				var settings = (ChildSettings) mSupportCase.ChildSettings[child];
+				if ( !mPartner.Children.ContainsKey( child.Id ) ) {
 					retval = false;
 				}
-				else if ( Partner.NewRelationship != null && does.Parents.Id == Partner.NewRelationship.Id ) {
+				else if ( Partner.NewRelationship != null && child.Parents.Id == Partner.NewRelationship.Id ) {
 					// A hardship exemption reverses the usual effect of the release for
 					// new-relationship children.
 					if ( settings.HardshipExemption )

@@ -129,8 +129,8 @@ namespace west.support {
 		}
 
 		public void ClearAddons() {
-			foreach ( var psr in mPerChildResults.Values ) {
-				psr.ClearAddonsOwed();
+			foreach ( var pcr in mPerChildResults.Values ) {
+				pcr.ClearAddonsOwed();
 			}
 		}
 
@@ -138,8 +138,8 @@ namespace west.support {
 			get {
 				decimal retval = 0;
 
-				foreach ( var psr in mPerChildResults.Values ) {
-					retval += psr.AddonsOwed;
+				foreach ( var pcr in mPerChildResults.Values ) {
+					retval += pcr.AddonsOwed;
 				}
 				return retval;
 			}

@@ -15,25 +15,25 @@ namespace west.support {
 
         public SupportCaseMessage(String msg) {
             String[] split = msg.Split(new char[]{':'});
-            String module = null;
+            String text = null;
             String code = null;
             String level = null;
             // One part is the message only. Two parts are level:message. With three or more, the
             // parts after the code are joined back without their colons, so "a:b" in a message
             // becomes "ab".
             if (split.Length == 1) {
-                module = split[0];
+                text = split[0];
             } else if (split.Length == 2) {
-                module = split[1];
+                text = split[1];
                 level = split[0];
             } else if (split.Length >= 3) {
                 for (int i = 2; i < split.Length; i++) {
-                    module += split[i];
+                    text += split[i];
                 }
                 code = split[1];
                 level = split[0];
             }
-            Message = module;
+            Message = text;
             if (code != null) {
                 Code = code;
             }

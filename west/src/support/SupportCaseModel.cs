@@ -141,30 +141,30 @@ namespace west.support
         #region Jurisdiction Change Observers
         private bool JurisdictionChangeEventHandling
         {
-            // Despite the field's name, a count above zero means handling is enabled. True
+            // A count above zero means handling is enabled. True
             // increments the count, false decrements it, and the count never drops below zero.
             // Disabling once suppresses the handler only while no other enabler is still counted.
             set {
                 if ( value ) {
-                    mDisableJurisdictionChangeEventHandling++;
+                    mJurisdictionHandlingCount++;
                 }
                 else {
-                    if ( --mDisableJurisdictionChangeEventHandling < 0 ) {
-                        mDisableJurisdictionChangeEventHandling = 0;
+                    if ( --mJurisdictionHandlingCount < 0 ) {
+                        mJurisdictionHandlingCount = 0;
                     }
                 }
             }
-            get { return mDisableJurisdictionChangeEventHandling > 0; }
+            get { return mJurisdictionHandlingCount > 0; }
         }
 
         private void KillJurisdictionChangeEventHandling ()
         {
-            mDisableJurisdictionChangeEventHandling = 0;
+            mJurisdictionHandlingCount = 0;
         }
 
         private bool HandleJurisdictionChangeEvents
         {
-            get { return mDisableJurisdictionChangeEventHandling > 0; }
+            get { return mJurisdictionHandlingCount > 0; }
         }
         #endregion
 
@@ -193,7 +193,7 @@ namespace west.support
         /// A counter for enabling and disabling jurisdiciton change event handling.
         /// Increment regularly and decrement when you are done.
         /// </summary>
-        protected int mDisableJurisdictionChangeEventHandling = 0;
+        protected int mJurisdictionHandlingCount = 0;
         #endregion
 
         protected UserPreferences mUserPrefs;
@@ -534,22 +534,22 @@ namespace west.support
             // The base case must have at least one child. Its first child's settings are the
             // baseline for every child, and its P1 settings are the baseline for both partners.
             Child kid1 = compareCase.PrimaryRelationship.ChildArray [0];
-            PartnerSettings kidP1Setting = compareCase.P1Settings as PartnerSettings;
-            ChildSettings kidSetting = compareCase.ChildSettings [kid1] as ChildSettings;
+            PartnerSettings baseP1Settings = compareCase.P1Settings as PartnerSettings;
+            ChildSettings baseChildSettings = compareCase.ChildSettings [kid1] as ChildSettings;
             List<TrackedSettingChange> changes = new List<TrackedSettingChange> ();
 
             addSettingsChanges ( compareCase, mSupportCase, "case", "case", ref changes );
 
-            PartnerSettings tmp;
+            PartnerSettings partnerSettings;
             foreach ( Partner partner in mSupportCase.PrimaryRelationship.Partners ) {
-                tmp = (PartnerSettings)mSupportCase.PartnerSettings [partner];
-                addSettingsChanges ( kidP1Setting, tmp, "partner", mSupportCase.NameOrRole ( partner ), ref changes );
+                partnerSettings = (PartnerSettings)mSupportCase.PartnerSettings [partner];
+                addSettingsChanges ( baseP1Settings, partnerSettings, "partner", mSupportCase.NameOrRole ( partner ), ref changes );
             }
 
-            ChildSettings stg;
-            foreach ( Child childs in mSupportCase.PrimaryRelationship.ChildArray ) {
-                stg = (ChildSettings)mSupportCase.ChildSettings [childs];
-                addSettingsChanges ( kidSetting, stg, "child", childs.Name, ref changes );
+            ChildSettings childSettings;
+            foreach ( Child child in mSupportCase.PrimaryRelationship.ChildArray ) {
+                childSettings = (ChildSettings)mSupportCase.ChildSettings [child];
+                addSettingsChanges ( baseChildSettings, childSettings, "child", child.Name, ref changes );
             }
 
             return changes;

@@ -58,7 +58,7 @@ namespace west.tax
         /// <returns>The amount of the credit.</returns>
         public decimal GetCredit( decimal amt, MaritalStatus status )
         {
-            decimal eitcStart = this.StartPhaseOut(status);
+            decimal phaseOutStart = this.StartPhaseOut(status);
             // Income above the cap for the status gets nothing. Both caps default to 0, so until
             // they are set every positive income gets zero.
             if ( amt < mStartPhaseIn || amt > this.EarnedIncomeCap[status] )
@@ -69,13 +69,13 @@ namespace west.tax
             {
                 return (amt - this.StartPhaseIn) * this.PhaseInRate;
             }
-            else if ( this.IncomeBase <= amt && amt <= eitcStart )
+            else if ( this.IncomeBase <= amt && amt <= phaseOutStart )
             {
                 return this.MaxCredit;
             }
-            else if ( amt > eitcStart)
+            else if ( amt > phaseOutStart)
             {
-                return this.MaxCredit - ( (amt-eitcStart) * this.PhaseOutRate );
+                return this.MaxCredit - ( (amt-phaseOutStart) * this.PhaseOutRate );
             }
             return 0.0M;
         }

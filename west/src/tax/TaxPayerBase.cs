@@ -1173,19 +1173,19 @@ namespace west.tax
         {
             // Starts at zero, so when neither support kind is marked Taxable in the settings
             // the taxable support received is 0.
-            decimal PaidSupportIncome = 0;
+            decimal taxableSupportReceived = 0;
 
             // Only the Taxable enum value counts; every other TaxabilityMode value leaves
             // this kind of support out of income.
             if (settings.MaritalSupportReceivedIsTaxable == TaxabilityMode.Taxable)
-                PaidSupportIncome += settings.IsMfjIn ? MaritalSupportOutReceived : MaritalSupportReceived;
+                taxableSupportReceived += settings.IsMfjIn ? MaritalSupportOutReceived : MaritalSupportReceived;
 
             // Registered domestic partner support is tested separately from marital support, so
             // either kind, both or neither can be included.
             if (settings.DpSupportReceivedIsTaxable == TaxabilityMode.Taxable)
-                PaidSupportIncome += settings.IsMfjIn ? RDPSupportOutReceived : RDPSupportReceived;
+                taxableSupportReceived += settings.IsMfjIn ? RDPSupportOutReceived : RDPSupportReceived;
 
-            return PaidSupportIncome;
+            return taxableSupportReceived;
         }
 
         /// <summary>
@@ -1195,17 +1195,17 @@ namespace west.tax
         {
             // Starts at zero, so support paid yields no deduction unless a settings flag is
             // exactly Deductible.
-            decimal PaidSupportIncome = 0;
+            decimal deductibleSupportPaid = 0;
 
             if (settings.MaritalSupportPaidIsDeductible == DeductibilityMode.Deductible)
-                PaidSupportIncome += settings.IsMfjIn ? MaritalSupportOutPaid : MaritalSupportPaid;
+                deductibleSupportPaid += settings.IsMfjIn ? MaritalSupportOutPaid : MaritalSupportPaid;
 
             // Adds to the marital amount, so with both kinds deductible the result is their sum,
             // such as 400 + 250 = 650.
             if (settings.DpSupportPaidIsDeductible == DeductibilityMode.Deductible)
-                PaidSupportIncome += settings.IsMfjIn ? RDPSupportOutPaid : RDPSupportPaid;
+                deductibleSupportPaid += settings.IsMfjIn ? RDPSupportOutPaid : RDPSupportPaid;
 
-            return PaidSupportIncome;
+            return deductibleSupportPaid;
         }
 
     }

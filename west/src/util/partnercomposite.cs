@@ -2969,7 +2969,7 @@ namespace west.util
                     return;
                 }
 
-                double i = oldValue;
+                double total = oldValue;
                 // Lowering the factor, or raising it when the case asks for overwrite, removes the
                 // children of every relationship except the support one and rebuilds from zero.
                 // Otherwise only the missing difference is added on top of the existing children.
@@ -2983,7 +2983,7 @@ namespace west.util
                         }
                     }
 
-                    i = 0;
+                    total = 0;
                 }
 
                 Dictionary<Child, IChildSettings> settings = this.Case.ChildSettings;
@@ -2993,7 +2993,7 @@ namespace west.util
                 // remainder. For example, going from 0 to 2.5 adds two children with value 1 and
                 // one with value 0.5. Going from 1 to 2.5 without overwrite adds only one child
                 // with value 1 and one with 0.5.
-                while (i < newValue)
+                while (total < newValue)
                 {
                     child = this.mPartner.NewRelationship.AddChild();
                     childSettings = settings[child] as ChildSettings;
@@ -3001,15 +3001,15 @@ namespace west.util
                     // is moved below.
                     childSettings.Custodian = this.mPartner;
 
-                    if ((newValue - i) >= 1)
+                    if ((newValue - total) >= 1)
                     {
                         childSettings.HardshipValue = 1;
-                        i += 1;
+                        total += 1;
                     }
                     else
                     {
-                        childSettings.HardshipValue = newValue - i;
-                        i = newValue;
+                        childSettings.HardshipValue = newValue - total;
+                        total = newValue;
                         if (childSettings.HardshipValue < 1.0)
                         {
                             // This will cause CalculateHardshipValue to treat it as a partial kid.

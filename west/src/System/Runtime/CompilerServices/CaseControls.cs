@@ -160,7 +160,7 @@ namespace west.support.util
             // Returns 1 for non-joint filing; for joint filing the partner's share of combined
             // taxable income, e.g. 30,000 of 120,000 gives 0.25. A zero or negative total, or
             // non-positive own income, gives 0.
-            decimal tenthous = 1;
+            decimal ratio = 1;
             if (FilingStatus.MarriedFilingJoint == pSettings.FilingStatus ||
                 FilingStatus.MarriedFilingJoint == pSettings.EffectiveStateFilingStatus)
             {
@@ -173,12 +173,12 @@ namespace west.support.util
 
                 if (totalTaxableIncome > 0)
                 {
-                    tenthous = incomeA > 0 ? (incomeA / totalTaxableIncome) : 0;
+                    ratio = incomeA > 0 ? (incomeA / totalTaxableIncome) : 0;
                 }
                 else
-                    tenthous = 0;
+                    ratio = 0;
             }
-            return tenthous;
+            return ratio;
         }
 
         public static decimal ComputeGrossTaxableNonSupportIncome(Partner p, bool includeSsIn)
