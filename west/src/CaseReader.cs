@@ -50,7 +50,7 @@ namespace west
 				mDom.Validate(this.onXmlValidationEvent);
 
 				// read children & partners first
-				XmlElement rootElem = (XmlElement)mDom.DocumentElement;
+				XmlElement rootElem = mDom.DocumentElement;
 				XmlElement scElem = rootElem.SelectSingleNode("support-case") as XmlElement;
 				// Partners and children are created from their keys alone, with no values read
 				// here; their property values are filled in later by RestoreProperties, which

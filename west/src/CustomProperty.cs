@@ -71,7 +71,7 @@ namespace west
             {
                 AddInstances( targetId );
             }
-            return ( T ) mInstanceValues[targetId];
+            return mInstanceValues[targetId];
         }
         /// <summary>
         /// Sets the value for a targetId, automatically adds that id if it hasn't been added already.

@@ -711,7 +711,7 @@ namespace west
 				}
 
 				supportCase.PrimaryRelationship.AddChild(kid);
-				var settings = (IChildSettings) supportCase.ChildSettings[kid];
+				var settings = supportCase.ChildSettings[kid];
 				settings.TimeWithNcp = timeWithNcp;
 				settings.Custodian = custodian;
 			}
@@ -754,7 +754,7 @@ namespace west
 				for(int i = 0; i < childrenCount; i++)
 				{
 					var child = supportCase.PrimaryRelationship.AddChild();
-					var setting = (IChildSettings) supportCase.ChildSettings[child];
+					var setting = supportCase.ChildSettings[child];
 					setting.Custodian   = partner.Key;
 					setting.TimeWithNcp = otherPartnerPercentTime / 100m;
 				}

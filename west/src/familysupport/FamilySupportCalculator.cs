@@ -148,7 +148,7 @@ namespace west.familysupport
 			else
 			{	
 				if ( mOptCase.FamilySupportSettings.ReleaseDependentExemptions )
-					clearUser8332Releases((IList)mOptCase.PrimaryRelationship.ChildArray);
+					clearUser8332Releases(mOptCase.PrimaryRelationship.ChildArray);
 				// Dependent exemption release Optimization
 
 				trace(FsTracePoint.OptimizationDepReleaseTestStart);
@@ -185,7 +185,7 @@ namespace west.familysupport
 					    // Releases are cleared for each partner, so a trial only combines the
 					    // releases of one partner's children. Within one partner they build up
 					    // child by child.
-					    clearUser8332Releases((IList)mOptCase.PrimaryRelationship.ChildArray);
+					    clearUser8332Releases(mOptCase.PrimaryRelationship.ChildArray);
 					    List<Child> kids = mOptCase.GetCustodialSupportChildren(p);
 
 					    foreach (Child c in kids)

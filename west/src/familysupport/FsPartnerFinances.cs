@@ -83,11 +83,11 @@ namespace west.familysupport
 		/// </summary>
 		public decimal TotalTaxLiability {
 			get {
-				decimal x = (decimal)0;
+				decimal total = 0m;
 				foreach( FsPartnerFinances pf in mPartnerFinances.Values ) {
-					x += pf.TaxPackage.TaxLiability;
+					total += pf.TaxPackage.TaxLiability;
 				}
-				return x;
+				return total;
 			}
 		}
 
@@ -97,12 +97,12 @@ namespace west.familysupport
 		/// </summary>
 		public decimal GetPartialTaxLiability(Dictionary<Partner, IPartnerSettings> partnerSettings)
 		{
-			decimal x = (decimal)0;
+			decimal total = 0m;
 			foreach(FsPartnerFinances pf in mPartnerFinances.Values) {
 				support.TaxLiability tx = SupportUtility.ComputeGuidelineTaxLiability(pf.Partner, (PartnerSettings)partnerSettings[pf.Partner], pf.TaxPackage);
-				x += tx.ProratedTotal;
+				total += tx.ProratedTotal;
 			}
-			return x;		
+			return total;		
 		}
 	}
 }

@@ -168,7 +168,7 @@ namespace west.reports
             Init (sDefaultMultiple);
         }
 
-        private static decimal sDefaultMultiple = (decimal)1.0;
+        private static decimal sDefaultMultiple = 1m;
     }
 
     public class BonusSupportDetails
@@ -388,7 +388,7 @@ namespace west.reports
             get {
                 // The spousal support change is reduced by SsDiscount, read as a percentage. A
                 // delta of 500 with SsDiscount 20 gives 500 * 0.8 = 400.
-                return (bonusResults.GetNetSpousalSupportRelativeTo (baseResults.SsPayor) - baseResults.GetNetSpousalSupportRelativeTo (baseResults.SsPayor)) * ((decimal)1.0 - ReportSettings.SsDiscount / 100);
+                return (bonusResults.GetNetSpousalSupportRelativeTo (baseResults.SsPayor) - baseResults.GetNetSpousalSupportRelativeTo (baseResults.SsPayor)) * (1m - ReportSettings.SsDiscount / 100);
             }
         }
 

@@ -340,7 +340,7 @@ namespace west.support
 				ObjId objid = o as ObjId;
 				// Only ObjId instances can be written as references. The type attribute plus the
 				// oid are what identify the target object.
-				mXw.WriteAttributeString(OidAttributeName, objid.Id.ToString());
+				mXw.WriteAttributeString(OidAttributeName, objid.Id);
 			}
 			mXw.WriteEndElement();
 

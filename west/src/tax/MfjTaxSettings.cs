@@ -516,11 +516,9 @@ namespace west.tax
         public decimal GetCustodialTime(ITaxDependent k)
         {
             if (k.IsParent(this.PrimaryPartner)) {
-                // The cast selects the ITaxSettings overload, so the call goes to the partner's
-                // own implementation.
-                return ((ITaxSettings)this.mPrimarySettings).GetCustodialTime(k);
+                return this.mPrimarySettings.GetCustodialTime(k);
             } else if (k.IsParent(this.Spouse)) {
-                return ((ITaxSettings)this.mSpouseSettings).GetCustodialTime(k);
+                return this.mSpouseSettings.GetCustodialTime(k);
             }
 
             return 0;

@@ -360,7 +360,7 @@ namespace west.util {
                         if (optResults is FamilySupportResults)
                                 toJson(suppCase, (FamilySupportResults)optResults, w);
                         else if (optResults is OptimizedGuidelineResults)
-                                toJson(suppCase, (IGdlSupportResults)(OptimizedGuidelineResults)optResults, w);
+                                toJson(suppCase, (IGdlSupportResults)optResults, w);
                 }
         }
 
@@ -1036,7 +1036,7 @@ namespace west.util {
                     w.WriteProperty("name", suppCase.NameOrRole(p));
                     // Reference equality decides the role, so a partner equal to the petitioner
                     // but held in a separate instance is labelled respondent.
-                    w.WriteProperty("caseRole", ((object)p == (object)suppCase.Petitioner) ? "petitioner" : "respondent");
+                    w.WriteProperty("caseRole", (p == suppCase.Petitioner) ? "petitioner" : "respondent");
 
                     w.WriteObjectEnd();
             }

@@ -10,7 +10,7 @@ public class Text
 
   public static string Capitalize (string word)
   {
-    string result = word.ToString();
+    string result = word;
     // An empty string throws on result[0]. The rest of the word is lowercased, so "mcDONALD"
     // becomes "Mcdonald".
     result = char.ToUpper(result[0]) + result.Substring(1,result.Length-1).ToLower();

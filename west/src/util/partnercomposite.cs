@@ -1031,7 +1031,7 @@ namespace west.util
                 // 52,000 at 40 hours gives a rate of 25; setting 20 hours then gives 25 * 20 * 52
                 // = 26,000. Swapping the two lines would keep the wages and change the rate
                 // instead.
-                this.mPartner.Wages = (decimal)(this.WageHourlyRate * (decimal)(value * PartnerComposite.WeeksPerYear));
+                this.mPartner.Wages = this.WageHourlyRate * (decimal)(value * PartnerComposite.WeeksPerYear);
                 // Stored after wages are rescaled. This setter writes the Partner directly, so
                 // MinimumWageOption is left as it is, unlike the CoreWages setter.
                 this.mPartner.MinimumWageHrsPerWeek = value;

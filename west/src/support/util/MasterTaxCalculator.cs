@@ -257,7 +257,7 @@ namespace west.support.util
                     stPkg);
                 if (pSettings.IncludeCasdi)
                     retVal.Casdi = (pSettings.IsMfjIn && p.Id == p.SupportRelationship.Partner2.Id ?
-                        ((StateTaxPackage)stPkg).SpouseCasdiOwed : stPkg.CasdiOwed) / 12.0M;
+                        stPkg.SpouseCasdiOwed : stPkg.CasdiOwed) / 12.0M;
             }
             return retVal;
         }
