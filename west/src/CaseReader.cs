@@ -59,7 +59,6 @@ namespace west
 				foreach (XmlElement partnerEntry in plist)
 				{
 					XmlElement kelem = partnerEntry.SelectSingleNode("k/t") as XmlElement;
-					XmlElement velem = partnerEntry.SelectSingleNode("v/o") as XmlElement;
 
 					string k = kelem.InnerText;
 					Partner p = new Partner();
@@ -71,7 +70,6 @@ namespace west
 				foreach (XmlElement childEntry in clist)
 				{
 					XmlElement kelem = childEntry.SelectSingleNode("k/t") as XmlElement;
-					XmlElement velem = childEntry.SelectSingleNode("v/o") as XmlElement;
 
 					string k = kelem.InnerText;
 					Child c = new Child();
@@ -112,7 +110,6 @@ namespace west
 				foreach (XmlElement ts in tslist)
 				{
 					XmlElement kelem = ts.SelectSingleNode("k/t") as XmlElement;
-					XmlElement velem = ts.SelectSingleNode("v/o") as XmlElement;
 					string kid = kelem.InnerText;
 					TimeshareSchedule tss = new TimeshareSchedule();
 					tss.Id = kid;
@@ -223,7 +220,6 @@ namespace west
 		public IEnumerable<SupportCase> Read(string sptxDB)
 		{
 			SupportTaxDatabase db = new SupportTaxDatabase(sptxDB);
-			List<string> csNames = new List<string>();
 			
 			return db.ToSupportCase();
 		}

@@ -103,14 +103,11 @@ namespace west
 		/// </summary>
 		public CustomProperty<T> Add(CustomProperty<T> cp, string[] instances)
 		{
-			CustomProperty<T> checkProp = null;
-			if( checkProp == null ) {
-				mProps.Add(cp);
-				if( instances != null ) {
-					cp.AddInstances(instances);
-				}
-				firePropertyAdded(cp, mProps.Count - 1);
+			mProps.Add(cp);
+			if( instances != null ) {
+				cp.AddInstances(instances);
 			}
+			firePropertyAdded(cp, mProps.Count - 1);
 			if( mDefaultDescription != null ) {
 				cp.Description = mDefaultDescription;
 			}

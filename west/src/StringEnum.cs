@@ -53,15 +53,13 @@ namespace west
             if (!mCache.ContainsKey(prefix + s)) {
 				foreach (T enumValue in Enum.GetValues(typeof(T)))
                 {
-					T srcEnumVal = (T)enumValue;        
-                    Type t = srcEnumVal.GetType();
-                    FieldInfo fi = typeof(T).GetField(srcEnumVal.ToString());
+                    FieldInfo fi = typeof(T).GetField(enumValue.ToString());
                     StringValue[] attrs = fi.GetCustomAttributes(typeof(StringValue), false) as StringValue[];
                     if (attrs.Length > 0) {
-                        string sValue = attrs[0].Value.ToString();
-                        mCache[prefix + sValue] = srcEnumVal;
+                        string sValue = attrs[0].Value;
+                        mCache[prefix + sValue] = enumValue;
                     } else {
-                        mCache[prefix + srcEnumVal.ToString()] = srcEnumVal;
+                        mCache[prefix + enumValue.ToString()] = enumValue;
                     }
                 }
             }

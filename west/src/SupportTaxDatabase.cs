@@ -780,9 +780,9 @@ namespace west
 			{
 				if(supportCase.PrimaryRelationship.ActiveChildren.Count > 0)
 				{
-					var test = (Child)supportCase.PrimaryRelationship.ActiveChildren[0];
-					var childSettings = supportCase.ChildSettings[test] as ChildSettings;
-					partner.PerChildExpenses[(Child) supportCase.PrimaryRelationship.ActiveChildren[0]].ChildCareExpenses =
+					var firstChild = (Child)supportCase.PrimaryRelationship.ActiveChildren[0];
+					var childSettings = supportCase.ChildSettings[firstChild] as ChildSettings;
+					partner.PerChildExpenses[firstChild].ChildCareExpenses =
 							Decimal.Parse(dict[partner]["CHILDCARE"].ToString());
 
 					var hardshipExpense = Decimal.Parse(dict[partner]["OTHRHRDSHP"].ToString());
@@ -790,19 +790,19 @@ namespace west
 					// health expenses.
 					if(hardshipExpense != 0m)
 						ImportError("Other hardship money imported to uninsured health expense to approximate SupporTax calculation.");
-					partner.PerChildExpenses[(Child)supportCase.PrimaryRelationship.ActiveChildren[0]].UninsHealthExpenses =
+					partner.PerChildExpenses[firstChild].UninsHealthExpenses =
 							Decimal.Parse(dict[partner]["UNIHLTHEXP"].ToString()) + hardshipExpense;
 
 					// Education and visitation are combined into travel expenses. For example, 300
 					// and 200 give 500.
-					partner.PerChildExpenses[(Child)supportCase.PrimaryRelationship.ActiveChildren[0]].TravelExpenses =
+					partner.PerChildExpenses[firstChild].TravelExpenses =
 							Decimal.Parse(dict[partner]["EDUCATION"].ToString()) + Decimal.Parse(dict[partner]["VISITATION"].ToString());
 
 					// The total child expense is used only when the itemized add-ons all come to
 					// zero, so the same amounts are not counted twice.
-					if(addOnsAreZero(partner.PerChildExpenses[(Child) supportCase.PrimaryRelationship.ActiveChildren[0]]))
+					if(addOnsAreZero(partner.PerChildExpenses[firstChild]))
 					{
-						partner.PerChildExpenses[(Child) supportCase.PrimaryRelationship.ActiveChildren[0]].ChildCareExpenses =
+						partner.PerChildExpenses[firstChild].ChildCareExpenses =
 							Decimal.Parse(dict[partner]["TOTCHLDEXP"].ToString());
 					}
 					// Both partners write the same first child's setting, so the partner processed
@@ -919,21 +919,21 @@ namespace west
 			}
 			else
 			{
-				pSettings.FederalTaxSettings.FilingStatus = (FilingStatus)Int32.Parse(dataRow["FED_FILING"].ToString());
+				pSettings.FederalTaxSettings.FilingStatus = (FilingStatus)fedFiling;
 			}
 
-			var test = Int32.Parse(dataRow["CAL_FILING"].ToString());
-			pSettings.StateFilingStatus = (FilingStatus)Int32.Parse(dataRow["CAL_FILING"].ToString());
+			var calFiling = Int32.Parse(dataRow["CAL_FILING"].ToString());
+			pSettings.StateFilingStatus = (FilingStatus)calFiling;
 			pSettings.UserExemptions.Personal = Int32.Parse(dataRow["EXEMPTIONS"].ToString());
 
-			var childCareExpense = parser("CCEXPENSES");
+			parser("CCEXPENSES");
 			pSettings.UserExemptions.CccKids = Int32.Parse(dataRow["CC_NUMBER"].ToString());
 			pSettings.UserExemptions.EicKids = Int32.Parse(dataRow["EIC_KIDS"].ToString());
 			pSettings.UserExemptions.CtcKids = Int32.Parse(dataRow["TAXCRDKIDS"].ToString());
 
 			partner.IraDeduction = parser("IRA");
 
-			var deductIRA = Boolean.Parse(dataRow["IRA_DEDUCT"].ToString());
+			Boolean.Parse(dataRow["IRA_DEDUCT"].ToString());
 			pSettings.IncludeRentCredit = Boolean.Parse(dataRow["RENTERSCRD"].ToString());
 
 			var est_itemized = parser("EST_TXDED");

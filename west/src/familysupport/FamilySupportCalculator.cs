@@ -114,8 +114,7 @@ namespace west.familysupport
 			// calculation has run.
 			FsPartnerFinances f = mResults.Finances.PartnerFinances[p.Id];
 			MasterTaxCalculator taxCalc = new MasterTaxCalculator(mOptCase);
-			Paycheck prcheck = taxCalc.ComputePaycheck(p, f.TaxLiability.ProratedFedIncomeTax, f.TaxLiability.ProratedStateIncomeTax, f.TaxPackage);
-			return prcheck;
+			return taxCalc.ComputePaycheck(p, f.TaxLiability.ProratedFedIncomeTax, f.TaxLiability.ProratedStateIncomeTax, f.TaxPackage);
 		}
 
 		/// <summary>
@@ -720,8 +719,7 @@ namespace west.familysupport
 
 			// bx-527a - fsLoGross must be <= 0
 			decimal fsLoGross = -1 * System.Math.Round((System.Math.Max(mResults.BaseLoEarner.GrossIncome, 0) / 2) / 1200) * 1200;
-			decimal minTax = getCurrentPartialTaxLiability();
-			decimal prevTax = minTax;
+			decimal prevTax = getCurrentPartialTaxLiability();
 
 			int extra = 0;
 
@@ -736,7 +734,6 @@ namespace west.familysupport
 				if (tax < mResults.OptimalFs.TotalTax)
 				{
 					mResults.OptimalFsTaxIndex = mResults.FsTaxTable.Count - 1;
-					minTax = tax;
 				}
 
 				if (tax > prevTax) // diverge
@@ -760,8 +757,6 @@ namespace west.familysupport
 		// inserts a new candidate deductible payment with its calculated tax into the FsTaxTable
 		protected void insertNewFsTaxTableItem(int afterThisIndex, decimal newDeductible)
 		{
-			PersonalRelationship rel = mOptCase.PrimaryRelationship;
-
 			// Execute tax calcs
 			mResults.SetDeductibleSupportPayment(newDeductible);
 			calculateTaxesWithDeductible();

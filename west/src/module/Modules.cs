@@ -100,8 +100,6 @@ namespace west.module
 
         private static void LoadTaxModule(string modPath)
         {
-            var modFilename = Path.GetFileName(modPath);
-            TaxModuleRe.Match(modFilename);
             mLogger.Info("Loading tax module assembly {0}", modPath);
             var modAssembly = Assembly.LoadFile(modPath);
             foreach (var t in modAssembly.GetExportedTypes()) {

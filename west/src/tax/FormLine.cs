@@ -92,8 +92,7 @@ namespace west.tax
 		public void ClearValue()
 		{
 			// Get the default value, if there is one
-			object defObj = sDefaultValues[mValue.GetType()];
-			mValue = defObj;
+			mValue = sDefaultValues[mValue.GetType()];
 		}
 	}
 }

@@ -338,8 +338,7 @@ namespace west.tax
 		{
 			get 
 			{
-				object dataThing = TaxData;
-				return JsonMapper.ToJson(dataThing);
+				return JsonMapper.ToJson(TaxData);
 			}
 		}
 		

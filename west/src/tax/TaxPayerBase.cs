@@ -1088,8 +1088,7 @@ namespace west.tax
                 {
                     // Each custom property is read for this payer's Id, so a couple's figures stay
                     // separate.
-                    decimal value = oti.GetValue(Id);
-                    otherTaxableIncomeTot += value;
+                    otherTaxableIncomeTot += oti.GetValue(Id);
                 }
 
             return otherTaxableIncomeTot;
@@ -1103,8 +1102,7 @@ namespace west.tax
             if (NonTaxableIncomeManager != null)
                 foreach (CustomProperty<decimal> nti in NonTaxableIncomeManager.Properties)
                 {
-                    decimal value = nti[Id];
-                    nonTaxableIncomeTot += value;
+                    nonTaxableIncomeTot += nti[Id];
                 }
 
             return nonTaxableIncomeTot;

@@ -120,7 +120,7 @@ namespace west.util
                 var gCombinedNsi = OptResults.GetCombinedNsi( BestCase.P1Settings, BestCase.P2Settings );
                 if ( gCombinedNsi != 0 )
                 {
-                    return OptResults.CombinedNsiSavings / OptResults.GetCombinedNsi( BestCase.P1Settings, BestCase.P2Settings ) * 100;
+                    return OptResults.CombinedNsiSavings / gCombinedNsi * 100;
                 }
                 return 0M;
             }

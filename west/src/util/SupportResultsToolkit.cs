@@ -671,8 +671,6 @@ namespace west.util {
         }
 
         public string childrenToJson(SupportCaseComposite cm, IGdlSupportResults gdlResults) {
-            PartnerComposite p1 = cm.Petitioner;
-
             JsonWriter w = new JsonWriter();
             w.WriteObjectStart();
 

@@ -33,7 +33,6 @@ namespace west.util
         {
             this.mPartner = p;
             this.mCaseData = caseData;
-            SupportCase sc = this.mCaseData.SupportCase;
             this.updatePerChildExpenses();
         }
 

@@ -117,16 +117,15 @@ namespace west.util
 				// does not change it unless ID is reset to empty.
 				if( String.IsNullOrEmpty(mID) )
 				{
-					// Escapes each symbol so it matches literally in the alternation; IndexOf
-					// finds the entry's own index, so each slot is escaped in the copy.
+					// Escapes each symbol so it matches literally in the alternation; each slot
+					// is escaped in the copy.
 					string[] escaped = (string[])replaceables.Clone();
 					for(int i=0;i < replaceables.Length; i++)
 					{
 						String s = replaceables[i];
-						int idx = Array.IndexOf(replaceables,s);
 						// Only the copy is modified, so the symbol list stays unescaped and
 						// this may run again whenever the ID is empty.
-						escaped[idx] = Regex.Escape(s); 
+						escaped[i] = Regex.Escape(s); 
 					}
 
 					string pattern = String.Join( "|", escaped);

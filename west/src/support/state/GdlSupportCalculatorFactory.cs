@@ -21,8 +21,7 @@ namespace west.support.state
 				Type calcType = (Type) mCalcTypes[state];
 				// The type needs a public parameterless constructor. Returns null for states that
 				// are not registered.
-				IGdlSupportCalculator calc = (IGdlSupportCalculator) Activator.CreateInstance(calcType);
-				return calc;
+				return (IGdlSupportCalculator) Activator.CreateInstance(calcType);
 			}
 			else
 				return null;

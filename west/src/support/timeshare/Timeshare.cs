@@ -299,7 +299,6 @@ namespace west.support.timeshare
                                                      DateTime m, int interval)
         {
             List<TimeshareAppointment> appts = new List<TimeshareAppointment>();
-            DateTime firstDay = FirstDayOfMonth(m);
             DateTime lastDay = LastDayOfMonth(m);
 
             // One weekly 24-hour appointment per weekday, each starting at its first occurrence in

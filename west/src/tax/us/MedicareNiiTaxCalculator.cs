@@ -86,8 +86,7 @@ namespace west.tax.us
                 // The floor at zero keeps a negative basis, from negative NII or a negative custom
                 // basis, from producing a negative tax. Example: basis 50,000 at rate 0.038 gives
                 // 1,900.
-                decimal r = Math.Max(0.0M, NiiTaxBasisUsed) * TaxRate;
-                return r;
+                return Math.Max(0.0M, NiiTaxBasisUsed) * TaxRate;
             } 
         }        
 
@@ -99,8 +98,7 @@ namespace west.tax.us
             {
                 // Example: 10,000 of state tax at a rate of 0.8 gives a deduction of 8,000 in the
                 // NII calculation.
-                decimal r = StateTaxOnInvIncome * ItemDedPhaseoutRate;
-                return r;
+                return StateTaxOnInvIncome * ItemDedPhaseoutRate;
             } 
         }
        

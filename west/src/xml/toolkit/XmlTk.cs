@@ -37,8 +37,7 @@ namespace west.xml.toolkit
             else if (t == typeof(TimePeriod) && (int.TryParse(xmlData, out int n)))
             {
                 // Numeric form: 1 means Yearly, and any other integer, including 0, means Monthly.
-                var retval = int.Parse(xmlData);
-                if (retval == 1) retObject = TimePeriod.Yearly;
+                if (n == 1) retObject = TimePeriod.Yearly;
                 else retObject = TimePeriod.Monthly;
             }
             else if (t == typeof(TimePeriod) && xmlData.GetType() == typeof(string))
