@@ -253,7 +253,7 @@ namespace west.familysupport
 		}
 
 		// Compute the optimum withholding allowances using
-		// the same withholding method as the master tax utility - BX-236
+		// the same withholding method as the master tax utility
 		private void calculateOptimalWithholding()
 		{
 			foreach (Partner p in mOptCase.PrimaryRelationship.Partners)
@@ -308,7 +308,7 @@ namespace west.familysupport
 			}
 			else if (tactic != FamilySupportCalculator.Tactic.T9)
 			{
-				// bx-527a - create FS tax table only if hi earner w/o FS has gross income
+				// Create FS tax table only if hi earner w/o FS has gross income
 				calculateTaxes();
 				// If the high earner has no gross income, no tax table is built and the deductible
 				// payment is zero.
@@ -396,7 +396,6 @@ namespace west.familysupport
 		}
 
         // This method finds the optimal deductible payment for a given subcase, assuming optimal withholding fractions
-		// set bx-527
 		protected decimal findDeductibleSupportForSubtactic()
 		{
 			// The starting point is the row with the least tax in the FS tax table.
@@ -540,7 +539,7 @@ namespace west.familysupport
             return FsD;
         }
 
-		// set bx-528 - (optional) optimize fsD for tactic TV (or subtactic b)
+		// (optional) optimize fsD for tactic TV (or subtactic b)
 		// After finding the optimum fsTaxTable index (by optimizer) this
 		// method will expand search in either the fsGross or fsNet direction
 		// to perhaps find an even higher optimum.  This is needed because the
@@ -703,7 +702,7 @@ namespace west.familysupport
 			return mResults.Finances.GetPartialTaxLiability(mOptCase.PartnerSettings);
 		}
 
-		// generate a series of candidate deductible payments with calculated taxes - bx-525
+		// generate a series of candidate deductible payments with calculated taxes
 		protected void createFsTaxTable()
 		{
 			trace(FsTracePoint.CreateFsTaxTableStart);
@@ -717,7 +716,7 @@ namespace west.familysupport
 
 			decimal fsHiGross = mResults.BaseHiEarner.GrossIncome;
 
-			// bx-527a - fsLoGross must be <= 0
+			// fsLoGross must be <= 0
 			decimal fsLoGross = -1 * System.Math.Round((System.Math.Max(mResults.BaseLoEarner.GrossIncome, 0) / 2) / 1200) * 1200;
 			decimal prevTax = getCurrentPartialTaxLiability();
 
