@@ -199,7 +199,7 @@ namespace west
 			Partner[] partners = new Partner[2];
 			foreach (XmlElement partnerElem in personalRelationshipElem.SelectNodes("p[@name='Partners']/a/a-item"))
 			{
-				int ind = XmlConvert.ToInt32(partnerElem.GetAttribute("index"));
+				int ind = XmlConvert.ToInt32(partnerElem.GetAttribute(CaseXmlWriter.IndexAttributeName));
 				XmlElement refElem = partnerElem.SelectSingleNode("o/r") as XmlElement;
 				string oid = refElem.GetAttribute(CaseXmlWriter.OidAttributeName);
 				partners[ind] = pm.AllPartners[oid];
@@ -531,7 +531,7 @@ namespace west
         private object ReadArrayItemElement(out int index)
         {
             object refObj = null;
-            string indStr = mXmlRdr["index"];
+            string indStr = mXmlRdr[CaseXmlWriter.IndexAttributeName];
             if (indStr != null)
             {
                 index = Int32.Parse(indStr);

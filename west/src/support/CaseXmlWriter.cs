@@ -269,7 +269,7 @@ namespace west.support
 			mXw.WriteStartElement(DictElementName);
 			if (d == null)
 			{
-				mXw.WriteAttributeString("isnull", "true");
+				mXw.WriteAttributeString(IsNullAttributeName, "true");
 			}
 			else
 			{

@@ -116,7 +116,7 @@ namespace west.support {
 
         public decimal Calculate(Partner p, MinimumWageOption opt) {
            // Weekly hours times 52 weeks.
-           return Calculate(opt, p.MinimumWageHrsPerWeek*52);
+           return Calculate(opt, p.MinimumWageHrsPerWeek*PartnerComposite.WeeksPerYear);
         }
 
         public decimal Calculate(MinimumWageOption opt, double hrsPerYear) {

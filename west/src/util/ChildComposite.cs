@@ -60,7 +60,7 @@ namespace west.util {
         [DmFormat(Format = "#,0.##")]
         public    decimal DaysPerMonthWithNcp         { get { return DaysPerYearWithNcp / 12; } set { DaysPerYearWithNcp = value * 12; } }
         [DmFormat(Format = "#,0.##")]
-        public    decimal DaysPerWeekWithNcp          { get { return DaysPerYearWithNcp / 52; } set { DaysPerYearWithNcp = value * 52; } }
+        public    decimal DaysPerWeekWithNcp          { get { return DaysPerYearWithNcp / PartnerComposite.WeeksPerYear; } set { DaysPerYearWithNcp = value * PartnerComposite.WeeksPerYear; } }
         [DmFormat(Format = "#,0.##")]
         public    decimal DaysPerCurrentTimeUnit      {
                                                         get {

@@ -863,12 +863,12 @@ namespace west.util
             get
             {
                 // Uses 52 weeks. For example, 52,000 gives 1,000 weekly.
-                return this.mPartner.Wages / 52;
+                return this.mPartner.Wages / WeeksPerYear;
             }
 
             set
             {
-                this.CoreWages = value * 52;
+                this.CoreWages = value * WeeksPerYear;
             }
         }
 

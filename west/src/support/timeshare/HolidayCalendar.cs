@@ -95,7 +95,7 @@ namespace west.support.timeshare
 		{
 			mCollection.Clear ();
 			mCache.Clear ();
-			if ((1 & (int)mOptions) == 1) {
+			if ((mOptions & HolidayFlag.Federal) != 0) {
 				mCollection.Add (new FixedHoliday ("New Year's Day", 1, 1));
 				mCollection.Add (new FloatingHoliday ("MLK Day", 1, DayOfWeek.Monday, 3));
 				mCollection.Add (new FloatingHoliday ("Presidents' Day", 2, DayOfWeek.Monday, 3));
@@ -108,7 +108,7 @@ namespace west.support.timeshare
 				mCollection.Add (new FixedHoliday ("Christmas Eve", 12, 24));
 				mCollection.Add (new FixedHoliday ("Christmas Day", 12, 25));
 			}
-			if ((2 & (int)mOptions) == 2) {
+			if ((mOptions & HolidayFlag.Miscellaneous) != 0) {
 				mCollection.Add (new FixedHoliday ("Valentine's Day", 2, 14));
 				mCollection.Add (new FixedHoliday ("St. Patrick's Day", 3, 17));
 				mCollection.Add (new FloatingHoliday ("Mothers Day", 5, DayOfWeek.Sunday, 2));
@@ -116,14 +116,14 @@ namespace west.support.timeshare
 				mCollection.Add (new FixedHoliday ("Halloween", 10, 31));
 				mCollection.Add (new FixedHoliday ("New Year's Eve", 12, 31));
 			}
-			if ((4 & (int)mOptions) == 4) {
+			if ((mOptions & HolidayFlag.Christian) != 0) {
 				Holiday easter = new Holiday ("Easter", Holiday.getEaster);
 				mCollection.Add (easter);
 				mCollection.Add (new FloatingHoliday ("Good Friday", -2, easter));
 				mCollection.Add (new FloatingHoliday ("Palm Sunday", -7, easter));
 				mCollection.Add (new FloatingHoliday ("Ash Wednesday", -46, easter));
 			}
-			if ((8 & (int)mOptions) == 8) {
+			if ((mOptions & HolidayFlag.Jewish) != 0) {
 				mCollection.Add (new JewishHoliday ("Rosh Hashanah", 1, 1, 1));
 				mCollection.Add (new JewishHoliday ("Yom Kippur", 1, 1, 10));
 				mCollection.Add (new JewishHoliday ("Passover", 7, 8, 15));
