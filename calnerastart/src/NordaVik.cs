@@ -12,8 +12,7 @@ namespace calnera.start
 		internal static int CalneraLaunch(int appId)
 		{
 			// Maps the managed bool to 1 or 0 for native callers.
-			int result = (NordaVik.Launch((CalneraAppId)appId) ? 1 : 0);
-			return result;
+			return NordaVik.Launch((CalneraAppId)appId) ? 1 : 0;
 		}
 	}
 
@@ -61,23 +60,19 @@ namespace calnera.start
 					}
 				}
 			}
-			string result = text;
-			return result;
+			return text;
 		}
 
 		public static string GetUserCalneraSharedAppDataPath()
 		{
 			string text = null;
-			string result;
-			DirectoryInfo directoryInfo = null;
 			// Creates the folder when it is absent, so callers always get a path that exists.
 			text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Calnera\\shared");
 			if (!Directory.Exists(text))
 			{
-				directoryInfo = Directory.CreateDirectory(text);
+				Directory.CreateDirectory(text);
 			}
-			result = text;
-			return result;
+			return text;
 		}
 
 		public static string GetBasePath(CalneraAppId app)
@@ -90,8 +85,7 @@ namespace calnera.start
 			registryKey = Registry.LocalMachine.OpenSubKey(text);
 			// Returns null when the key or its InstallDir value is missing, and also when that
 			// value is not a string.
-			string text2 = (registryKey != null) ? registryKey.GetValue("InstallDir") as string : null;
-			return text2;
+			return (registryKey != null) ? registryKey.GetValue("InstallDir") as string : null;
 		}
 
 		public static string GetAppPath(CalneraAppId app)
@@ -112,8 +106,7 @@ namespace calnera.start
 					text = Path.Combine(basePath, sAppInfo[app]);
 				}
 			}
-			string result = text;
-			return result;
+			return text;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -125,18 +118,9 @@ namespace calnera.start
 			// Empty means no base path or no welcome file was found, so nothing is started.
 			if (text != string.Empty && File.Exists(text))
 			{
-				int num;
 				// Process.Start can return null when no new process is started, which is reported
 				// as a failure.
-				if (Process.Start(text) != null)
-				{
-					num = 1;
-				}
-				else
-				{
-					num = 0;
-				}
-				result = num != 0;
+				result = Process.Start(text) != null;
 			}
 			else
 			{
@@ -148,8 +132,7 @@ namespace calnera.start
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool AppIsInstalled(CalneraAppId app)
 		{
-			bool result = File.Exists(GetAppPath(app));
-			return result;
+			return File.Exists(GetAppPath(app));
 		}
 	}
 
