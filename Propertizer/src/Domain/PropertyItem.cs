@@ -496,8 +496,7 @@ namespace Propertizer.Domain
 				// The stream has to be rewound before it can be deserialized.
 				memoryStream.Seek(0, SeekOrigin.Begin);
 
-				PropertyItem copy = (PropertyItem)binaryFormatter.Deserialize(memoryStream);
-				return copy;
+				return (PropertyItem)binaryFormatter.Deserialize(memoryStream);
 			}
 		}
 

@@ -360,8 +360,6 @@ namespace Propertizer.Applications.Helpers
 
         private void AppendContinuationSheet()
         {
-            var formFields = reader.FieldsByName;
-
             FL142_Continuation continuationBuilder = new FL142_Continuation(reader);
             continuationBuilder.Populate(this.overflowItems);
         }

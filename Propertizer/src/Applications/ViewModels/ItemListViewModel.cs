@@ -180,7 +180,7 @@ namespace Propertizer.Applications.ViewModels
                 // The position in this array is the item's DivisionIndex, so the order must not
                 // change. The text embeds current names and roles, so the array is rebuilt on
                 // every read.
-                string[] objects = {
+                return new[] {
                                 "Equity is equally divided",
                                 "Equity is divided using a constant ratio",
                                 "Equity is Assigned fully to " + PropertizerModel.Instance.partyInfo[(int) PartyNumber.One].firstName + " [" + PropertizerModel.Instance.partyInfo[(int) PartyNumber.One].Role + "]",
@@ -188,9 +188,6 @@ namespace Propertizer.Applications.ViewModels
                                 "Fixed amount to " + PropertizerModel.Instance.partyInfo[(int) PartyNumber.One].firstName + " [" + PropertizerModel.Instance.partyInfo[(int) PartyNumber.One].Role + "], balance to " + PropertizerModel.Instance.partyInfo[(int) PartyNumber.Two].firstName + " [" + PropertizerModel.Instance.partyInfo[(int) PartyNumber.Two].Role + "]",
                                 "Fixed amount to " + PropertizerModel.Instance.partyInfo[(int) PartyNumber.Two].firstName + " [" + PropertizerModel.Instance.partyInfo[(int) PartyNumber.Two].Role + "], balance to " + PropertizerModel.Instance.partyInfo[(int) PartyNumber.One].firstName + " [" + PropertizerModel.Instance.partyInfo[(int) PartyNumber.One].Role + "]"
             };
-                var schemes = objects;
-
-                return schemes;
             }
         }
 

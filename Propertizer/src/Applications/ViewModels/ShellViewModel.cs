@@ -599,7 +599,6 @@ namespace Propertizer.Applications.ViewModels {
             get { return separatePaymentsIsChecked; }
             set {
                 separatePaymentsIsChecked = value;
-                var converShowPayments = new BooleanToVisibilityConverter();
                 propertyItemList.SeparatePaymentsVisility = value ? Visibility.Visible : Visibility.Collapsed;
             }
         }
@@ -649,7 +648,7 @@ namespace Propertizer.Applications.ViewModels {
             get {
                 if (openPreferencesDialog == null) {
                     openPreferencesDialog = new DelegateCommand(() => {
-                        var dvm = new PreferencesViewModel((sender, e) => {
+                        new PreferencesViewModel((sender, e) => {
                             if (e.PropertyName == "IsUsingStrikeThrough")
                                 UpdateItemViewModels();
                         });

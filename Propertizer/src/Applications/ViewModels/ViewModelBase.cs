@@ -37,7 +37,6 @@ namespace Propertizer.Applications.ViewModels
             // Verify that the property name matches a real, public, instance property on this object.
             if (TypeDescriptor.GetProperties(this)[propertyName] == null)
             {
-                string msg = "Invalid property name: " + propertyName;
             }
         }
         #endregion

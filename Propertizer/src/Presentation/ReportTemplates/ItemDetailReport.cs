@@ -30,8 +30,7 @@ namespace Propertizer.Presentation.ReportTemplates
             // holds them. With no items there are no pages and no totals.
             if (Pages.Count > 0)
             {
-                bool b = Pages.Last().ShowTotals();
-                if (!b)
+                if (!Pages.Last().ShowTotals())
                 {
                     ItemDetailReportPage tp = new ItemDetailReportPage(new List<PropertyItem>(), rotateLandscapePages);
                     tp.ShowTotals();

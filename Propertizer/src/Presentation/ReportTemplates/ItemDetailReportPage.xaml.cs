@@ -251,8 +251,7 @@ namespace Propertizer.Presentation.ReportTemplates
                 }
                 foreach (var item in items)
                 {
-                    var currentitem = item;
-                    AddPropertyItemRowToGrid(currentitem, newRow++);
+                    AddPropertyItemRowToGrid(item, newRow++);
                     LayoutPage();
                     if (!RowFitsInGrid)
                     {

@@ -378,8 +378,6 @@ namespace Propertizer.Presentation.ReportTemplates
             var passOnItems = this.overFlowItems.ToList<PropertyItem>();
             this.overFlowItems.Clear();
 
-            PropertizerModel instance = PropertizerModel.Instance;
-
             var grid = this.RetrieveGridFromForm(form, "MainGrid");
             this.PopulateGridWithItems(form, grid, passOnItems);
         }
