@@ -93,7 +93,7 @@ namespace Propertizer.Applications.Helpers {
                     } else {
                         BuildFieldValues(item);
                     }
-                } catch(KeyNotFoundException ex) {
+                } catch(KeyNotFoundException) {
                     // means we hit a null item, just ignore.
                 }
 
@@ -103,7 +103,7 @@ namespace Propertizer.Applications.Helpers {
             foreach(var field in fl142_continuation_fields) {
                 try {
                     field.WriteValue(this.reader);
-                } catch(KeyNotFoundException ex) {
+                } catch(KeyNotFoundException) {
                     // means we hit a null item, just ignore.
                 }
             }

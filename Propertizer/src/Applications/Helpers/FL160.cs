@@ -206,7 +206,7 @@ namespace Propertizer.Applications.Helpers
                         sectionLineCount.Add(CategoryToSectionMap[item.Category], expectedCount);
 
                 }
-                catch (KeyNotFoundException ex)
+                catch (KeyNotFoundException)
                 { }
             }
 
@@ -335,7 +335,7 @@ namespace Propertizer.Applications.Helpers
                 {
                     BuildFieldValues(item);
                 }
-                catch (KeyNotFoundException ex)
+                catch (KeyNotFoundException)
                 { }
             }
 
@@ -347,7 +347,7 @@ namespace Propertizer.Applications.Helpers
                 {
                     field.WriteValue(reader);
                 }
-                catch (KeyNotFoundException ex)
+                catch (KeyNotFoundException)
                 { }
 
             }
