@@ -417,8 +417,8 @@ namespace Propertizer.Domain
 		{
 			// Decimal division throws DivideByZeroException when both shares sum to zero.
 			// AssignUsingConstantRatio catches it.
-			return partners[(int)0].pretaxShare /
-				(partners[(int)0].pretaxShare + partners[(int)1].pretaxShare);
+			return partners[(int)PartyNumber.One].pretaxShare /
+				(partners[(int)PartyNumber.One].pretaxShare + partners[(int)PartyNumber.Two].pretaxShare);
 		}
 
 
@@ -431,8 +431,8 @@ namespace Propertizer.Domain
 			// The cast to int truncates, and adding the remainder keeps the sum exact. Example:
 			// 1001.50 splits into 501.50 and 500. An Equity outside the int range makes the cast
 			// throw OverflowException.
-			partners[(int)0].pretaxShare = partners[(int)1].pretaxShare = (int)Equity / 2;
-			partners[(int)0].pretaxShare += Equity % 2;
+			partners[(int)PartyNumber.One].pretaxShare = partners[(int)PartyNumber.Two].pretaxShare = (int)Equity / 2;
+			partners[(int)PartyNumber.One].pretaxShare += Equity % 2;
 		}
 
 		/// <summary>
@@ -445,7 +445,7 @@ namespace Propertizer.Domain
 			{
 				// Keeps the current split ratio under the new Equity. Example: shares 300 and 100
 				// with Equity 800 become 600 and 200.
-				partners[(int)0].pretaxShare = Equity * getRatio();
+				partners[(int)PartyNumber.One].pretaxShare = Equity * getRatio();
 				divisionPartner = PartyNumber.Two;
 				BalanceToPartner();
 			}
@@ -464,7 +464,7 @@ namespace Propertizer.Domain
 		{
 			//This method merely assigns the other party based on whom was passed to
 			//the function.
-			return number == 0 ? PartyNumber.Two : PartyNumber.One;
+			return number == PartyNumber.One ? PartyNumber.Two : PartyNumber.One;
 		}
 
 		/// <summary>
@@ -525,7 +525,7 @@ namespace Propertizer.Domain
 		internal decimal getPreTaxEquity(PartyRole partyRole)
 		{
 			// Role value 0 maps to the Petitioner. Any other value maps to the Respondent.
-			PartyNumber number = partyRole == 0 ? PropertizerModel.Instance.Petitioner.Number : PropertizerModel.Instance.Respondent.Number;
+			PartyNumber number = partyRole == PartyRole.petitioner ? PropertizerModel.Instance.Petitioner.Number : PropertizerModel.Instance.Respondent.Number;
 			return getPreTaxEquity(number);
 		}
 

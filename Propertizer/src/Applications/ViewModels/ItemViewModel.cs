@@ -357,12 +357,12 @@ namespace Propertizer.Applications.ViewModels
 		public string PartyOnePostTaxEquity
 		{
 			// The first entry of partyInfo goes with party one and the second with party two.
-			get { return _propertyItem.getPostTaxEquity(PropertizerModel.Instance.partyInfo[0]).ToString(NUMBER_FORMAT); }
+			get { return _propertyItem.getPostTaxEquity(PropertizerModel.Instance.PartyOne).ToString(NUMBER_FORMAT); }
 		}
 
 		public string PartyTwoPostTaxEquity
 		{
-         get { return _propertyItem.getPostTaxEquity(PropertizerModel.Instance.partyInfo[1]).ToString(ItemViewModel.NUMBER_FORMAT); }
+         get { return _propertyItem.getPostTaxEquity(PropertizerModel.Instance.PartyTwo).ToString(ItemViewModel.NUMBER_FORMAT); }
 		}
 
       public bool IsAdjustedForCapitalGain

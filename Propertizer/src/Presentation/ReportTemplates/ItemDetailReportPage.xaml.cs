@@ -104,7 +104,7 @@ namespace Propertizer.Presentation.ReportTemplates
             // The totals rows are the last rowTotals rows just appended to the grid.
             var startrow = PropertyItems.RowDefinitions.Count() - rowTotals;
 
-            PropertyItems.Children.Add(CreateTextBlock("Totals:", startrow, 0, FindResource("RowHeader") as Style, ITEM_LABELS, false));
+            PropertyItems.Children.Add(CreateTextBlock("Totals:", startrow, NUMBER, FindResource("RowHeader") as Style, ITEM_LABELS, false));
             
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.TotalJointFMV, startrow, JOINT_FMV, FindResource("Numbers") as Style, ALL_PARTY_COLUMN, false));
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.TotalJointDebt, startrow, JOINT_DEBT, FindResource("Numbers") as Style, ALL_PARTY_COLUMN, false));
@@ -114,16 +114,16 @@ namespace Propertizer.Presentation.ReportTemplates
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.TotalPartyOnePostTax, startrow, POST_TAX_PARTY_ONE, FindResource("Numbers") as Style,ALL_PARTY_COLUMN, false));
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.TotalPartyTwoPostTax, startrow, POST_TAX_PARTY_TWO, FindResource("Numbers") as Style, ALL_PARTY_COLUMN, false));
 
-            PropertyItems.Children.Add(CreateTextBlock("Equalizing Payments:", startrow + 1, 0, FindResource("RowHeader") as Style, ITEM_LABELS, false));
+            PropertyItems.Children.Add(CreateTextBlock("Equalizing Payments:", startrow + 1, NUMBER, FindResource("RowHeader") as Style, ITEM_LABELS, false));
             // This spans the two pre-tax party columns, starting at party one.
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.EqualizingPayment, startrow + 1, PRETAX_PARTY_ONE, FindResource("PaymentStyle") as Style, PRETAX_COLUMN, false));
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.PostTaxEqualizingPayment, startrow + 1, POST_TAX_PARTY_ONE, FindResource("PaymentStyle") as Style, POSTTAX_COLUMN, false));
             if (showPayments)
             {
-                PropertyItems.Children.Add(CreateTextBlock("Separate Payments:", startrow + 2, 0, FindResource("RowHeader") as Style, ITEM_LABELS, false));
+                PropertyItems.Children.Add(CreateTextBlock("Separate Payments:", startrow + 2, NUMBER, FindResource("RowHeader") as Style, ITEM_LABELS, false));
                 PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.PartyOneSeparatePayment.ToString(commaFormat), startrow + 2, PRETAX_PARTY_ONE, FindResource("PaymentStyle") as Style, ONE_PARTY_COLUMN, false));
                 PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.PartyTwoSeparatePayment.ToString(commaFormat), startrow + 2, PRETAX_PARTY_TWO, FindResource("PaymentStyle") as Style, ONE_PARTY_COLUMN, false));
-                PropertyItems.Children.Add(CreateTextBlock("Net Result:", startrow+3, 0, FindResource("RowHeader") as Style, ITEM_LABELS,false));
+                PropertyItems.Children.Add(CreateTextBlock("Net Result:", startrow+3, NUMBER, FindResource("RowHeader") as Style, ITEM_LABELS,false));
                 PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.PreTaxNetResult, startrow + 3, PRETAX_PARTY_ONE, FindResource("PaymentStyle") as Style, PRETAX_COLUMN, false));
                  PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.PostTaxNetResult, startrow + 3, POST_TAX_PARTY_ONE, FindResource("PaymentStyle") as Style, POSTTAX_COLUMN, false));
             }
