@@ -24,7 +24,7 @@ namespace Propertizer.Applications.Controllers
             ReportSelectionWindow reportSelector = new ReportSelectionWindow() {Owner=Application.Current.MainWindow};
             bool? result = reportSelector.ShowDialog();
             // ShowDialog returns bool?, and only an explicit true continues.
-            if (result == true && (bool)result)
+            if (result == true)
             {
                 ReportGenerator formBuilder = new ReportGenerator(false);        
                 FixedDocument doc = formBuilder.CreateReport();

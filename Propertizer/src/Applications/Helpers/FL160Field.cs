@@ -48,7 +48,7 @@ namespace Propertizer.Applications.Helpers {
             // Example: "Car\nBoat" contains one newline, so Lines grows by 2.
             this.Lines += (1 + newLines); // gotta have one because we just added a new line
 
-            System.Console.WriteLine("Line Appended: {0} {1} lines total", s, this.Lines.ToString());
+            System.Console.WriteLine("Line Appended: {0} {1} lines total", s, this.Lines);
         }
     }
 
@@ -100,7 +100,7 @@ namespace Propertizer.Applications.Helpers {
 
             var linesToAdd = numberOfLines + allowedLines +  this.Lines;
             var fits = linesToAdd <= maxLinesPerSection;
-            System.Console.WriteLine("{0}: {1} 1 {2} / {3}", this.section.ToString(), numberOfLines, this.Lines.ToString(), maxLinesPerSection);
+            System.Console.WriteLine("{0}: {1} 1 {2} / {3}", this.section, numberOfLines, this.Lines, maxLinesPerSection);
             System.Console.WriteLine("linesToAdd: {0}", linesToAdd);
             System.Console.WriteLine("Fits: {0}", fits);
             System.Console.WriteLine("IsMeldetor: {0}", Fmv);

@@ -238,7 +238,7 @@ namespace Propertizer.Applications.ViewModels
 	      {			
 				// Typing "fmv" in any case switches to the FMV method. That text never parses as a
 				// decimal, so the two branches cannot both run.
-				if (value.ToString().ToUpper() == "FMV")
+				if (value.ToUpper() == "FMV")
 				{
 					_propertyItem.BasisMethod =  TaxBasisMethod.TaxOnFairMarketValue;
 				}

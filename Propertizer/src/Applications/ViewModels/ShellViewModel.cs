@@ -155,7 +155,7 @@ namespace Propertizer.Applications.ViewModels {
             get {
                 var global = PropertizerApp.Global;
                 Attorney attorney = global.LicensedAttorney;
-                if (!string.IsNullOrEmpty(attorney.FullName.ToString().Trim())) {
+                if (!string.IsNullOrEmpty(attorney.FullName.Trim())) {
                     return attorney.FullName + " / " + attorney.Agency;
                 }
                 return "";
