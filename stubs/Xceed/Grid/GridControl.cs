@@ -1187,7 +1187,7 @@ namespace Xceed.Grid
       {
         // A click on the edited cell beside its editor control goes back into the control; a link label (made as
         // small as its text, see fitHostedLink) gets the click as if it filled the cell.
-        ((Control)findTextBox(edited) ?? edited).Focus();
+        (findTextBox(edited) ?? edited).Focus();
         if (edited is LinkLabel && e.Button == MouseButtons.Left)
         {
           InvokeOnClick(edited, EventArgs.Empty);
@@ -1324,7 +1324,7 @@ namespace Xceed.Grid
       }
       mEditCell = cell;
       mEditOldValue = cell.Value;
-      Control target = (Control)findTextBox(control) ?? control;
+      Control target = findTextBox(control) ?? control;
       target.Focus();
       TextBoxBase textBox = target as TextBoxBase;
       if (textBox != null)
