@@ -53,8 +53,7 @@ namespace dissomaster.Tests
       var before = new HashSet<string>(Directory.GetFiles(Path.GetTempPath(), pattern));
       action();
       Pump();
-      string[] written = Directory.GetFiles(Path.GetTempPath(), pattern).Where(f => !before.Contains(f) && !Path.GetFileName(f).Contains("+")).ToArray();
-      return written;
+      return Directory.GetFiles(Path.GetTempPath(), pattern).Where(f => !before.Contains(f) && !Path.GetFileName(f).Contains("+")).ToArray();
     }
 
     string ReportOf(string key, Action action)
@@ -161,7 +160,7 @@ namespace dissomaster.Tests
         if (dlg == null) return;
         if (chosen)
         {
-          ((Button)dlg.CancelButton).PerformClick();
+          dlg.CancelButton.PerformClick();
           return;
         }
         chosen = true;
@@ -170,7 +169,7 @@ namespace dissomaster.Tests
         dlg.txtStart.Text = "10,000";
         dlg.txtEnd.Text = "30,000";
         dlg.txtIncrement.Text = "5,000";
-        ((Button)dlg.AcceptButton).PerformClick();
+        dlg.AcceptButton.PerformClick();
       };
       timer.Start();
       string text = PdfText(ReportOf(ReportsKeys.VariationReport, () => PageController.showVariationSettings()));
@@ -212,7 +211,7 @@ namespace dissomaster.Tests
       var timer = new System.Windows.Forms.Timer { Interval = 50 };
       timer.Tick += (s, e) => {
         PdfPrintForm dlg = Application.OpenForms.OfType<PdfPrintForm>().FirstOrDefault();
-        if (dlg != null) ((Button)dlg.AcceptButton).PerformClick();
+        if (dlg != null) dlg.AcceptButton.PerformClick();
       };
       timer.Start();
       mMain.MnuReportsFindings.PerformClick();    // a report tab is open while the case tab prints
