@@ -32,9 +32,9 @@ namespace west.dm.toolkit
         /// </summary>
         public int getAge(string dobStr, string tgtDateStr)
         {
-            DateTime tgtDob = DateTime.Parse(tgtDateStr);
+            DateTime tgtDate = DateTime.Parse(tgtDateStr);
             DateTime dob = DateTime.Parse(dobStr);
-            return tgtDob.Year - dob.Year;
+            return tgtDate.Year - dob.Year;
         }
 
         /// <summary>

@@ -125,10 +125,10 @@ namespace west.dm.toolkit
             messages.Insert(0, "info:convFromDmr:This case was imported from a legacy version of DissoMaster");
             // The output is copied into a new stream positioned at zero so the caller can read it
             // from the start.
-            MemoryStream xr = new MemoryStream(mem.ToArray());
+            MemoryStream result = new MemoryStream(mem.ToArray());
             mem.Close();
             src.Close();
-            return xr;
+            return result;
         }
     }
 }
