@@ -15,15 +15,15 @@ namespace Propertizer.Presentation.ReportTemplates
         public ItemDetailReport(bool rotateLandscapePages)
         {
             Pages = new List<ItemDetailReportPage>();
-            IList<PropertyItem> sr = ReportGenerator.GetItems(PropertizerModel.Instance.items, Settings.Default.SuppressIgnoredItems);
+            IList<PropertyItem> remainingItems = ReportGenerator.GetItems(PropertizerModel.Instance.items, Settings.Default.SuppressIgnoredItems);
 
             // Each page takes the items that fit and passes the rest on through ItemsToPrint. The
             // loop ends only when that remainder is empty.
-            while (sr.Count() > 0)
+            while (remainingItems.Count() > 0)
             {
-                ItemDetailReportPage irp = new ItemDetailReportPage(sr, rotateLandscapePages);
-                Pages.Add(irp);
-                sr = irp.ItemsToPrint;
+                ItemDetailReportPage page = new ItemDetailReportPage(remainingItems, rotateLandscapePages);
+                Pages.Add(page);
+                remainingItems = page.ItemsToPrint;
             }
 
             // Totals go on the last page if there is room. Otherwise an extra page with no items
@@ -32,9 +32,9 @@ namespace Propertizer.Presentation.ReportTemplates
             {
                 if (!Pages.Last().ShowTotals())
                 {
-                    ItemDetailReportPage tp = new ItemDetailReportPage(new List<PropertyItem>(), rotateLandscapePages);
-                    tp.ShowTotals();
-                    Pages.Add(tp);
+                    ItemDetailReportPage totalsPage = new ItemDetailReportPage(new List<PropertyItem>(), rotateLandscapePages);
+                    totalsPage.ShowTotals();
+                    Pages.Add(totalsPage);
                 }
             }
         }

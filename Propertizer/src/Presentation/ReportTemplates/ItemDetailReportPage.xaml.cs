@@ -280,19 +280,19 @@ namespace Propertizer.Presentation.ReportTemplates
 
             // The sum is divided by the category's total equity; a category whose equity sums to
             // zero prints 0%. For example, 30,000 of 120,000 equity prints as 25% under "p0".
-            Action<int, Func<PropertyItem, decimal>> addPercentlGroupRow = (col, selector) =>
+            Action<int, Func<PropertyItem, decimal>> addPercentGroupRow = (col, selector) =>
                 PropertyItems.Children.Add(CreateHeaderTextBlock((items.Sum(x => x.Equity) == 0 ? 0m : items.Sum(selector) / items.Sum(x => x.Equity)
                                     ).ToString(percentFormat), row, col, HorizontalAlignment.Right));
 
-            Action<int, Func<PropertyItem, decimal>> addCommaIfNotPercentLGroupRow = (returnval, selector) =>
+            Action<int, Func<PropertyItem, decimal>> addAmountGroupRow = (col, selector) =>
                 PropertyItems.Children.Add(CreateHeaderTextBlock(items.Sum(selector).ToString(commaFormat), 
-                            row, returnval, HorizontalAlignment.Right));
+                            row, col, HorizontalAlignment.Right));
 
             // Only the two pre-tax party columns switch to percentages in percent view. Every
             // other column stays a plain sum.
             Action<int, Func<PropertyItem, decimal>> addDollarGroupRow = PropertizerModel.Instance.InPercentView
-                                                                     ? addPercentlGroupRow
-                                                                     : addCommaIfNotPercentLGroupRow;
+                                                                     ? addPercentGroupRow
+                                                                     : addAmountGroupRow;
 
             Action<int> addEmptyGroupRow = (col) =>
                                               PropertyItems.Children.Add(CreateHeaderTextBlock(string.Empty, row, col,
@@ -300,14 +300,14 @@ namespace Propertizer.Presentation.ReportTemplates
 
             addEmptyGroupRow(NUMBER);
             PropertyItems.Children.Add(CreateHeaderTextBlock(category.ToString(), row, NAME, HorizontalAlignment.Left));
-            addCommaIfNotPercentLGroupRow(JOINT_FMV, x => x.FMV);
-            addCommaIfNotPercentLGroupRow(JOINT_DEBT, x => x.Debt);
-            addCommaIfNotPercentLGroupRow(JOINT_EQUITY, x => x.Equity);
+            addAmountGroupRow(JOINT_FMV, x => x.FMV);
+            addAmountGroupRow(JOINT_DEBT, x => x.Debt);
+            addAmountGroupRow(JOINT_EQUITY, x => x.Equity);
             addDollarGroupRow(PRETAX_PARTY_ONE, x => x.getPreTaxEquity(PartyNumber.One));
             addDollarGroupRow(PRETAX_PARTY_TWO, x => x.getPreTaxEquity(PartyNumber.Two));
-            addCommaIfNotPercentLGroupRow(GAINS_BASIS, x => x.TaxibleGainsBasis);
-            addCommaIfNotPercentLGroupRow(POST_TAX_PARTY_ONE, x => x.getPostTaxEquity(PartyNumber.One));
-            addCommaIfNotPercentLGroupRow(POST_TAX_PARTY_TWO, x => x.getPostTaxEquity(PartyNumber.Two));
+            addAmountGroupRow(GAINS_BASIS, x => x.TaxibleGainsBasis);
+            addAmountGroupRow(POST_TAX_PARTY_ONE, x => x.getPostTaxEquity(PartyNumber.One));
+            addAmountGroupRow(POST_TAX_PARTY_TWO, x => x.getPostTaxEquity(PartyNumber.Two));
             addEmptyGroupRow(CAPITAL_GAIN_ADJUSTED);
         }
 

@@ -146,8 +146,8 @@ namespace Propertizer.Presentation.ReportTemplates
             // excluded from settlement are skipped.
             if (Properties.Settings.Default.PrintAttachedMeldetorWorksheets)
             {
-                var mItems = GetItems().Where(x => x.IsMeldetorItem);
-                foreach (PropertyItem item in mItems)
+                var meldetorItems = GetItems().Where(x => x.IsMeldetorItem);
+                foreach (PropertyItem item in meldetorItems)
                 {
                     MeldetorReport r = MeldetorReport.Create(item, FamilyLawFormBase.PORTRAIT);
                     this.FixedReportDocument.Pages.Add(r.PageContent);
@@ -191,12 +191,12 @@ namespace Propertizer.Presentation.ReportTemplates
                 ProcessForm(form);
             }
 
-            bool flag = false;
+            bool continuationAdded = false;
             // Each pass adds an fl161_1 page. An fl161_2 page follows only if overflow remains.
             // The loop ends only when a continuation page places every item handed to it.
             while (overFlowItems.Count > 0)
             {
-                flag = true;
+                continuationAdded = true;
                 AppendContinuation(FamilyLawFormNumber.FL160);
                 if (overFlowItems.Count > 0)
                 {
@@ -207,7 +207,7 @@ namespace Propertizer.Presentation.ReportTemplates
             // Continuation totals and the attachment checkmark are written only when at least one
             // FL161 page was added. Otherwise fl160_3 keeps the unchecked state set in
             // PopulateFl160_3.
-            if (flag)
+            if (continuationAdded)
             {
                 this.PopulateForm160ContinuationTotals();
             }
@@ -245,11 +245,11 @@ namespace Propertizer.Presentation.ReportTemplates
         /// The form is registered in forms before it is filled, and its page is added after.
         /// Document page order therefore follows call order.
         /// </summary>
-        private void ProcessForm(FamilyLawFormBase x)
+        private void ProcessForm(FamilyLawFormBase form)
         {
-            forms.Add(x);
-            PopulateFields(x);
-            FixedReportDocument.Pages.Add(x.PageContent);
+            forms.Add(form);
+            PopulateFields(form);
+            FixedReportDocument.Pages.Add(form.PageContent);
         }
 
         /// <summary>
@@ -282,22 +282,22 @@ namespace Propertizer.Presentation.ReportTemplates
         /// </summary>
         private void PrintFL142Totals()
         {
-            var indexes = forms.Where(x => x.GetType() == typeof(fl142_cont));
+            var continuationPages = forms.Where(x => x.GetType() == typeof(fl142_cont));
 
             var f1 = forms.Where(x => x.GetType() == typeof(fl142_1)).First() as fl142_1;
             var f2 = forms.Where(x => x.GetType() == typeof(fl142_2)).First() as fl142_2;
             var f3 = forms.Where(x => x.GetType() == typeof(fl142_3)).First() as fl142_3;
             var f4 = forms.Where(x => x.GetType() == typeof(fl142_4)).First() as fl142_4;
 
-            decimal totalContFmv = indexes.Sum(x => x.TotalFMV);
-            decimal totalContDebt = indexes.Sum(x => x.TotalAssetLiability);
+            decimal totalContFmv = continuationPages.Sum(x => x.TotalFMV);
+            decimal totalContDebt = continuationPages.Sum(x => x.TotalAssetLiability);
 
             // The FMV total covers pages 1 to 3 plus continuations. fl142_4 is left out because it
             // carries only the debt categories.
             decimal totalFmv = totalContFmv + f1.TotalFMV + f2.TotalFMV + f3.TotalFMV;
-            decimal totalDebt = indexes.Sum(x => x.TotalAssetLiability) + f1.TotalAssetLiability + f2.TotalAssetLiability + f3.TotalAssetLiability;
+            decimal totalDebt = continuationPages.Sum(x => x.TotalAssetLiability) + f1.TotalAssetLiability + f2.TotalAssetLiability + f3.TotalAssetLiability;
 
-            decimal contDebtsTotal = indexes.Sum(x => x.TotalDebtOnly);
+            decimal contDebtsTotal = continuationPages.Sum(x => x.TotalDebtOnly);
             decimal f4TotalDebtsOnly = f4.TotalDebtOnly;
             // Debts-only total is fl142_4 plus the continuation pages. For example, 2,000.00 on
             // continuations and 8,500.00 on fl142_4 print as 10,500.00.
@@ -311,7 +311,7 @@ namespace Propertizer.Presentation.ReportTemplates
             if (containsContinuation(typeof(fl142_cont)))
             {
                 f4.setImageVisibility("ContPagesCheckMarkImage", true);
-                f4.appendTextToTextBlock("LblNumberOfContPages", indexes.Count().ToString(), true);
+                f4.appendTextToTextBlock("LblNumberOfContPages", continuationPages.Count().ToString(), true);
             }
 
             f3.appendTextToTextBlock("LblTotalContFmv", totalContFmv.ToString(NUMBER_FORMAT), false);
@@ -467,17 +467,17 @@ namespace Propertizer.Presentation.ReportTemplates
         /// </summary>
         private void PopulateForm160ContinuationTotals()
         {
-            var indexes = forms.Where(x => x.GetType() == typeof(fl161_1) || x.GetType() == typeof(fl161_2)).ToList();
+            var continuationPages = forms.Where(x => x.GetType() == typeof(fl161_1) || x.GetType() == typeof(fl161_2)).ToList();
 
             var f1 = forms.Where(x => x.GetType() == typeof(fl160_1)).First() as fl160_1;
             var f2 = forms.Where(x => x.GetType() == typeof(fl160_2)).First() as fl160_2;
             var f3 = forms.Where(x => x.GetType() == typeof(fl160_3)).First() as fl160_3;
 
-            decimal totalFmvFrom161 = indexes.Sum(x => x.TotalFMV);
-            decimal totalDebtFrom161 = indexes.Sum(x => x.TotalAssetLiability);
-            decimal totalEquityFrom161 = indexes.Sum(x => x.TotalEquity);
-            decimal totalPetitionerFrom161 = indexes.Sum(x => x.TotalPetitioner);
-            decimal totalRespondentFrom161 = indexes.Sum(x => x.TotalRespondent);
+            decimal totalFmvFrom161 = continuationPages.Sum(x => x.TotalFMV);
+            decimal totalDebtFrom161 = continuationPages.Sum(x => x.TotalAssetLiability);
+            decimal totalEquityFrom161 = continuationPages.Sum(x => x.TotalEquity);
+            decimal totalPetitionerFrom161 = continuationPages.Sum(x => x.TotalPetitioner);
+            decimal totalRespondentFrom161 = continuationPages.Sum(x => x.TotalRespondent);
 
             // For example, fl160_1 at 100,000.00, fl160_2 at 20,000.00 and continuations at
             // 5,000.00 print as 125,000.00.
@@ -487,9 +487,9 @@ namespace Propertizer.Presentation.ReportTemplates
             decimal totalPetitioner = totalPetitionerFrom161 + f1.TotalPetitioner + f2.TotalPetitioner;
             decimal totalRespondent = totalRespondentFrom161 + f1.TotalRespondent + f2.TotalRespondent;
 
-            decimal totalDeducAssets161 = indexes.Sum(x => x.TotalDebtOnly);
-            decimal totalDeducAssetsPetitioner161 = indexes.Sum(x => x.TotalPetitionerDebt);
-            decimal totalDeducAssetsRespondent161 = indexes.Sum(x => x.TotalRespondentDebt);
+            decimal totalDeducAssets161 = continuationPages.Sum(x => x.TotalDebtOnly);
+            decimal totalDeducAssetsPetitioner161 = continuationPages.Sum(x => x.TotalPetitionerDebt);
+            decimal totalDeducAssetsRespondent161 = continuationPages.Sum(x => x.TotalRespondentDebt);
 
             decimal otherDebtsFromCont = totalDeducAssets161 + f3.TotalDebtOnly;
             decimal otherDebtsPetititionerFromCont = totalDeducAssetsPetitioner161 + f3.TotalPetitionerDebt;
@@ -503,7 +503,7 @@ namespace Propertizer.Presentation.ReportTemplates
             this.EmptyGrid(assetsFromContGrid);
 
             // Columns 2 to 6 match the FMV, debt, equity, petitioner and respondent columns of
-            // fl60_1_2TextBlockForRow.
+            // fl160_1_2TextBlockForRow.
             this.AddTextToGrid(assetsFromContGrid, 0, 2, totalFmvFrom161.ToString(NUMBER_FORMAT));
             this.AddTextToGrid(assetsFromContGrid, 0, 3, totalDebtFrom161.ToString(NUMBER_FORMAT));
             this.AddTextToGrid(assetsFromContGrid, 0, 4, totalEquityFrom161.ToString(NUMBER_FORMAT));
@@ -521,7 +521,7 @@ namespace Propertizer.Presentation.ReportTemplates
             var otherDebtsFromContGrid = this.RetrieveGridFromForm(f3, "OtherDebtsFromContGrid");
             this.EmptyGrid(otherDebtsFromContGrid);
             // Columns 2 to 4 match the debt, petitioner and respondent columns of
-            // fl60_3TextBlockForRow.
+            // fl160_3TextBlockForRow.
             this.AddTextToGrid(otherDebtsFromContGrid, 0, 2, totalDeducAssets161.ToString(NUMBER_FORMAT));
             this.AddTextToGrid(otherDebtsFromContGrid, 0, 3, totalDeducAssetsPetitioner161.ToString(NUMBER_FORMAT));
             this.AddTextToGrid(otherDebtsFromContGrid, 0, 4, totalDeducAssetsRespondent161.ToString(NUMBER_FORMAT));
@@ -534,10 +534,10 @@ namespace Propertizer.Presentation.ReportTemplates
             f3.setImageVisibility("imgContinuationAttached", true);
         }
 
-        private void EmptyGrid(Grid assetsFromContGrid)
+        private void EmptyGrid(Grid grid)
         {
-            assetsFromContGrid.Children.Clear();
-            assetsFromContGrid.RowDefinitions.Clear();
+            grid.Children.Clear();
+            grid.RowDefinitions.Clear();
         }
 
         private void PopulateFl142_cont(FamilyLawFormBase form)
@@ -845,7 +845,7 @@ namespace Propertizer.Presentation.ReportTemplates
             }
         }
 
-        private UIElement fl60_1_2TextBlockForRow(int row, int col, FamilyLawFormBase form, PropertyItem item)
+        private UIElement fl160_1_2TextBlockForRow(int row, int col, FamilyLawFormBase form, PropertyItem item)
         {
             // Seven columns: name, date acquired, FMV, debt, equity, petitioner and respondent
             // pre-tax equity.
@@ -937,7 +937,7 @@ namespace Propertizer.Presentation.ReportTemplates
             }
         }
 
-        private UIElement fl60_3TextBlockForRow(int row, int col, FamilyLawFormBase form, PropertyItem item)
+        private UIElement fl160_3TextBlockForRow(int row, int col, FamilyLawFormBase form, PropertyItem item)
         {
             // Five columns: name, date acquired, debt, petitioner and respondent pre-tax equity.
             switch (col)
@@ -1022,11 +1022,11 @@ namespace Propertizer.Presentation.ReportTemplates
             }
             else if (formType == typeof(fl160_1) || formType == typeof(fl160_2) || formType == typeof(fl161_1) || formType == typeof(fl161_2))
             {
-                return this.fl60_1_2TextBlockForRow(row, col, form, item);
+                return this.fl160_1_2TextBlockForRow(row, col, form, item);
             }
             else if (formType == typeof(fl160_3))
             {
-                return this.fl60_3TextBlockForRow(row, col, form, item);
+                return this.fl160_3TextBlockForRow(row, col, form, item);
             }
             else
             {
