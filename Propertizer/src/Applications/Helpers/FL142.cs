@@ -244,24 +244,24 @@ namespace Propertizer.Applications.Helpers
 
             // Overflow is summed across all sections rather than counted per section. REAL_ESTATE
             // at 15 lines (max 12) and CASH at 5 (max 3) give 3 + 2 = 5.
-            int sections_overflowed = 0;
+            int overflowLines = 0;
 
             foreach (var entry in lines_used)
             {
                 int difference = entry.Value - FL142.MaxLinesPerSection[entry.Key];
                 if (difference > 0)
                 {
-                    sections_overflowed += difference;
+                    overflowLines += difference;
                 }
             }
 
-            if (sections_overflowed == 0)
+            if (overflowLines == 0)
             {
                 return FamilyLawFormNumber.fl142_unlocked;
             }
 
             // Rounded up: 1 to 46 overflow lines give 1 sheet, 47 to 92 give 2.
-            this.numberOfContinuationSheetsToPrint = (int)Math.Ceiling((double)sections_overflowed / FL142_Continuation.MAX_LINES_PER_142_CONTINUATION);
+            this.numberOfContinuationSheetsToPrint = (int)Math.Ceiling((double)overflowLines / FL142_Continuation.MAX_LINES_PER_142_CONTINUATION);
             return FamilyLawFormNumber.fl142_with_continuation;
         }
 

@@ -77,8 +77,8 @@ namespace Propertizer.Applications.Helpers {
             var fields = this.reader.FieldsByName;
             var totalFMVField = (PdfTXField)fields["TotalFMV"];
             totalFMVField.Text = items.Sum(p => p.FMV).ToString("#,##0");
-            totalFMVField = (PdfTXField)fields["TotalDebt"];
-            totalFMVField.Text = items.Sum(p => p.Debt).ToString("#,##0");
+            var totalDebtField = (PdfTXField)fields["TotalDebt"];
+            totalDebtField.Text = items.Sum(p => p.Debt).ToString("#,##0");
         }
 
         private void PopulateItems(List<PropertyItem> items) {

@@ -218,9 +218,9 @@ namespace Propertizer.Applications.Helpers
                 // Only the excess over capacity counts, and spare room in one section does not
                 // absorb another's excess. REAL_ESTATE at 9 lines adds 2, and HOUSEHOLD at 1 line
                 // adds 0.
-                int temp = section.Value - MaxLinesPerSection[section.Key];
-                if (temp > 0)
-                    numOverFlowLines += temp;
+                int excess = section.Value - MaxLinesPerSection[section.Key];
+                if (excess > 0)
+                    numOverFlowLines += excess;
             }
 
             // With no overflow, numberOfContinuationSheetsToPrint stays 0.
@@ -296,13 +296,13 @@ namespace Propertizer.Applications.Helpers
             field.Text = model.Respondent.FullName;
 
             //Check Box Header
-            PdfCheckBoxField cbSpouseCasePartyMarried = (PdfCheckBoxField)fields["CheckBox5"];
+            PdfCheckBoxField cbPetitioner = (PdfCheckBoxField)fields["CheckBox5"];
             // At most one of CheckBox5 and CheckBox6 is ticked. A case role other than petitioner
             // or respondent leaves both clear.
-            cbSpouseCasePartyMarried.Checked = model.caseInfo.caseRole == PartyRole.petitioner;
+            cbPetitioner.Checked = model.caseInfo.caseRole == PartyRole.petitioner;
 
-            PdfCheckBoxField cbSpouseCasePartyNotMarried = (PdfCheckBoxField)fields["CheckBox6"];
-            cbSpouseCasePartyNotMarried.Checked = model.caseInfo.caseRole == PartyRole.respondent;
+            PdfCheckBoxField cbRespondent = (PdfCheckBoxField)fields["CheckBox6"];
+            cbRespondent.Checked = model.caseInfo.caseRole == PartyRole.respondent;
 
             PdfCheckBoxField cbCommunityProperty = (PdfCheckBoxField)fields["CheckBox7"];
             // Same for property type. Any other value leaves both boxes clear.

@@ -93,9 +93,9 @@ namespace Propertizer.Applications.Helpers {
         internal bool FitsInSection(PropertyItem item) {
             var maxLinesPerSection = FL142.MaxLinesPerSection[this.section];
             var numberOfLines = this.newLineRegEx.Matches(item.Name).Count;
-            var Fmv =  item.IsMeldetorItem;
+            var isMeldetorItem =  item.IsMeldetorItem;
             // A Meldetor entry prints two rows, community and separate, so it needs room for both.
-            var allowedLines = Fmv ? 2 : 1;
+            var allowedLines = isMeldetorItem ? 2 : 1;
 
 
             var linesToAdd = numberOfLines + allowedLines +  this.Lines;
@@ -103,7 +103,7 @@ namespace Propertizer.Applications.Helpers {
             System.Console.WriteLine("{0}: {1} 1 {2} / {3}", this.section, numberOfLines, this.Lines, maxLinesPerSection);
             System.Console.WriteLine("linesToAdd: {0}", linesToAdd);
             System.Console.WriteLine("Fits: {0}", fits);
-            System.Console.WriteLine("IsMeldetor: {0}", Fmv);
+            System.Console.WriteLine("IsMeldetor: {0}", isMeldetorItem);
             return fits;
         }
 
@@ -120,9 +120,9 @@ namespace Propertizer.Applications.Helpers {
         internal bool FitsInSection(PropertyItem item) {
             var numberOfLines = this.newLineRegEx.Matches(item.Name).Count;
             // A Meldetor entry prints two rows, community and separate, so it needs room for both.
-            var newlineInNameiceses =  item.IsMeldetorItem ? 2 : 1;
+            var rowsForItem =  item.IsMeldetorItem ? 2 : 1;
 
-            return (numberOfLines + newlineInNameiceses + Lines) <= FL142_Continuation.MAX_LINES_PER_142_CONTINUATION;
+            return (numberOfLines + rowsForItem + Lines) <= FL142_Continuation.MAX_LINES_PER_142_CONTINUATION;
         }
     }
 }

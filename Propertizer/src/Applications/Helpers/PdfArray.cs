@@ -22,18 +22,18 @@ namespace Propertizer.Applications.Helpers
             // Consumes input by ref. On return it holds only the text after the closing "]", or is
             // empty if none was found.
             input = input.TrimStart();
-            Boolean m = input.StartsWith("]");
+            Boolean atArrayEnd = input.StartsWith("]");
             // If the input runs out before a "]", the loop stops and the elements read so far are
             // kept.
-            while (!m && input.Length > 0)
+            while (!atArrayEnd && input.Length > 0)
             {
                 // Each call must consume at least one character, otherwise this loop never ends.
                 array.Add(GetPdfObject(ref input));
                 input = input.TrimStart();
-                m = input.StartsWith("]");
+                atArrayEnd = input.StartsWith("]");
             }
             // Only the "]" itself is removed; any whitespace after it is left for the caller.
-            if (m)
+            if (atArrayEnd)
                 input = input.Substring(1);
         }
 
