@@ -165,12 +165,12 @@ namespace Propertizer.Applications.ViewModels
             get {
                 // A negative sum goes to party one and a positive sum to party two. Example: an
                 // equalizing payment of 5,000 plus a reconcile of -700 shows "4,300 to" party two.
-                var temp = PropertizerModel.Instance.EqualizingPayment + PartyOneReconcile;
-                if (temp == 0)
+                var netPayment = PropertizerModel.Instance.EqualizingPayment + PartyOneReconcile;
+                if (netPayment == 0)
                     return "No payment";
 
-                var number = temp < 0 ? PartyNumber.One : PartyNumber.Two;
-                return Math.Round(Math.Abs(temp)).ToString("#,##0") + " to " + PropertizerModel.Instance.partyInfo[(int) number].firstName;
+                var number = netPayment < 0 ? PartyNumber.One : PartyNumber.Two;
+                return Math.Round(Math.Abs(netPayment)).ToString("#,##0") + " to " + PropertizerModel.Instance.partyInfo[(int) number].firstName;
             }
         }
 
@@ -216,12 +216,12 @@ namespace Propertizer.Applications.ViewModels
         {
             get
             {
-                var temp = PropertizerModel.Instance.PostTaxEqualizingPayment + PartyOneReconcile;
-                if (temp == 0)
+                var netPayment = PropertizerModel.Instance.PostTaxEqualizingPayment + PartyOneReconcile;
+                if (netPayment == 0)
                     return "No payment";
 
-                var number = temp < 0 ? PartyNumber.One : PartyNumber.Two;
-                return Math.Round(Math.Abs(temp)).ToString() + " to " + PropertizerModel.Instance.partyInfo[(int) number].firstName;
+                var number = netPayment < 0 ? PartyNumber.One : PartyNumber.Two;
+                return Math.Round(Math.Abs(netPayment)).ToString() + " to " + PropertizerModel.Instance.partyInfo[(int) number].firstName;
             }
         }
 

@@ -819,7 +819,7 @@ namespace Propertizer.Applications.ViewModels
 				{
 					OnCommandExecuting(this, nameof(ViewItemDetailsCommand));
 					
-					ItemProperties itemslog = new ItemProperties
+					ItemProperties itemDialog = new ItemProperties
 					{
 						Owner = Application.Current.MainWindow
 					};
@@ -827,11 +827,11 @@ namespace Propertizer.Applications.ViewModels
 					// The dialog edits a clone that is kept out of the model, so Cancel discards
 					// everything.
 					ItemViewModel viewModelItem = new ItemViewModel(this.TheItem.Clone(), false);
-					itemslog.DataContext = viewModelItem;
+					itemDialog.DataContext = viewModelItem;
 
-					itemslog.ShowDialog();
+					itemDialog.ShowDialog();
 
-					if (itemslog.DialogResult == true)
+					if (itemDialog.DialogResult == true)
 					{
 						/* Pluck out all of the values from the view model and update primary data
 						* Nota bene - DivisionIndex is handled by the Divisions column, not the
@@ -890,9 +890,9 @@ namespace Propertizer.Applications.ViewModels
 			MeldetorWindow win = new MeldetorWindow { Owner = Application.Current.MainWindow };
 			// The worksheet view model gets the live item, not a clone, so its edits apply even if
 			// the window closes without Attach.
-			MeldetorViewModel meldetorView = new MeldetorViewModel(this.TheItem);
-			meldetorView.CloseWindow = () => win.Close();
-			win.DataContext = meldetorView;
+			MeldetorViewModel meldetorViewModel = new MeldetorViewModel(this.TheItem);
+			meldetorViewModel.CloseWindow = () => win.Close();
+			win.DataContext = meldetorViewModel;
 			if (param != null)
 			{
 				// The Attach or Detach action runs only after the window has loaded, through the

@@ -12,9 +12,9 @@ namespace Propertizer.Applications.ViewModels
 		/// <summary>
 		/// Shows the dialog modally, so the constructor returns only after the dialog has closed.
 		/// </summary>
-		public PreferencesViewModel(PropertyChangedEventHandler param)
+		public PreferencesViewModel(PropertyChangedEventHandler onPreferenceChanged)
 		{
-			callBack = param;
+			callBack = onPreferenceChanged;
 
 			dlg = new PreferencesDialog {Owner = System.Windows.Application.Current.MainWindow};
          dlg.DataContext = this;
@@ -41,7 +41,7 @@ namespace Propertizer.Applications.ViewModels
 				base.OnPropertyChanged("IsUsingStrikeThrough");
 				// Only this preference is reported to the callback. When only the directory
 				// changed, the callback receives an empty property name.
-				itemchanged = "IsUsingStrikeThrough";
+				changedPreference = "IsUsingStrikeThrough";
 			}
 		}
 
@@ -84,7 +84,7 @@ namespace Propertizer.Applications.ViewModels
 								// Saving persists every setter's change; the callback runs only
 								// after the save.
 								Settings.Default.Save();
-								callBack.Invoke(this, new PropertyChangedEventArgs(itemchanged));
+								callBack.Invoke(this, new PropertyChangedEventArgs(changedPreference));
 							}
 							else
 							{
@@ -104,6 +104,6 @@ namespace Propertizer.Applications.ViewModels
 
 		private DelegateCommand launchDirectoryPickerCommand;
 		private DelegateCommand okCancel;
-		private string		   itemchanged = "";
+		private string		   changedPreference = "";
 	}
 }

@@ -21,12 +21,12 @@ namespace Propertizer.Applications.ViewModels
 
 		private ShellViewModel Shell;
 
-		public RecentFileList(ShellViewModel shellvm, StringCollection param = null)
+		public RecentFileList(ShellViewModel shellvm, StringCollection recentPaths = null)
 		{
 			Shell = shellvm;
-			if (param != null && param.Count > 0)
+			if (recentPaths != null && recentPaths.Count > 0)
 			{
-				foreach (string path in param)
+				foreach (string path in recentPaths)
 				{
 					this.Add(path);
 				}
@@ -57,31 +57,31 @@ namespace Propertizer.Applications.ViewModels
 		/// <returns></returns>
 		public StringCollection AsStringCollection()
 		{
-			StringCollection temp = new StringCollection();
+			StringCollection paths = new StringCollection();
 			foreach (MenuItem c in this)
 			{
 				// The command parameter holds the full path; the header is only the file name.
-				temp.Add((c.CommandParameter ?? c.Header).ToString());
+				paths.Add((c.CommandParameter ?? c.Header).ToString());
 			}
-			return temp;
+			return paths;
 		}
 
 		/// <summary>
 		/// Convenience method creates a MenuItem ready to be added to
 		/// File > Open Recent menu.
 		/// </summary>
-		/// <param name="param"></param>
-		public void Add(string param)
+		/// <param name="path"></param>
+		public void Add(string path)
 		{
 			// The header shows the file name while the command keeps the full path it was given.
 			Add(new MenuItem()
 			{
-				Header = Path.GetFileName(param),
+				Header = Path.GetFileName(path),
 				Command = new System.Waf.Applications.DelegateCommand(() =>
 				{
-					Shell.OpenFile(param);
+					Shell.OpenFile(path);
 				}),
-				CommandParameter = param,
+				CommandParameter = path,
 			});
 		}
 	}

@@ -84,10 +84,11 @@ namespace Propertizer.Applications.ViewModels {
         }
 
         /// <summary>
-        /// Adds p blank rows and selects the first. When p is zero or less, no rows are added.
+        /// Adds rowCount blank rows and selects the first. When rowCount is zero or less, no rows
+        /// are added.
         /// </summary>
-        private void initCaseList(int p) {
-            for (int i = 1; i <= p; i++) {
+        private void initCaseList(int rowCount) {
+            for (int i = 1; i <= rowCount; i++) {
                 PropertyItemList.AddNewItemCommand.Execute(this);
             }
             PropertyItemList.SelectFirstItem();
@@ -323,12 +324,12 @@ namespace Propertizer.Applications.ViewModels {
         /// path. FileNotFoundException must stay above IOException because it derives from it. The
         /// not-found branch shows the file dialog again.
         /// </summary>
-        public void OpenFile(string param) {
+        public void OpenFile(string path) {
             if (!ChangesSavedOrNoChanges())
                 return;
             try {
-                PropertizerModel.OpenFile(param);
-                FileName = param;
+                PropertizerModel.OpenFile(path);
+                FileName = path;
                 PropertyItemList.SelectFirstItem();
                 PropertyItemList.SortyByNumber();
                 ChangesMadeSinceLastSave = false;

@@ -9,7 +9,7 @@ namespace Propertizer.Presentation.Converters
         public Object Convert(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
         {
             // The parameter must parse as a Boolean, such as "True" or "False".
-            Boolean result = Boolean.Parse(parameter.ToString());
+            Boolean parameterValue = Boolean.Parse(parameter.ToString());
  
             // A null bool? leaves both radio buttons unchecked.
             if (value == null)
@@ -19,13 +19,13 @@ namespace Propertizer.Presentation.Converters
            
             // True when the value equals the parameter. For example, false with "False" gives
             // true.
-            return !((Boolean)value ^ result);
+            return !((Boolean)value ^ parameterValue);
         }
  
         public Object ConvertBack(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
         {
-            Boolean result = Boolean.Parse(parameter.ToString());
-            return !((Boolean)value ^ result);
+            Boolean parameterValue = Boolean.Parse(parameter.ToString());
+            return !((Boolean)value ^ parameterValue);
         }
     }
 }
