@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Collections.Generic;
 using System.Windows.Shapes;
-using Tuple = System.Tuple<int, int,int>;
+using ColumnSpan = System.Tuple<int, int,int>;
 
 namespace Propertizer.Presentation.Controls {
 
@@ -17,7 +17,7 @@ namespace Propertizer.Presentation.Controls {
         public static readonly DependencyProperty DrawAllLinesProperty;
         public static readonly DependencyProperty GridLineThicknessProperty;
         public static readonly DependencyProperty ShowCustomGridLinesProperty;
-        private List<Tuple> colspans = new List<Tuple>();
+        private List<ColumnSpan> colspans = new List<ColumnSpan>();
         private bool useRectangles = true;
 
         static GridControl() {
