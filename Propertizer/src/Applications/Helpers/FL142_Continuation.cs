@@ -77,8 +77,8 @@ namespace Propertizer.Applications.Helpers {
             var fields = this.reader.FieldsByName;
             var totalFMVField = (PdfTXField)fields["TotalFMV"];
             totalFMVField.Text = items.Sum(p => p.FMV).ToString("#,##0");
-            totalFMVField = (PdfTXField)fields["TotalDebt"];
-            totalFMVField.Text = items.Sum(p => p.Debt).ToString("#,##0");
+            var totalDebtField = (PdfTXField)fields["TotalDebt"];
+            totalDebtField.Text = items.Sum(p => p.Debt).ToString("#,##0");
         }
 
         private void PopulateItems(List<PropertyItem> items) {
@@ -93,7 +93,7 @@ namespace Propertizer.Applications.Helpers {
                     } else {
                         BuildFieldValues(item);
                     }
-                } catch(KeyNotFoundException ex) {
+                } catch(KeyNotFoundException) {
                     // means we hit a null item, just ignore.
                 }
 
@@ -103,7 +103,7 @@ namespace Propertizer.Applications.Helpers {
             foreach(var field in fl142_continuation_fields) {
                 try {
                     field.WriteValue(this.reader);
-                } catch(KeyNotFoundException ex) {
+                } catch(KeyNotFoundException) {
                     // means we hit a null item, just ignore.
                 }
             }

@@ -238,7 +238,7 @@ namespace Propertizer.Applications.ViewModels
 	      {			
 				// Typing "fmv" in any case switches to the FMV method. That text never parses as a
 				// decimal, so the two branches cannot both run.
-				if (value.ToString().ToUpper() == "FMV")
+				if (value.ToUpper() == "FMV")
 				{
 					_propertyItem.BasisMethod =  TaxBasisMethod.TaxOnFairMarketValue;
 				}
@@ -357,12 +357,12 @@ namespace Propertizer.Applications.ViewModels
 		public string PartyOnePostTaxEquity
 		{
 			// The first entry of partyInfo goes with party one and the second with party two.
-			get { return _propertyItem.getPostTaxEquity(PropertizerModel.Instance.partyInfo[0]).ToString(NUMBER_FORMAT); }
+			get { return _propertyItem.getPostTaxEquity(PropertizerModel.Instance.PartyOne).ToString(NUMBER_FORMAT); }
 		}
 
 		public string PartyTwoPostTaxEquity
 		{
-         get { return _propertyItem.getPostTaxEquity(PropertizerModel.Instance.partyInfo[1]).ToString(ItemViewModel.NUMBER_FORMAT); }
+         get { return _propertyItem.getPostTaxEquity(PropertizerModel.Instance.PartyTwo).ToString(ItemViewModel.NUMBER_FORMAT); }
 		}
 
       public bool IsAdjustedForCapitalGain
@@ -819,7 +819,7 @@ namespace Propertizer.Applications.ViewModels
 				{
 					OnCommandExecuting(this, nameof(ViewItemDetailsCommand));
 					
-					ItemProperties itemslog = new ItemProperties
+					ItemProperties itemDialog = new ItemProperties
 					{
 						Owner = Application.Current.MainWindow
 					};
@@ -827,11 +827,11 @@ namespace Propertizer.Applications.ViewModels
 					// The dialog edits a clone that is kept out of the model, so Cancel discards
 					// everything.
 					ItemViewModel viewModelItem = new ItemViewModel(this.TheItem.Clone(), false);
-					itemslog.DataContext = viewModelItem;
+					itemDialog.DataContext = viewModelItem;
 
-					itemslog.ShowDialog();
+					itemDialog.ShowDialog();
 
-					if (itemslog.DialogResult == true)
+					if (itemDialog.DialogResult == true)
 					{
 						/* Pluck out all of the values from the view model and update primary data
 						* Nota bene - DivisionIndex is handled by the Divisions column, not the
@@ -890,9 +890,9 @@ namespace Propertizer.Applications.ViewModels
 			MeldetorWindow win = new MeldetorWindow { Owner = Application.Current.MainWindow };
 			// The worksheet view model gets the live item, not a clone, so its edits apply even if
 			// the window closes without Attach.
-			MeldetorViewModel meldetorView = new MeldetorViewModel(this.TheItem);
-			meldetorView.CloseWindow = () => win.Close();
-			win.DataContext = meldetorView;
+			MeldetorViewModel meldetorViewModel = new MeldetorViewModel(this.TheItem);
+			meldetorViewModel.CloseWindow = () => win.Close();
+			win.DataContext = meldetorViewModel;
 			if (param != null)
 			{
 				// The Attach or Detach action runs only after the window has loaded, through the

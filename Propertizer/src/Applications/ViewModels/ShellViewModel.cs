@@ -84,10 +84,11 @@ namespace Propertizer.Applications.ViewModels {
         }
 
         /// <summary>
-        /// Adds p blank rows and selects the first. When p is zero or less, no rows are added.
+        /// Adds rowCount blank rows and selects the first. When rowCount is zero or less, no rows
+        /// are added.
         /// </summary>
-        private void initCaseList(int p) {
-            for (int i = 1; i <= p; i++) {
+        private void initCaseList(int rowCount) {
+            for (int i = 1; i <= rowCount; i++) {
                 PropertyItemList.AddNewItemCommand.Execute(this);
             }
             PropertyItemList.SelectFirstItem();
@@ -155,7 +156,7 @@ namespace Propertizer.Applications.ViewModels {
             get {
                 var global = PropertizerApp.Global;
                 Attorney attorney = global.LicensedAttorney;
-                if (!string.IsNullOrEmpty(attorney.FullName.ToString().Trim())) {
+                if (!string.IsNullOrEmpty(attorney.FullName.Trim())) {
                     return attorney.FullName + " / " + attorney.Agency;
                 }
                 return "";
@@ -323,12 +324,12 @@ namespace Propertizer.Applications.ViewModels {
         /// path. FileNotFoundException must stay above IOException because it derives from it. The
         /// not-found branch shows the file dialog again.
         /// </summary>
-        public void OpenFile(string param) {
+        public void OpenFile(string path) {
             if (!ChangesSavedOrNoChanges())
                 return;
             try {
-                PropertizerModel.OpenFile(param);
-                FileName = param;
+                PropertizerModel.OpenFile(path);
+                FileName = path;
                 PropertyItemList.SelectFirstItem();
                 PropertyItemList.SortyByNumber();
                 ChangesMadeSinceLastSave = false;
@@ -599,7 +600,6 @@ namespace Propertizer.Applications.ViewModels {
             get { return separatePaymentsIsChecked; }
             set {
                 separatePaymentsIsChecked = value;
-                var converShowPayments = new BooleanToVisibilityConverter();
                 propertyItemList.SeparatePaymentsVisility = value ? Visibility.Visible : Visibility.Collapsed;
             }
         }
@@ -649,7 +649,7 @@ namespace Propertizer.Applications.ViewModels {
             get {
                 if (openPreferencesDialog == null) {
                     openPreferencesDialog = new DelegateCommand(() => {
-                        var dvm = new PreferencesViewModel((sender, e) => {
+                        new PreferencesViewModel((sender, e) => {
                             if (e.PropertyName == "IsUsingStrikeThrough")
                                 UpdateItemViewModels();
                         });

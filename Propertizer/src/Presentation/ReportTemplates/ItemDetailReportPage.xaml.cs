@@ -104,7 +104,7 @@ namespace Propertizer.Presentation.ReportTemplates
             // The totals rows are the last rowTotals rows just appended to the grid.
             var startrow = PropertyItems.RowDefinitions.Count() - rowTotals;
 
-            PropertyItems.Children.Add(CreateTextBlock("Totals:", startrow, 0, FindResource("RowHeader") as Style, ITEM_LABELS, false));
+            PropertyItems.Children.Add(CreateTextBlock("Totals:", startrow, NUMBER, FindResource("RowHeader") as Style, ITEM_LABELS, false));
             
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.TotalJointFMV, startrow, JOINT_FMV, FindResource("Numbers") as Style, ALL_PARTY_COLUMN, false));
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.TotalJointDebt, startrow, JOINT_DEBT, FindResource("Numbers") as Style, ALL_PARTY_COLUMN, false));
@@ -114,16 +114,16 @@ namespace Propertizer.Presentation.ReportTemplates
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.TotalPartyOnePostTax, startrow, POST_TAX_PARTY_ONE, FindResource("Numbers") as Style,ALL_PARTY_COLUMN, false));
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.TotalPartyTwoPostTax, startrow, POST_TAX_PARTY_TWO, FindResource("Numbers") as Style, ALL_PARTY_COLUMN, false));
 
-            PropertyItems.Children.Add(CreateTextBlock("Equalizing Payments:", startrow + 1, 0, FindResource("RowHeader") as Style, ITEM_LABELS, false));
+            PropertyItems.Children.Add(CreateTextBlock("Equalizing Payments:", startrow + 1, NUMBER, FindResource("RowHeader") as Style, ITEM_LABELS, false));
             // This spans the two pre-tax party columns, starting at party one.
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.EqualizingPayment, startrow + 1, PRETAX_PARTY_ONE, FindResource("PaymentStyle") as Style, PRETAX_COLUMN, false));
             PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.PostTaxEqualizingPayment, startrow + 1, POST_TAX_PARTY_ONE, FindResource("PaymentStyle") as Style, POSTTAX_COLUMN, false));
             if (showPayments)
             {
-                PropertyItems.Children.Add(CreateTextBlock("Separate Payments:", startrow + 2, 0, FindResource("RowHeader") as Style, ITEM_LABELS, false));
+                PropertyItems.Children.Add(CreateTextBlock("Separate Payments:", startrow + 2, NUMBER, FindResource("RowHeader") as Style, ITEM_LABELS, false));
                 PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.PartyOneSeparatePayment.ToString(commaFormat), startrow + 2, PRETAX_PARTY_ONE, FindResource("PaymentStyle") as Style, ONE_PARTY_COLUMN, false));
                 PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.PartyTwoSeparatePayment.ToString(commaFormat), startrow + 2, PRETAX_PARTY_TWO, FindResource("PaymentStyle") as Style, ONE_PARTY_COLUMN, false));
-                PropertyItems.Children.Add(CreateTextBlock("Net Result:", startrow+3, 0, FindResource("RowHeader") as Style, ITEM_LABELS,false));
+                PropertyItems.Children.Add(CreateTextBlock("Net Result:", startrow+3, NUMBER, FindResource("RowHeader") as Style, ITEM_LABELS,false));
                 PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.PreTaxNetResult, startrow + 3, PRETAX_PARTY_ONE, FindResource("PaymentStyle") as Style, PRETAX_COLUMN, false));
                  PropertyItems.Children.Add(CreateTextBlock(vmodel.PropertyItemList.PostTaxNetResult, startrow + 3, POST_TAX_PARTY_ONE, FindResource("PaymentStyle") as Style, POSTTAX_COLUMN, false));
             }
@@ -251,8 +251,7 @@ namespace Propertizer.Presentation.ReportTemplates
                 }
                 foreach (var item in items)
                 {
-                    var currentitem = item;
-                    AddPropertyItemRowToGrid(currentitem, newRow++);
+                    AddPropertyItemRowToGrid(item, newRow++);
                     LayoutPage();
                     if (!RowFitsInGrid)
                     {
@@ -281,19 +280,19 @@ namespace Propertizer.Presentation.ReportTemplates
 
             // The sum is divided by the category's total equity; a category whose equity sums to
             // zero prints 0%. For example, 30,000 of 120,000 equity prints as 25% under "p0".
-            Action<int, Func<PropertyItem, decimal>> addPercentlGroupRow = (col, selector) =>
+            Action<int, Func<PropertyItem, decimal>> addPercentGroupRow = (col, selector) =>
                 PropertyItems.Children.Add(CreateHeaderTextBlock((items.Sum(x => x.Equity) == 0 ? 0m : items.Sum(selector) / items.Sum(x => x.Equity)
                                     ).ToString(percentFormat), row, col, HorizontalAlignment.Right));
 
-            Action<int, Func<PropertyItem, decimal>> addCommaIfNotPercentLGroupRow = (returnval, selector) =>
+            Action<int, Func<PropertyItem, decimal>> addAmountGroupRow = (col, selector) =>
                 PropertyItems.Children.Add(CreateHeaderTextBlock(items.Sum(selector).ToString(commaFormat), 
-                            row, returnval, HorizontalAlignment.Right));
+                            row, col, HorizontalAlignment.Right));
 
             // Only the two pre-tax party columns switch to percentages in percent view. Every
             // other column stays a plain sum.
             Action<int, Func<PropertyItem, decimal>> addDollarGroupRow = PropertizerModel.Instance.InPercentView
-                                                                     ? addPercentlGroupRow
-                                                                     : addCommaIfNotPercentLGroupRow;
+                                                                     ? addPercentGroupRow
+                                                                     : addAmountGroupRow;
 
             Action<int> addEmptyGroupRow = (col) =>
                                               PropertyItems.Children.Add(CreateHeaderTextBlock(string.Empty, row, col,
@@ -301,14 +300,14 @@ namespace Propertizer.Presentation.ReportTemplates
 
             addEmptyGroupRow(NUMBER);
             PropertyItems.Children.Add(CreateHeaderTextBlock(category.ToString(), row, NAME, HorizontalAlignment.Left));
-            addCommaIfNotPercentLGroupRow(JOINT_FMV, x => x.FMV);
-            addCommaIfNotPercentLGroupRow(JOINT_DEBT, x => x.Debt);
-            addCommaIfNotPercentLGroupRow(JOINT_EQUITY, x => x.Equity);
+            addAmountGroupRow(JOINT_FMV, x => x.FMV);
+            addAmountGroupRow(JOINT_DEBT, x => x.Debt);
+            addAmountGroupRow(JOINT_EQUITY, x => x.Equity);
             addDollarGroupRow(PRETAX_PARTY_ONE, x => x.getPreTaxEquity(PartyNumber.One));
             addDollarGroupRow(PRETAX_PARTY_TWO, x => x.getPreTaxEquity(PartyNumber.Two));
-            addCommaIfNotPercentLGroupRow(GAINS_BASIS, x => x.TaxibleGainsBasis);
-            addCommaIfNotPercentLGroupRow(POST_TAX_PARTY_ONE, x => x.getPostTaxEquity(PartyNumber.One));
-            addCommaIfNotPercentLGroupRow(POST_TAX_PARTY_TWO, x => x.getPostTaxEquity(PartyNumber.Two));
+            addAmountGroupRow(GAINS_BASIS, x => x.TaxibleGainsBasis);
+            addAmountGroupRow(POST_TAX_PARTY_ONE, x => x.getPostTaxEquity(PartyNumber.One));
+            addAmountGroupRow(POST_TAX_PARTY_TWO, x => x.getPostTaxEquity(PartyNumber.Two));
             addEmptyGroupRow(CAPITAL_GAIN_ADJUSTED);
         }
 
