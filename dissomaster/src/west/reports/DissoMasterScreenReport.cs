@@ -47,14 +47,14 @@ namespace west.reports
             Row row = null;
             Cell cell;
             int iCol;
-            string rowTitle;
+            string cellText;
             foreach (string[] rowData in data)
             {
                 row = tbl.Rows.Add();
                 for (iCol = 0; iCol < rowData.Length; ++iCol)
                 {
-                    rowTitle = rowData[iCol];
-                    cell = row.Cells.Add(rowTitle);
+                    cellText = rowData[iCol];
+                    cell = row.Cells.Add(cellText);
                     // Column 0 holds the label and stays left-aligned. Every later column holds a
                     // figure and is right-aligned.
                     if (iCol > 0)
@@ -80,13 +80,13 @@ namespace west.reports
 			Template tmpl = createFormTemplate($"DissoMaster Report ({mReportPeriod})");
 			doc.Sections.Begin(tmpl);
 			Page page = null;
-            Table resultsTable = null;
-			page = addFirstPage(doc, "DISSOMASTER REPORT", $"{mCaseData.Year}, {mReportPeriod}", true, out resultsTable);
+            Table headerTable = null;
+			page = addFirstPage(doc, "DISSOMASTER REPORT", $"{mCaseData.Year}, {mReportPeriod}", true, out headerTable);
 			page.Dimensions.LeftMargin = 18f;
 			page.Dimensions.RightMargin = 18f;
-            // The tables start one spacing below the results table. Their height reaches to one
+            // The tables start one spacing below the header table. Their height reaches to one
             // spacing above the footer, and rows beyond that overflow.
-            float top = resultsTable.Y + resultsTable.Height + mDefaultVSpacing;
+            float top = headerTable.Y + headerTable.Height + mDefaultVSpacing;
             float height = this.mFooterTop - top - this.mDefaultVSpacing;
 
             Row row;
@@ -246,7 +246,7 @@ namespace west.reports
             this.addSettingsChanges(cfTable);
         }
 
-        void addSettingsChanges(Table resultsTable)
+        void addSettingsChanges(Table cashFlowTable)
         {
             Cell cell;
             string title = "Default Case Settings";
@@ -263,7 +263,7 @@ namespace west.reports
                 color = RgbColor.Red;
             }
 
-            cell = resultsTable.Rows.Add().Cells.Add(title);
+            cell = cashFlowTable.Rows.Add().Cells.Add(title);
             cell.Align = CellAlign.Center;
             cell.ColumnSpan = 2;
             cell.TextColor = color;
@@ -282,14 +282,14 @@ namespace west.reports
                 // Settings whose context is "case" are shown without a prefix. Any other context
                 // is prefixed, as in "ctx, Description: value".
                 string text =  $"{(tup.Context == "case" ? "" : (tup.Context + ", "))}{tup.Description}: {val}";
-                cell = resultsTable.Rows.Add().Cells.Add(text);
+                cell = cashFlowTable.Rows.Add().Cells.Add(text);
                 cell.Align = CellAlign.Left;
                 cell.ColumnSpan = 2;
                 cell.FontSize = 7f;
                 // DynamicPDF returns a non-null table here once the rows no longer fit in the
                 // table's fixed height. The rest of the list is then summarised instead of
                 // spilling past the footer.
-                Table overflow = resultsTable.GetOverflowRows();
+                Table overflow = cashFlowTable.GetOverflowRows();
                 if (overflow != null)
                 {
                     // For example, with 10 changes and the overflow found at iLine 3, this gives
@@ -297,8 +297,8 @@ namespace west.reports
                     int leftOver = changes.Count - iLine + 1;
                     // The row before the one just added is rewritten into the "N more changes..."
                     // notice, the cell just added is blanked, and no further changes are written.
-                    int iRow = resultsTable.Rows.Count - 2;
-                    resultsTable.Rows[iRow].Cells[0].Text = $"{leftOver} more change{(leftOver > 1 ? "s" : "")}...";
+                    int iRow = cashFlowTable.Rows.Count - 2;
+                    cashFlowTable.Rows[iRow].Cells[0].Text = $"{leftOver} more change{(leftOver > 1 ? "s" : "")}...";
                     cell.Text = "";
                     return;
                 }

@@ -33,13 +33,13 @@ namespace west.reports
             var page = addFirstPage(doc, string.Format("FINDINGS AND REBUTTALS ({0}, {1})", mCaseData.Year, PeriodStr.ToUpper()),
                                        "<I>Figures Exclude Effects of Current Spousal Support</I>",
                                        true,
-                                       out ceTe.DynamicPDF.PageElements.Table dummyTbl);
+                                       out ceTe.DynamicPDF.PageElements.Table headerTable);
 
             var firstPage = page;
 
             // The income table is placed below the table returned by addFirstPage. That table is
             // not filled here; only its position and height are read.
-            var vOffset = dummyTbl.Y + dummyTbl.Height;
+            var vOffset = headerTable.Y + headerTable.Height;
 
             Section s = addSection(doc, firstPage, vOffset + mDefaultVSpacing,
                                    new ColInfo(mDefaultColWidths,
@@ -60,7 +60,7 @@ namespace west.reports
 
             // The allocation table has a one-entry header, so only its first column is labelled.
             // The parent name columns from the table above serve for it.
-            Section dd = addSection(doc, s.Page, s.Bottom + mDefaultVSpacing,
+            Section allocationSection = addSection(doc, s.Page, s.Bottom + mDefaultVSpacing,
                                  new ColInfo(mDefaultColWidths,
                                              new string[] {"Allocation"},
                                              mDefaultColColors),
@@ -69,7 +69,7 @@ namespace west.reports
                                        new string[] {"Amount allocated for child support", dollarFormat(p1.CsAllocated), dollarFormat(p2.CsAllocated)},
                                    });
 
-            Section sxx = addSection(doc, dd.Page, dd.Bottom + mDefaultVSpacing,
+            Section combinedChildrenSection = addSection(doc, allocationSection.Page, allocationSection.Bottom + mDefaultVSpacing,
                                  new ColInfo(mDefaultColWidths,
                                              new string[] {"All Children Combined", "Custodial Time", null, "Presumed Child Support"},
                                              mDefaultColColors),
@@ -85,7 +85,7 @@ namespace west.reports
             // custodial-time label then sits centered over the two percentage columns. This relies
             // on the header row's second cell being index 1, which holds only while the header
             // array keeps "All Children Combined" first.
-            ceTe.DynamicPDF.PageElements.Cell hdrCell = sxx.Header.Rows[0].Cells[1];
+            ceTe.DynamicPDF.PageElements.Cell hdrCell = combinedChildrenSection.Header.Rows[0].Cells[1];
             hdrCell.ColumnSpan = 2;
             hdrCell.Align = ceTe.DynamicPDF.CellAlign.Center;
 
@@ -118,7 +118,7 @@ namespace west.reports
             // must be built in this order. Reordering them or passing an earlier section's
             // Page/Bottom would overlap tables or place one on the wrong page once a table spills
             // onto a new page.
-            Section allChildren = addSection(doc, sxx.Page, sxx.Bottom + mDefaultVSpacing,
+            Section allChildren = addSection(doc, combinedChildrenSection.Page, combinedChildrenSection.Bottom + mDefaultVSpacing,
                                  new ColInfo(mDefaultColWidths,
                                              new string[] { "Per Child", "", "", "Presumed Child Support" },
                                              mDefaultColColors),

@@ -180,12 +180,12 @@ namespace west.reports
             // page if addSection moved on to a new page. It is placed below section 7, which
             // starts on the same page as section 6.
             page1 = section6.Page;
-            var commentText2 = "<i><b>Comments on This Page Exclude Effects of Guideline Support.<b></i>";
+            var commentMarkup = "<i><b>Comments on This Page Exclude Effects of Guideline Support.<b></i>";
             // The text area is created with a height of zero and then sized from its content, so
             // the comment line never clips. Its width is the page width less both margins.
-            var commentText = new FormattedTextArea(commentText2, 0, section7.Bottom + mDefaultVSpacing, page1.Dimensions.Width - page1.Dimensions.LeftMargin - page1.Dimensions.RightMargin, 0, new FormattedTextAreaStyle(mDefaultFontFamily, 10, false));
-            commentText.Height = commentText.GetRequiredHeight();
-            page1.Elements.Add(commentText);
+            var commentArea = new FormattedTextArea(commentMarkup, 0, section7.Bottom + mDefaultVSpacing, page1.Dimensions.Width - page1.Dimensions.LeftMargin - page1.Dimensions.RightMargin, 0, new FormattedTextAreaStyle(mDefaultFontFamily, 10, false));
+            commentArea.Height = commentArea.GetRequiredHeight();
+            page1.Elements.Add(commentArea);
 
 
 //******************************************************************
@@ -210,11 +210,11 @@ namespace west.reports
             // This runs twice, once for each party, and pairs guideline figures from the page-1
             // composites with the matching party in the proposed result. Each table starts at the
             // bottom of the previous one, so the sections stack down page 2.
-            for (int childIndex = 0; childIndex <= 1; childIndex++)
+            for (int partnerIndex = 0; partnerIndex <= 1; partnerIndex++)
             {
-                var partner = (childIndex == 0) ? p1 : p2;
-                var optPartner = (childIndex == 0) ? optComposite.P1Composite : optComposite.P2Composite;
-                var color = (childIndex == 0) ? mDefaultP1Color : mDefaultP2Color;
+                var partner = (partnerIndex == 0) ? p1 : p2;
+                var optPartner = (partnerIndex == 0) ? optComposite.P1Composite : optComposite.P2Composite;
+                var color = (partnerIndex == 0) ? mDefaultP1Color : mDefaultP2Color;
                 Section section9;
                 section9 = addSection(doc, page2, vpos2,
                     new Report.ColInfo(mDefaultColWidths,  new []{String.Format("{0}'s Cash Flow", partner.NameOrRole)}, new string[]{null, color, color}),
@@ -267,19 +267,19 @@ namespace west.reports
                         formatPaymentAmt(optChild.PresumedPayorData, optChild.PresumedDue, gdComposite.CsIsValid),createPaidByStr(optChild.PresumedPayorData, optChild.PresumedDue)});
                 }
 
-                var addon_str = "";
+                var adjustedNetsNote = "";
                 // Here the adjusted-nets remark is suppressed for a user-specified spousal
                 // payment. The fixed-support branch below tests only the adjustment method.
                 if (mCaseData.SSAdjustmentMethod != SSAdjustmentMethod.None && mCaseData.SpousalSupportMethod != "User-specified Payment")
                 {
-                    addon_str =
+                    adjustedNetsNote =
                         "<p><font pointSize='8'><i>(Guideline support is based on adjusted nets)</i></font></p>";
                 }
 
                 summarylines.Add(new[] { "<p preserveWhiteSpace=\"true\"> </p>", "", "", "", "" });
-                // addon_str is placed after the label paragraph, so the remark shows beneath
+                // adjustedNetsNote is placed after the label paragraph, so the remark shows beneath
                 // "Spousal support" in the same cell.
-                summarylines.Add(new []{string.Format("<p>Spousal support ({0})</p>{1}",mCaseData.SpousalSupportMethod,addon_str),
+                summarylines.Add(new []{string.Format("<p>Spousal support ({0})</p>{1}",mCaseData.SpousalSupportMethod,adjustedNetsNote),
                     formatPaymentAmt(gdComposite.SsPayorData, gdComposite.NetSpousalSupport, gdComposite.SsIsValid),createPaidByStr(gdComposite.SsPayorData, gdComposite.NetSpousalSupport),
                     formatPaymentAmt(optGdlResultComposite.SsPayorData, optGdlResultComposite.NetSpousalSupport, optGdlResultComposite.SsIsValid),createPaidByStr(optGdlResultComposite.SsPayorData, optGdlResultComposite.NetSpousalSupport)});
                 summarylines.Add(new[] { "<p preserveWhiteSpace=\"true\"> </p>", "", "", "", "" });
@@ -318,14 +318,14 @@ namespace west.reports
                         formatPaymentAmt(gdChild.PresumedPayorData, gdChild.PresumedDue, gdComposite.CsIsValid),createPaidByStr(gdChild.PresumedPayorData, gdChild.PresumedDue),
                    "", ""});
                 }
-                var addon_str = "";
+                var adjustedNetsNote = "";
                 if (mCaseData.SSAdjustmentMethod != SSAdjustmentMethod.None )
                 {
-                    addon_str = "<p><font pointSize='8'><i>(Guideline support is based on adjusted nets)</i></font></p>";
+                    adjustedNetsNote = "<p><font pointSize='8'><i>(Guideline support is based on adjusted nets)</i></font></p>";
                 }
 
                 summarylines.Add(new[] { "<p preserveWhiteSpace=\"true\"> </p>", "", "", "", "" });
-                summarylines.Add(new []{string.Format("<p>Spousal support ({0})/Deductible support</p>{1}",mCaseData.SpousalSupportMethod,addon_str),
+                summarylines.Add(new []{string.Format("<p>Spousal support ({0})/Deductible support</p>{1}",mCaseData.SpousalSupportMethod,adjustedNetsNote),
                     formatPaymentAmt(gdComposite.SsPayorData, gdComposite.NetSpousalSupport, gdComposite.SsIsValid),createPaidByStr(gdComposite.SsPayorData, gdComposite.NetSpousalSupport),
                     formatPaymentAmt(fsResultComposite.DeductiblePayorData, fsResultComposite.NetDeductibleSupport),createPaidByStr(fsResultComposite.DeductiblePayorData, fsResultComposite.NetDeductibleSupport)});
                 summarylines.Add(new[] { "<p preserveWhiteSpace=\"true\"> </p>", "", "", "", "" });

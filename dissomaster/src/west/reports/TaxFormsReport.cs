@@ -155,20 +155,20 @@ namespace west.reports
                 this.addFormsToDoc(doc, proposedOrGuidelineLabel + "State Tax Forms", stateForms);
         }
         /// <summary>
-        /// Despite the parameter name, this is used for both federal and state forms; each form
-        /// starts on its own page under a new collapsed outline.
+        /// Used for both federal and state forms; each form starts on its own page under a new
+        /// collapsed outline.
         /// </summary>
-        private void addFormsToDoc(Document doc, string outlineTitle, Dictionary<string, CollatedFormData> collatedFedForms)
+        private void addFormsToDoc(Document doc, string outlineTitle, Dictionary<string, CollatedFormData> collatedForms)
         {
             Page pg = null;
             Table tbl = null;
 
             //create a top-level outline in the PDF with the argument's title
-            Outline stateOutline = this.mDocumentOutline.ChildOutlines.Add(outlineTitle);
-            stateOutline.Expanded = false;
+            Outline outline = this.mDocumentOutline.ChildOutlines.Add(outlineTitle);
+            outline.Expanded = false;
 
             //  go thru eache form and add it
-            foreach (string formName in collatedFedForms.Keys)
+            foreach (string formName in collatedForms.Keys)
             {
                 // The first page of the whole report carries the full header; later pages get the
                 // short one.
@@ -178,10 +178,10 @@ namespace west.reports
                 else
                     pg = this.addPage(doc, out tbl);
 
-                CollatedFormData form = collatedFedForms[formName];
+                CollatedFormData form = collatedForms[formName];
                 //        write to Doc, top of which is stored in the tbl var
                 float top = tbl.Y + tbl.Height + this.mDefaultVSpacing;
-                this.addFormToDoc(doc, pg, stateOutline, top, form);
+                this.addFormToDoc(doc, pg, outline, top, form);
             }
         }
 
@@ -244,10 +244,10 @@ namespace west.reports
                 for (int i = 0; i <= 1; i++)
                 {
                     
-                    List<string> _lIntionalExceptionHandle = line.GetAnnotation(i);
-                    if  (_lIntionalExceptionHandle != null)
+                    List<string> annotations = line.GetAnnotation(i);
+                    if  (annotations != null)
                     {
-                        foreach (string notes in _lIntionalExceptionHandle)
+                        foreach (string notes in annotations)
                         {
                             cellText += String.Format("<P Indent='18'><FONT PointSize='9.5'><I>{0}: {1}</I></FONT></P>",
                             (this.mCaseData.Partners[i].NameOrRole),
@@ -280,9 +280,9 @@ namespace west.reports
 
             while (tbl != null)
             {
-                Table overflow = null;
-                Page overflowPg = addPage(doc, out overflow);
-                curY = overflow.Y + overflow.Height + this.mDefaultVSpacing;
+                Table hdr = null;
+                Page overflowPg = addPage(doc, out hdr);
+                curY = hdr.Y + hdr.Height + this.mDefaultVSpacing;
 
                 //  write title header
                 TextArea formTitleHeader = new TextArea(form.Name + ", cont'd", pg.Dimensions.LeftMargin, curY, pg.Dimensions.Body.Width, 10f, Font.TimesBold);
@@ -405,14 +405,14 @@ namespace west.reports
 
             return jw;
         }
-        private void WriteCollatedTaxForms(LitJson.JsonWriter jw, Dictionary<string, CollatedFormData>.ValueCollection fedForms, string id,string text)
+        private void WriteCollatedTaxForms(LitJson.JsonWriter jw, Dictionary<string, CollatedFormData>.ValueCollection forms, string id,string text)
         {
             jw.WriteObjectStart();
             this.WriteProperty(jw, "id",this.Prefix+"-" + id);
             this.WriteProperty(jw,"text",text);
             jw.WritePropertyName("children");
             jw.WriteArrayStart();
-            foreach (CollatedFormData item in fedForms)
+            foreach (CollatedFormData item in forms)
             {
                 this.WriteNode(jw,item, id);
             }

@@ -168,10 +168,10 @@ namespace west.reports
                         }
                     }
                     // Font is set to TimesBold here and then replaced by valFont right after.
-                    Cell tmp = r3.Cells.Add(this.display(Math.Abs(val)), Font.TimesBold, 12f);
-                    tmp.Align = CellAlign.Right;
-                    tmp.TextColor = valColor;
-                    tmp.Font = valFont;
+                    Cell cell = r3.Cells.Add(this.display(Math.Abs(val)), Font.TimesBold, 12f);
+                    cell.Align = CellAlign.Right;
+                    cell.TextColor = valColor;
+                    cell.Font = valFont;
                 }
             }
             pg.Elements.Add(tbl);
@@ -222,10 +222,10 @@ namespace west.reports
 
         protected void addContinuationTablePage(ceTe.DynamicPDF.Document doc, Page origPg, ceTe.DynamicPDF.PageElements.Table overflow, string tableTitleText)
         {
-            ceTe.DynamicPDF.PageElements.Table tmp = null;
-            Page pg = addPage(doc, out tmp);
+            ceTe.DynamicPDF.PageElements.Table hdr = null;
+            Page pg = addPage(doc, out hdr);
 
-            float top = tmp.Y + tmp.Height + 2 * this.mDefaultVSpacing;
+            float top = hdr.Y + hdr.Height + 2 * this.mDefaultVSpacing;
             FormattedTextArea ta1 = this.addTableTitle(pg, top, tableTitleText + ", cont'd");
 
             overflow.Y = ta1.Y + ta1.Height + this.mDefaultVSpacing;
