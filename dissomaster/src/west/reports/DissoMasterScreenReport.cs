@@ -492,7 +492,7 @@ namespace west.reports
 		
 		private string[][] makeInputLines() {
             
-            var format = new DlgFormat();
+            var format = new DataLineFormat();
             // A "*" after the exemption count marks a party whose exemptions are counted by the
             // User (override) method.
             format.P1Suffix = this.mCaseData.P1Settings.ExemptionCountMethod == ExemptionCountMethod.User ? "*": "";
@@ -510,7 +510,7 @@ namespace west.reports
              // component of the line above it.
              return new string[][]{
                 lg.MakeLine("Number of children", "CustodialChildrenCount"),
-                lg.MakeLine("% time with NCP", "TimeWithNcKids", new DlgFormat("%")),
+                lg.MakeLine("% time with NCP", "TimeWithNcKids", new DataLineFormat("%")),
                 lg.MakeLine("Filing status", "AnnotatedFilingStatus"),
                 lg.MakeLine("# Federal exemptions", "SuperExemptions", format),
                 lg.MakeLine("Wages + salary", "Wages"),
@@ -555,7 +555,7 @@ namespace west.reports
             return new string[][]{
                 lg.MakeLine("Payment (cost)/benefit", "PaymentCost"),
                 lg.MakeLine("Net spendable income", "Nsi"),
-                lg.MakeLine("% combined spendable", "PercentOfCombinedSpendable", new DlgFormat("%")),
+                lg.MakeLine("% combined spendable", "PercentOfCombinedSpendable", new DataLineFormat("%")),
                 lg.MakeLine("Total taxes", "TotalTaxesDue"),
                 lg.MakeLine("# withholding allowances", "WithholdingAllowances"),
                 lg.MakeLine("Net wage paycheck/mo", "PaycheckNetPay"),
@@ -571,8 +571,8 @@ namespace west.reports
                 lg.MakeLine("Payment (cost)/benefit", "PaymentCost"),
                 lg.MakeLine("Net spendable income", "Nsi"),
                 lg.MakeLine("NSI change from gdl", "NsiChangeFromGdl"),
-                lg.MakeLine("% combined spendable", "PercentOfCombinedSpendable", new DlgFormat("%")),
-                lg.MakeLine("% of saving over gdl", "PercentSavedNsiOverGuideline", new DlgFormat("%")),
+                lg.MakeLine("% combined spendable", "PercentOfCombinedSpendable", new DataLineFormat("%")),
+                lg.MakeLine("% of saving over gdl", "PercentSavedNsiOverGuideline", new DataLineFormat("%")),
                 lg.MakeLine("Total taxes", "TotalTaxesDue"),
                 lg.MakeLine("# withholding allowances", "WithholdingAllowances"),
                 lg.MakeLine("Net wage paycheck/mo", "PaycheckNetPay"),

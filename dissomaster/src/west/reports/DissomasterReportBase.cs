@@ -51,7 +51,7 @@ namespace west.reports
         /// P1Suffix and P2Suffix only to party 1 or party 2, and Indent adds three spaces per level
         /// to the row label.
         /// </summary>
-        protected class DlgFormat
+        protected class DataLineFormat
         {
             private String mPrefix;
             private String mSuffix;
@@ -60,21 +60,21 @@ namespace west.reports
             private String mP1Suffix;
             private String mP2Suffix;
 
-            public DlgFormat() { }
-            public DlgFormat(String suffix)
+            public DataLineFormat() { }
+            public DataLineFormat(String suffix)
             {
                 mSuffix = suffix;
             }
-            public DlgFormat(String prefix, String suffix)
+            public DataLineFormat(String prefix, String suffix)
             {
                 mPrefix = prefix;
                 mSuffix = suffix;
             }
-            public DlgFormat(int indent)
+            public DataLineFormat(int indent)
             {
                 mIndent = indent;
             }
-            public DlgFormat(String prefix, String suffix, int indent)
+            public DataLineFormat(String prefix, String suffix, int indent)
             {
                 mPrefix = prefix;
                 mSuffix = suffix;
@@ -126,7 +126,7 @@ namespace west.reports
             {
                 return MakeLine(description, propName, null);
             }
-            public String[] MakeLine(String description, String propName, DlgFormat fmt)
+            public String[] MakeLine(String description, String propName, DataLineFormat fmt)
             {
                 // Slot 0 is the label and slots 1 and 2 the two parties' values; a slot stays null
                 // when its value could not be read.
