@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using west.util;
 using ceTe.DynamicPDF.PageElements;
-using Fonts = ceTe.DynamicPDF;
 using ceTe.DynamicPDF;
 
 namespace west.reports

@@ -1,5 +1,4 @@
 using System;
-using system = System.Threading;
 using west.util;
 namespace west.reports
 {
@@ -35,7 +34,7 @@ namespace west.reports
             {
                 // Title-casing follows the current thread's culture, so output can differ between
                 // locales.
-                System.Globalization.CultureInfo ci = system.Thread.CurrentThread.CurrentCulture;
+                System.Globalization.CultureInfo ci = System.Threading.Thread.CurrentThread.CurrentCulture;
                 System.Globalization.TextInfo ti = ci.TextInfo;
                 return String.Format("{0}'s {1} {2} Variation Report",
                 mCaseData.SupportCase.NameOrRole(mCaseData.VariationReportSettings.PartnerToReport),
