@@ -418,19 +418,19 @@ namespace west.forms
             // A dmid of the form "p1:X" or "p2:X" is a partner property. Its side effects come
             // from PartnerPropertyDependencies keyed by the bare property name X. All other dmids
             // are matched by the explicit case, fsSettings and manager rules below.
-            var prtnrRegEx = Regex.Match(dmid, @"^(?<partner>(?:p1|p2)):(?<property>.*)$");
+            var match = Regex.Match(dmid, @"^(?<partner>(?:p1|p2)):(?<property>.*)$");
             var seCheckChildren = true;
 
-            if (prtnrRegEx.Success)
+            if (match.Success)
             {
                 // partner property
                 var properties = new List<string>();
-                var propRoleRegEx = prtnrRegEx.Groups["property"].Value;
-                var partner = prtnrRegEx.Groups["partner"].Value;
+                var partnerProperty = match.Groups["property"].Value;
+                var partner = match.Groups["partner"].Value;
 
-                if ((prtnrRegEx = Regex.Match(propRoleRegEx, @"^(?:ChildCareAddons|TravelAddons|UninsuredHealthAddons)$")).Success)
+                if ((match = Regex.Match(partnerProperty, @"^(?:ChildCareAddons|TravelAddons|UninsuredHealthAddons)$")).Success)
                 {
-                    var addonsProp = prtnrRegEx.Value;
+                    var addonsProp = match.Value;
                     var expense = "";
                     if (addonsProp == "ChildCareAddons")
                     {
@@ -459,28 +459,28 @@ namespace west.forms
                     // partner-independent. The prefix is added again in the conversion loop below.
                     properties.AddRange(getPartnerSideEffects(addonsProp));
                 }
-                else if ((prtnrRegEx = Regex.Match(propRoleRegEx, @"^PerChildExpenses:Item:(?<addon>(?:ChildCareExpenses|TravelExpenses|UninsHealthExpenses))$")).Success)
+                else if ((match = Regex.Match(partnerProperty, @"^PerChildExpenses:Item:(?<addon>(?:ChildCareExpenses|TravelExpenses|UninsHealthExpenses))$")).Success)
                 {
-                    var expenseProp = prtnrRegEx.Groups["addon"].Value;
+                    var expenseProp = match.Groups["addon"].Value;
                     properties.AddRange(getPartnerSideEffects(expenseProp));
                 }
-                else if (propRoleRegEx == "CustodialChildrenCount")
+                else if (partnerProperty == "CustodialChildrenCount")
                 {
                     effects.Add("p1:TimeWithNcKids");
                     effects.Add("p2:TimeWithNcKids");
 
-                    properties.AddRange(getPartnerSideEffects(propRoleRegEx));
+                    properties.AddRange(getPartnerSideEffects(partnerProperty));
                 }
-                else if (propRoleRegEx == "Role")
+                else if (partnerProperty == "Role")
                 {
                     // clears both partners' Name properties, so...
                     effects.Add("p1:Role");
                     effects.Add("p2:Role");
-                    properties.AddRange(getPartnerSideEffects(propRoleRegEx));
+                    properties.AddRange(getPartnerSideEffects(partnerProperty));
                 }
                 else
                 {
-                    properties.AddRange(getPartnerSideEffects(propRoleRegEx));
+                    properties.AddRange(getPartnerSideEffects(partnerProperty));
                 }
 
                 // convert the propertie names to dmids
@@ -1074,11 +1074,11 @@ namespace west.forms
             else if (pi.PropertyType == typeof(Partner))
             {
                 // can't just use "=", since the instance types will be different.
-                Partner op = (Partner)curVal;
+                Partner curPartner = (Partner)curVal;
                 // The partner instance held in the property and the one it must be replaced with
                 // are of different types. Reading SupportPartner gives the opposite partner, so
                 // the toggle swaps between the two partners.
-                val = op.SupportPartner;
+                val = curPartner.SupportPartner;
             }
             else if (propType.IsEnum)
             {

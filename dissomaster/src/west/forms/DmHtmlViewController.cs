@@ -295,19 +295,19 @@ namespace west.forms
                 UpdateDomInputElements(doc);
         }
 
-        public void UpdateDomInputElements(HtmlDocument doc2, object param)
+        public void UpdateDomInputElements(HtmlDocument doc, object param)
         {
-            UpdateDomInputElements(doc2);
+            UpdateDomInputElements(doc);
         }
 
-        public void UpdateDomInputElements(HtmlDocument doc2)
+        public void UpdateDomInputElements(HtmlDocument doc)
         {
-            mLogger.Debug("UpdateDomInputElements invoked for {0}", doc2.Url.AbsolutePath);
-            HtmlWindow win = doc2.Window;
+            mLogger.Debug("UpdateDomInputElements invoked for {0}", doc.Url.AbsolutePath);
+            HtmlWindow win = doc.Window;
 
             // The before and after messages bracket the whole fill, so the page can suspend its
             // own change handlers while values are written.
-            sendMessage(doc2, MsgBeforeUpdateDom);
+            sendMessage(doc, MsgBeforeUpdateDom);
 
             // These tags get their text set directly from the model; select elements are handled
             // separately because their options come from an enum.
@@ -317,7 +317,7 @@ namespace west.forms
             string inputTagVal;
             foreach (string tag in inputTags)
             {
-                foreach (FormElementInfo el in getElements(doc2, tag))
+                foreach (FormElementInfo el in getElements(doc, tag))
                 {
                     op = getObjectProperty(el.Dmid);
                     if (op != null)
@@ -346,7 +346,7 @@ namespace west.forms
 
             // Do similar for select tags with enum properties
             string selectTagVal;
-            foreach (FormElementInfo fei in getElements(doc2, "select"))
+            foreach (FormElementInfo fei in getElements(doc, "select"))
             {
                 op = getObjectProperty(fei.Dmid);
                 if (op != null)
@@ -360,7 +360,7 @@ namespace west.forms
                 }
             }
 
-            sendMessage(doc2, MsgAfterUpdateDom);
+            sendMessage(doc, MsgAfterUpdateDom);
         }
 
         public void UpdateDomInputElements()
@@ -372,7 +372,7 @@ namespace west.forms
         }
 
 
-        protected void renderSettlementPossibilitesTable(HtmlDocument doc2, HtmlElement containerElement, FamilySupportResults results)
+        protected void renderSettlementPossibilitesTable(HtmlDocument doc, HtmlElement containerElement, FamilySupportResults results)
         {
             StringBuilder sb = new StringBuilder(1024);
 
@@ -395,11 +395,11 @@ namespace west.forms
             containerElement.InnerHtml = sb.ToString();
         }
 
-        protected void renderTaxFormsTable(HtmlDocument doc2, HtmlElement containerElement, string caption, TaxPackage p1Taxes, TaxPackage p2Taxes)
+        protected void renderTaxFormsTable(HtmlDocument doc, HtmlElement containerElement, string caption, TaxPackage p1Taxes, TaxPackage p2Taxes)
         {
             StringBuilder sb = new StringBuilder(1024);
 
-            HtmlElement taxFormDiv = doc2.CreateElement("div");
+            HtmlElement taxFormDiv = doc.CreateElement("div");
 
             sb.AppendFormat("<table class='taxFormTable'><caption>{0}</caption><thead>", caption);
             sb.Append("<tr><td>Form/Line</td><td>Petitioner</td><td>Respondent</td><tr>");
@@ -452,7 +452,7 @@ namespace west.forms
             containerElement.AppendChild(taxFormDiv);
         }
 
-        protected void renderTaxDetails(HtmlDocument doc2, HtmlElement containerElement, IGdlSupportResults results)
+        protected void renderTaxDetails(HtmlDocument doc, HtmlElement containerElement, IGdlSupportResults results)
         {
             // The container is emptied first because renderTaxFormsTable appends, so federal then
             // state tables appear once each.
@@ -461,8 +461,8 @@ namespace west.forms
             PartnerSupportFinances p1Finances = results.GuidelineFinances.PartnerFinances[mModel.SupportCase.Petitioner.Id];
             PartnerSupportFinances p2Finances = results.GuidelineFinances.PartnerFinances[mModel.SupportCase.Respondent.Id];
 
-            this.renderTaxFormsTable(doc2, containerElement, "Federal Tax Forms", p1Finances.TaxPackage.UsTaxPackage, p2Finances.TaxPackage.UsTaxPackage);
-            this.renderTaxFormsTable(doc2, containerElement, "State Tax Forms", p1Finances.TaxPackage.StateTaxPackage, p2Finances.TaxPackage.StateTaxPackage);
+            this.renderTaxFormsTable(doc, containerElement, "Federal Tax Forms", p1Finances.TaxPackage.UsTaxPackage, p2Finances.TaxPackage.UsTaxPackage);
+            this.renderTaxFormsTable(doc, containerElement, "State Tax Forms", p1Finances.TaxPackage.StateTaxPackage, p2Finances.TaxPackage.StateTaxPackage);
         }
 
         #region JSON
@@ -476,11 +476,11 @@ namespace west.forms
             });
         }
 
-        private void setResultsHtml(HtmlDocument doc2, string resultsHtml)
+        private void setResultsHtml(HtmlDocument doc, string resultsHtml)
         {
             this.eachView(delegate(IHtmlView v)
             {
-                v.SetInnerHtml(doc2, "_results", resultsHtml);
+                v.SetInnerHtml(doc, "_results", resultsHtml);
             });
         }
 
@@ -502,11 +502,11 @@ namespace west.forms
             jw.WriteObjectEnd();
             return jw.ToString();
         }
-        protected void renderResults(HtmlDocument doc2, string jsonStr)
+        protected void renderResults(HtmlDocument doc, string jsonStr)
         {
             // Results go through the page's d2.execCallback, which dispatches to the page callback
             // named onRenderResults.
-            InvokeScript(doc2, "d2.execCallback", makeCallbackParam("onRenderResults", jsonStr));
+            InvokeScript(doc, "d2.execCallback", makeCallbackParam("onRenderResults", jsonStr));
         }
 
         protected void sendMessage(string msg)
@@ -518,12 +518,12 @@ namespace west.forms
             });
         }
 
-        protected void sendMessage(HtmlDocument doc2, object msg)
+        protected void sendMessage(HtmlDocument doc, object msg)
         {
-            sendMessage(doc2, (string)msg);
+            sendMessage(doc, (string)msg);
         }
 
-        protected void sendMessage(HtmlDocument doc2, string msg)
+        protected void sendMessage(HtmlDocument doc, string msg)
         {
             JsonWriter jw = new JsonWriter();
             jw.WriteObjectStart();
@@ -532,7 +532,7 @@ namespace west.forms
 
             // All script calls go through the page's $D2Dispatch entry point, with the method name
             // as its first argument.
-            InvokeScript(doc2, "handleMessage", jw.ToString());
+            InvokeScript(doc, "handleMessage", jw.ToString());
         }
 
         protected void InvokeScript(HtmlWindow win, object[] args)
@@ -579,7 +579,7 @@ namespace west.forms
 
         #endregion // JSON
 
-        protected virtual IList getElements(HtmlDocument doc3, string tagName)
+        protected virtual IList getElements(HtmlDocument doc, string tagName)
         {
             ArrayList dmInputs = new ArrayList();
             string dmId;
@@ -587,7 +587,7 @@ namespace west.forms
 
             // Elements whose dmid cannot be parsed are skipped quietly so one bad page attribute
             // does not stop the others from filling.
-            foreach (HtmlElement el in doc3.GetElementsByTagName(tagName))
+            foreach (HtmlElement el in doc.GetElementsByTagName(tagName))
             {
                 try
                 {
@@ -607,19 +607,19 @@ namespace west.forms
             return dmInputs;
         }
 
-        private void setInnerText(HtmlDocument doc2, string id, string val)
+        private void setInnerText(HtmlDocument doc, string id, string val)
         {
             this.eachView(delegate(IHtmlView v)
             {
-                v.SetInnerText(doc2, id, val);
+                v.SetInnerText(doc, id, val);
             });
         }
 
-        private void setInnerCurrency(HtmlDocument doc2, string id, decimal val)
+        private void setInnerCurrency(HtmlDocument doc, string id, decimal val)
         {
             // Formats with two decimals, e.g. 1234.5 becomes 1234.50, using the current culture's
             // decimal separator.
-            setInnerText(doc2, id, String.Format("{0:0.00}", val));
+            setInnerText(doc, id, String.Format("{0:0.00}", val));
         }
 
         protected CustomProperty<decimal> addSupportRelationshipCustomProperty(string propName)
@@ -787,15 +787,15 @@ namespace west.forms
             });
         }
 
-        public void UpdateChildren(HtmlDocument doc2, object param)
+        public void UpdateChildren(HtmlDocument doc, object param)
         {
-            UpdateChildren(doc2);
+            UpdateChildren(doc);
         }
 
-        public void UpdateChildren(HtmlDocument doc2)
+        public void UpdateChildren(HtmlDocument doc)
         {
-            mLogger.Debug("UpdateChildren invoked for {0}", doc2.Url.AbsolutePath);
-            InvokeScript(doc2, "d2.execCallback", makeCallbackParam("onUpdateChildren", createChildrenJson()));
+            mLogger.Debug("UpdateChildren invoked for {0}", doc.Url.AbsolutePath);
+            InvokeScript(doc, "d2.execCallback", makeCallbackParam("onUpdateChildren", createChildrenJson()));
         }
 
         private void ChildManager_OnChangingChildren(SupportRelationshipEventArgs args)
@@ -911,13 +911,13 @@ namespace west.forms
         /// </summary>
         public string commitTimeshareSchedules(JsonData schedules)
         {
-            foreach (KeyValuePair<string, JsonData> kvScheduleList in schedules)
+            foreach (KeyValuePair<string, JsonData> kvSchedule in schedules)
             {
                 // Each top-level key must be an existing schedule id; an unknown key fails the
                 // lookup and the whole commit stops, leaving days already written in place.
-                TimeshareSchedule ts = CaseComposite.TimeshareSchedules[kvScheduleList.Key];
-                JsonData jdScheduleList = kvScheduleList.Value;
-                JsonData jdDates = jdScheduleList["dailytime"];
+                TimeshareSchedule ts = CaseComposite.TimeshareSchedules[kvSchedule.Key];
+                JsonData jdSchedule = kvSchedule.Value;
+                JsonData jdDates = jdSchedule["dailytime"];
 
                 // len(yyyy) = 4
                 foreach (KeyValuePair<string, JsonData> kvYears in jdDates)
