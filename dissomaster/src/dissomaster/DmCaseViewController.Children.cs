@@ -26,15 +26,15 @@ namespace dissomaster
 			timeInfo.FormatSpecifier = "#,0.##\\%";
 			timeInfo.EditFormatSpecifier = "#,0.##";
 			timeInfo.Context = RowCreationInfo.IdContext.Case;
-			Dictionary<string, ChildComposite>.ValueCollection hc = CaseComposite.Children.Values;
+			Dictionary<string, ChildComposite>.ValueCollection children = CaseComposite.Children.Values;
 
 			//Update the number of rows.
-			while (mNcpRow.Children.Count < hc.Count) {
+			while (mNcpRow.Children.Count < children.Count) {
 				addInputRow("Temp", "Temp", timeInfo, "TOC__time_with_NCP", mNcpRow);
 			}
 			// Surplus rows are taken from the front; which row goes does not matter because every
 			// remaining row is retagged below in dictionary order.
-			while (mNcpRow.Children.Count > hc.Count) {
+			while (mNcpRow.Children.Count > children.Count) {
 				TreeDataRow row = mNcpRow.Children[0];
 				mNcpRow.RemoveChild(row);
 				row.Remove();
@@ -43,7 +43,7 @@ namespace dissomaster
 			int i = 0;
 			// Rows are matched to children by position in the dictionary's value order, so this
 			// loop and the row count above must use the same collection.
-			foreach (west.util.ChildComposite c in hc) {
+			foreach (west.util.ChildComposite c in children) {
 				//Set visibility of custodian cells
 				if (c.Custodian == "p1") {
 					timeInfo.PartnerCellVisible[0] = false;
@@ -81,26 +81,26 @@ namespace dissomaster
 		}
 
 		private void
-			updateChildrenRows(TreeDataRow parentRow, string dmid, string helpId) {
+			updateChildrenRows(TreeDataRow parentRow, string expenseProperty, string helpId) {
 
 			RowCreationInfo expenseInfo =
 				new RowCreationInfo(typeof (double), RowCreationInfo.AllowableValues.PositiveNumeric);
 
-			Dictionary<string, ChildComposite>.ValueCollection hc = CaseComposite.Children.Values;
-			while (parentRow.Children.Count < hc.Count) {
+			Dictionary<string, ChildComposite>.ValueCollection children = CaseComposite.Children.Values;
+			while (parentRow.Children.Count < children.Count) {
 				addInputRow("Temp", "Temp", expenseInfo, helpId, parentRow);
 			}
-			while (parentRow.Children.Count > hc.Count) {
+			while (parentRow.Children.Count > children.Count) {
 				TreeDataRow row = parentRow.Children[0];
 				parentRow.RemoveChild(row);
 				row.Remove();
 			}
 			//update the target row text.
 			int i = 0;
-			foreach (west.util.ChildComposite c in hc) {
+			foreach (west.util.ChildComposite c in children) {
 				TreeDataRow row = parentRow.Children[i];
 				updateInputRowTags(row,
-								   String.Format("PerChildExpenses:Item[{0}]:{1}", c.Id, dmid),
+								   String.Format("PerChildExpenses:Item[{0}]:{1}", c.Id, expenseProperty),
 								   String.Format("    {0}", c.Name),
 								   expenseInfo);
 				i++;

@@ -72,12 +72,11 @@ namespace dissomaster
 
                     Type t1 = typeof(EnumComboBoxEditor<>);
                     Type[] typeArgs1 = { rowInfo.DataType };
-                    Type generic2 = t1.MakeGenericType(typeArgs1);
-                    c.CellEditorManager = (CellEditorManager)((ComboBoxEditor)Activator.CreateInstance(generic2, new Object[] { comboBox }));
+                    Type editorType = t1.MakeGenericType(typeArgs1);
+                    c.CellEditorManager = (CellEditorManager)((ComboBoxEditor)Activator.CreateInstance(editorType, new Object[] { comboBox }));
                     Type t2 = typeof(EnumTextViewer<>);
-                    Type[] typeArgs2 = { rowInfo.DataType };
-                    Type generic1 = t2.MakeGenericType(typeArgs2);
-                    c.CellViewerManager = (CellViewerManager)((TextViewer)Activator.CreateInstance(generic1));
+                    Type viewerType = t2.MakeGenericType(typeArgs1);
+                    c.CellViewerManager = (CellViewerManager)((TextViewer)Activator.CreateInstance(viewerType));
 
                     foreach (String item in dmidOptions)
                     {
@@ -122,8 +121,8 @@ namespace dissomaster
 
                         c.CellEditorManager = new StringOptionsComboBoxEditor(comboBox);
 
-                        CustomComboBoxTextViewer cbeditor = new CustomComboBoxTextViewer();
-                        c.CellViewerManager = cbeditor;
+                        CustomComboBoxTextViewer comboViewer = new CustomComboBoxTextViewer();
+                        c.CellViewerManager = comboViewer;
 
                         foreach (String item in dmidOptions)
                         {
@@ -460,35 +459,35 @@ namespace dissomaster
             // Each predicate is true when the value has the wrong sign for this cell, so the
             // checks below flip it rather than reject it. For example, -250 typed into a
             // positive-only cell is stored as 250.
-            predicate<int> prhvi = (int val) => { return shouldBePositive ? val < 0 : val > 0; };
-            predicate<decimal> prhvdu = (decimal val) => { return shouldBePositive ? val < 0.0m : val > 0.0m; };
-            predicate<Double> prhvdo = (Double val) => { return shouldBePositive ? val < 0.0 : val > 0.0; };
+            predicate<int> hasWrongSignInt = (int val) => { return shouldBePositive ? val < 0 : val > 0; };
+            predicate<decimal> hasWrongSignDecimal = (decimal val) => { return shouldBePositive ? val < 0.0m : val > 0.0m; };
+            predicate<Double> hasWrongSignDouble = (Double val) => { return shouldBePositive ? val < 0.0 : val > 0.0; };
             
             // Only int, decimal and double values are checked. A value of any other type, or null,
             // passes through unchanged.
             Object newVal = e.NewValue;
             if (newVal is int)
             {
-                int vhi = (int)e.NewValue;
-                if (prhvi(vhi))
+                int intValue = (int)e.NewValue;
+                if (hasWrongSignInt(intValue))
                 {
-                    e.NewValue = -vhi;
+                    e.NewValue = -intValue;
                 }
             }
             else if (newVal is decimal)
             {
-                decimal vdu = (decimal)e.NewValue;
-                if (prhvdu(vdu))
+                decimal decimalValue = (decimal)e.NewValue;
+                if (hasWrongSignDecimal(decimalValue))
                 {
-                    e.NewValue = -vdu;
+                    e.NewValue = -decimalValue;
                 }
             }
             else if (newVal is double)
             {
-                double vdo = (double)e.NewValue;
-                if (prhvdo(vdo))
+                double doubleValue = (double)e.NewValue;
+                if (hasWrongSignDouble(doubleValue))
                 {
-                    e.NewValue = -vdo;
+                    e.NewValue = -doubleValue;
                 }
             }
         }
@@ -558,31 +557,31 @@ namespace dissomaster
 
             RowCreationInfo boolInfo = new RowCreationInfo(typeof(bool));
 
-            GridControl mGrid = CsSettingsGrid;
-            mGrid.BeginInit();
+            GridControl grid = CsSettingsGrid;
+            grid.BeginInit();
 
-            applyCommonGridProperties(mGrid);
-            mGrid.DataRowTemplate = new DataRow();
-            mGrid.GridLineColor = Color.LightGray;
-            mGrid.CellEditorDisplayConditions = CellEditorDisplayConditions.CurrentCell;
+            applyCommonGridProperties(grid);
+            grid.DataRowTemplate = new DataRow();
+            grid.GridLineColor = Color.LightGray;
+            grid.CellEditorDisplayConditions = CellEditorDisplayConditions.CurrentCell;
 
-            mGrid.DataRowTemplateStyles.Add(new VisualGridElementStyle());
-            mGrid.DataRowTemplateStyles.Add(new VisualGridElementStyle());
+            grid.DataRowTemplateStyles.Add(new VisualGridElementStyle());
+            grid.DataRowTemplateStyles.Add(new VisualGridElementStyle());
 
-            mGrid.DataRowTemplateStyles[0].BackColor = Color.White;
-            mGrid.DataRowTemplateStyles[1].BackColor = Color.FromArgb(235, 248, 254);
+            grid.DataRowTemplateStyles[0].BackColor = Color.White;
+            grid.DataRowTemplateStyles[1].BackColor = Color.FromArgb(235, 248, 254);
 
-            mGrid.SingleClickEdit = true;
-            mGrid.FixedColumnSplitter.Visible = false;
-            mGrid.DataRowTemplate.CanBeSelected = false;
-            mGrid.DataRowTemplate.FitHeightToEditors = true;
+            grid.SingleClickEdit = true;
+            grid.FixedColumnSplitter.Visible = false;
+            grid.DataRowTemplate.CanBeSelected = false;
+            grid.DataRowTemplate.FitHeightToEditors = true;
 
             Xceed.Grid.Column c1 = new Xceed.Grid.Column("descr", typeof(string));
-            mGrid.Columns.Add(c1);
+            grid.Columns.Add(c1);
             c1.ReadOnly = true;
 
             Column c2 = new Column("setting", typeof(Object));
-            mGrid.Columns.Add(c2);
+            grid.Columns.Add(c2);
             c2.HorizontalAlignment = Xceed.Grid.HorizontalAlignment.Right;
             c2.VerticalAlignment = Xceed.Grid.VerticalAlignment.Top;
             
@@ -601,7 +600,7 @@ namespace dissomaster
             // The grid is resized after all rows are added, so the size reflects every row.
             ResizeCaseSettingsGrid(CsSettingsGrid);
             
-            mGrid.EndInit();
+            grid.EndInit();
 
             ResumeChangeEvents();
         }

@@ -348,40 +348,40 @@ namespace dissomaster
 
             // Changes are grouped by Context, so each context gets one bold heading followed by
             // its settings. Headings appear in the order the dictionary returns its keys.
-            Dictionary<string, List<west.support.TrackedSettingChange>> contTags = new Dictionary<string, List<west.support.TrackedSettingChange>>();
-            foreach (var cst in changes)
+            Dictionary<string, List<west.support.TrackedSettingChange>> changesByContext = new Dictionary<string, List<west.support.TrackedSettingChange>>();
+            foreach (var change in changes)
             {
                 List<west.support.TrackedSettingChange> l = null;
-                string c = cst.Context;
+                string c = change.Context;
 
-                if (!contTags.ContainsKey(c))
+                if (!changesByContext.ContainsKey(c))
                 {
                     l = new List<west.support.TrackedSettingChange>();
-                    contTags[c] = l;
+                    changesByContext[c] = l;
                 }
                 else
                 {
-                    l = contTags[c];
+                    l = changesByContext[c];
                 }
-                l.Add(cst);
+                l.Add(change);
 
             }
 
-            foreach (string ct in contTags.Keys)
+            foreach (string context in changesByContext.Keys)
             {
 
-                Label contLab = new Label();
-                contLab.Text = ct;
-                contLab.Font = new Font(contLab.Font, FontStyle.Bold);
-                contLab.AutoSize = true;
-                f.Controls.Add(contLab);
+                Label contextLabel = new Label();
+                contextLabel.Text = context;
+                contextLabel.Font = new Font(contextLabel.Font, FontStyle.Bold);
+                contextLabel.AutoSize = true;
+                f.Controls.Add(contextLabel);
 
-                List<west.support.TrackedSettingChange> l = contTags[ct];
-                foreach (var cst in l)
+                List<west.support.TrackedSettingChange> l = changesByContext[context];
+                foreach (var change in l)
                 {
 
                     Label lab = new Label();
-                    object value = cst.Value;
+                    object value = change.Value;
                     // Booleans are shown as Yes or No and enums by their display text. Any other
                     // value uses its ordinary ToString.
                     if (value is Boolean)
@@ -389,13 +389,13 @@ namespace dissomaster
                     else if (value is Enum)
                         value = EnumUtil.ToString(value);
 
-                    object defValue = cst.Default;
+                    object defValue = change.Default;
                     if (defValue is Boolean)
                         defValue = ((Boolean)defValue) ? "Yes" : "No";
                     else if (defValue is Enum)
                         defValue = EnumUtil.ToString(defValue);
 
-                    lab.Text = string.Format("{0} = {1} (default is {2})", cst.Description, value, defValue);
+                    lab.Text = string.Format("{0} = {1} (default is {2})", change.Description, value, defValue);
                     // The left margin is set to 10 so each setting is indented under its context
                     // heading.
                     lab.Margin = new Padding(10, lab.Margin.Top, lab.Margin.Right, lab.Margin.Bottom);
@@ -787,20 +787,20 @@ namespace dissomaster
 
         private void toggleValue(string dmid)
         {
-            bool v = false;
-            togglePropertyValue(dmid, out v);
+            bool recalcNeeded = false;
+            togglePropertyValue(dmid, out recalcNeeded);
             // A recalculation only happens when the toggle reports that a value actually changed.
-            if (v)
+            if (recalcNeeded)
             {
                 calculate();//cause a recalc
             }
         }
         private void cycleValue(string dmid)
         {
-            bool v = false;
-            cyclePropertyValue(dmid, out v);
+            bool recalcNeeded = false;
+            cyclePropertyValue(dmid, out recalcNeeded);
 
-            if (v)
+            if (recalcNeeded)
             {
                 calculate();//cause a recalc
             }

@@ -417,12 +417,12 @@ namespace dissomaster {
          // At least two entries are needed because the last one is the current state; with only
          // the baseline there is nothing to go back to.
          if (mUndoList.Count > 1) {
-            SupportCase toDiscard = mUndoList[mUndoList.Count - 2];  // replacement should be one fewer than the end
+            SupportCase previousState = mUndoList[mUndoList.Count - 2];  // replacement should be one fewer than the end
             SupportCase newRedo = mUndoList[mUndoList.Count - 1];    // save this for the redo list
             mUndoList.RemoveAt(mUndoList.Count - 1);
             // A clone is installed so later edits to the model cannot alter the snapshot that
             // remains in the undo list.
-            mModel.SupportCase = (SupportCase)toDiscard.Clone(true);
+            mModel.SupportCase = (SupportCase)previousState.Clone(true);
             UpdateReportViewer();
 
             AddRedoPoint(newRedo);
@@ -521,9 +521,9 @@ namespace dissomaster {
       }
 
       private void loadTaxDataBrowser() {
-         string resultsPath = Application.StartupPath + @"\ui\taxData.htm";
+         string taxDataPath = Application.StartupPath + @"\ui\taxData.htm";
          if (!mCaseView.webTaxData.IsDisposed) {
-            mCaseView.webTaxData.Navigate(resultsPath);
+            mCaseView.webTaxData.Navigate(taxDataPath);
             // The tax data is pushed into the page only after the document finishes loading, when
             // the LoadTaxData script can be called. The handler runs again on every later
             // DocumentCompleted.
