@@ -459,9 +459,9 @@ namespace dissomaster
             // Each predicate is true when the value has the wrong sign for this cell, so the
             // checks below flip it rather than reject it. For example, -250 typed into a
             // positive-only cell is stored as 250.
-            predicate<int> hasWrongSignInt = (int val) => { return shouldBePositive ? val < 0 : val > 0; };
-            predicate<decimal> hasWrongSignDecimal = (decimal val) => { return shouldBePositive ? val < 0.0m : val > 0.0m; };
-            predicate<Double> hasWrongSignDouble = (Double val) => { return shouldBePositive ? val < 0.0 : val > 0.0; };
+            Predicate<int> hasWrongSignInt = (int val) => { return shouldBePositive ? val < 0 : val > 0; };
+            Predicate<decimal> hasWrongSignDecimal = (decimal val) => { return shouldBePositive ? val < 0.0m : val > 0.0m; };
+            Predicate<Double> hasWrongSignDouble = (Double val) => { return shouldBePositive ? val < 0.0 : val > 0.0; };
             
             // Only int, decimal and double values are checked. A value of any other type, or null,
             // passes through unchanged.

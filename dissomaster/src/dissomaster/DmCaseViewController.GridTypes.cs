@@ -45,8 +45,6 @@ namespace dissomaster
         }
 
         private delegate void asyncResetCellStylesCaller();
-
-        private delegate bool predicate<T>(T input);
         #endregion
 
     }
