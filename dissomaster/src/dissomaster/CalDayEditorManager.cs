@@ -6,8 +6,8 @@ using Xceed.Grid;
 namespace dissomaster
 {
     /// <summary>
-    /// Carries the CalDay editor control whose value changed. It is exposed through PaymentEditor,
-    /// not through a CalDay-named property.
+    /// Carries the CalDay editor control whose value changed, exposed through the CalDay
+    /// property.
     /// </summary>
     public class CalDayChangedEventArgs : System.EventArgs
     {
@@ -24,7 +24,7 @@ namespace dissomaster
         /// <summary>
         /// Get the changed CalDay control.
         /// </summary>
-        public CalDay PaymentEditor
+        public CalDay CalDay
         {
             get
             {

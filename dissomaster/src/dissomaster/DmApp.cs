@@ -16,12 +16,12 @@ namespace dissomaster
 	/// </summary>
 	public class FontSizeEventArgs : EventArgs
 	{
-		public FontSizeEventArgs(float delta)
+		public FontSizeEventArgs(float fontSize)
 		{
-			Delta = delta;
+			FontSize = fontSize;
 		}
 
-		public float Delta { get; private set; }
+		public float FontSize { get; private set; }
 	}
 
 	/// <summary>

@@ -218,7 +218,7 @@ namespace dissomaster
 		{
 			// The args are cast straight to FontSizeEventArgs, so this handler must only be
 			// attached to events that raise that type.
-			changeFontSize(((FontSizeEventArgs)args).Delta);
+			changeFontSize(((FontSizeEventArgs)args).FontSize);
 		}
 
 		#endregion

@@ -182,7 +182,7 @@ namespace dissomaster
 			TimeshareSchedule sched = SelectedSchedule;
 			if (sched != null && ScheduleChanged != null)
 			{
-				ScheduleChanged(this, new TimeshareScheduleChangedEventArgs(sched, args.PaymentEditor.Value));
+				ScheduleChanged(this, new TimeshareScheduleChangedEventArgs(sched, args.CalDay.Value));
 			}
 		}
 
