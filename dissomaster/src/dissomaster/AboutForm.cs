@@ -49,7 +49,7 @@ namespace dissomaster
 		}
 
 
-		private void Form1_Load(object sender, System.EventArgs e)
+		private void AboutForm_Load(object sender, System.EventArgs e)
 		{
 			// The about page is loaded from the ui folder next to the executable.
 			browser.Navigate(string.Format("file://{0}\\ui\\about.html", Application.StartupPath));
@@ -101,7 +101,7 @@ namespace dissomaster
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "AboutForm";
 			this.Text = "About DissoMaster";
-			this.Load += new System.EventHandler(this.Form1_Load);
+			this.Load += new System.EventHandler(this.AboutForm_Load);
 			this.ResumeLayout(false);
 
 		}

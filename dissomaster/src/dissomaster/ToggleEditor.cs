@@ -82,11 +82,11 @@ namespace dissomaster
 			// Tag holds the cell so toggle knows which cell to write. Handlers are added here and
 			// removed on deactivate, so a reused control never gets them twice.
 			control.Tag = cell;
-			(control as LinkLabel).Click += new EventHandler(CustomBoolEditor_Click);
-			(control as LinkLabel).KeyUp += new KeyEventHandler(CustomBoolEditor_KeyUp);
+			(control as LinkLabel).Click += new EventHandler(ToggleEditor_Click);
+			(control as LinkLabel).KeyUp += new KeyEventHandler(ToggleEditor_KeyUp);
 		}
 
-		private void CustomBoolEditor_KeyUp(object sender, KeyEventArgs e)
+		private void ToggleEditor_KeyUp(object sender, KeyEventArgs e)
 		{
 			// Only a Space or Return release toggles.
 			if (e.KeyCode == Keys.Space || e.KeyCode == Keys.Return)
@@ -96,12 +96,12 @@ namespace dissomaster
 		protected override void DeactivateControlCore(Control control, Xceed.Grid.Cell cell)
 		{
 			control.Tag = null;
-			(control as LinkLabel).Click -= new EventHandler(CustomBoolEditor_Click);
-			(control as LinkLabel).KeyUp -= new KeyEventHandler(CustomBoolEditor_KeyUp);
+			(control as LinkLabel).Click -= new EventHandler(ToggleEditor_Click);
+			(control as LinkLabel).KeyUp -= new KeyEventHandler(ToggleEditor_KeyUp);
 			base.DeactivateControlCore(control, cell);
 		}
 
-		private void CustomBoolEditor_Click(object sender, EventArgs e)
+		private void ToggleEditor_Click(object sender, EventArgs e)
 		{
 			toggle(sender as LinkLabel);
 		}

@@ -269,7 +269,7 @@ namespace dissomaster
 		/// AutoValidate lets focus leave an invalid field, so ValidateChildren here is the last
 		/// check before commit. Cancel has CausesValidation off and skips it.
 		/// </summary>
-		private void frmReportSettings_FormClosing(object sender, FormClosingEventArgs e) {
+		private void frmVariationSettings_FormClosing(object sender, FormClosingEventArgs e) {
 			if (e.CloseReason == CloseReason.UserClosing || e.CloseReason == CloseReason.None) {
 				if (DialogResult == DialogResult.OK) {
 					if (ValidateChildren()) {
@@ -579,7 +579,7 @@ namespace dissomaster
 			this.Name = "frmVariationSettings";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Variation Report Settings";
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmReportSettings_FormClosing);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmVariationSettings_FormClosing);
 			((System.ComponentModel.ISupportInitialize)(this.errorProvider1)).EndInit();
 			this.ResumeLayout(false);
 			this.PerformLayout();
