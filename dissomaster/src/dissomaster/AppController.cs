@@ -74,8 +74,6 @@ namespace dissomaster
 			var w = new JsonWriter();
 			w.WriteArrayStart();
 
-			var rf2 = mMainForm.RecentFiles;
-
 			var files = new List<FileInfo>();
 
 			foreach (string path in mMainForm.RecentFiles)
@@ -183,8 +181,6 @@ namespace dissomaster
 		{
 			if (e.TargetPage != null)
 			{
-				string selectedTabName = e.TargetPage.Name;
-
 				RemovePage(e.TargetPage);
 
 			}

@@ -121,7 +121,6 @@ namespace dissomaster {
          initTaxSettingsGrid(g);
 
          // shortcut definitions
-         RowCreationInfo strInfo      = new RowCreationInfo(typeof(String));
          RowCreationInfo boolInfo     = new RowCreationInfo(typeof(bool));
          RowCreationInfo decInfo      = new RowCreationInfo(typeof(decimal));
 
@@ -293,18 +292,13 @@ namespace dissomaster {
          RowCreationInfo decPosInfo             = new RowCreationInfo(typeof(decimal), RowCreationInfo.AllowableValues.PositiveNumeric);
          // Negative-only decimal, used below only for the Ca. AMT income exclusion.
          RowCreationInfo decNegInfo             = new RowCreationInfo(typeof(decimal), RowCreationInfo.AllowableValues.NegativeNumberic);
-         RowCreationInfo dblInfo                = new RowCreationInfo(typeof(Double));
          RowCreationInfo caseRoleInfo           = new RowCreationInfo(typeof(CaseRole));
          // Two decimals, no grouping: 1234.567 shows as "1234.57".
-         dblInfo.FormatSpecifier = dblInfo.EditFormatSpecifier = "#0.##";
-         // "dbp" infos keep three decimals, so 0.125 shows as "0.125" rather than "0.13". The
-         // hardship factor uses the positive-only form.
-         RowCreationInfo dbpInfo                = new RowCreationInfo(typeof(Double));
-         dbpInfo.EditFormatSpecifier = "#0.###";
-         dbpInfo.FormatSpecifier = "#0.###";
          RowCreationInfo dblPosInfo             = new RowCreationInfo(typeof(Double), RowCreationInfo.AllowableValues.PositiveNumeric);
          dblPosInfo.EditFormatSpecifier = "#0.##";
          dblPosInfo.FormatSpecifier = "#0.##";
+         // Three decimals, so 0.125 shows as "0.125" rather than "0.13"; used for the hardship
+         // factor.
          RowCreationInfo dbpPosInfo             = new RowCreationInfo(typeof(Double), RowCreationInfo.AllowableValues.PositiveNumeric);
          dbpPosInfo.EditFormatSpecifier = "#0.###";
          dbpPosInfo.FormatSpecifier = "#0.###";

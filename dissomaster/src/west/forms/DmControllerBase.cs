@@ -655,7 +655,6 @@ namespace west.forms
         {
             try
             {
-                var p1 = mModel.SupportCase.PrimaryRelationship;
 
                 var item = DmidDesciptor.Parse(dmid);
                 if (item != null)
@@ -689,7 +688,6 @@ namespace west.forms
             try
             {
                 mLogger.Debug("Setting property {0} = {1}", dmid, val);
-                var p1 = mModel.SupportCase.PrimaryRelationship;
 
                 var item = DmidDesciptor.Parse(dmid);
                 if (item != null)
@@ -857,7 +855,6 @@ namespace west.forms
             try
             {
                 mLogger.Debug("Toggling property {0}", srcId);
-                var p1 = mModel.SupportCase.PrimaryRelationship;
 
                 var item = DmidDesciptor.Parse(srcId);
                 if (item != null)

@@ -303,7 +303,6 @@ namespace west.forms
         public void UpdateDomInputElements(HtmlDocument doc)
         {
             mLogger.Debug("UpdateDomInputElements invoked for {0}", doc.Url.AbsolutePath);
-            HtmlWindow win = doc.Window;
 
             // The before and after messages bracket the whole fill, so the page can suspend its
             // own change handlers while values are written.

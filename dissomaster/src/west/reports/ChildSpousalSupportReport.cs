@@ -22,12 +22,11 @@ namespace west.reports {
             base.Generate(doc);
 
             // Chooses which result set feeds the whole report: the optimised proposal when
-            // mProposed is true, otherwise the guideline results. Both p1/p2 and kidComps come
-            // from this choice.
+            // mProposed is true, otherwise the guideline results. Both p1 and p2 come from this
+            // choice.
             west.util.IResultsReportComposite results = mProposed ? mCaseData.OptResultComposite : (west.util.IResultsReportComposite)mCaseData.GdlResultsComposite;
             west.util.BasePartnerReportComposite p1 = results.P1Composite;
             west.util.BasePartnerReportComposite p2 = results.P2Composite;
-            var kidComps = results.ChildrenCompositeList;
 
             // The subtactic is appended only when a real tactic is chosen. With T9, or for
             // a non-proposed report, it stays empty so the title shows no stray suffix.
@@ -180,7 +179,7 @@ namespace west.reports {
                 List<string[]> data = new List<string[]>();
 
                 // Per-child rows come from the case-level child lists (optimised or guideline),
-                // not from the kidComps read at the top.
+                // not from the results chosen at the top.
                 var unadjKids = mProposed ? mCaseData.OptChildrenCompositeList : mCaseData.ChildrenCompositeList;
                 foreach (var kidComp in unadjKids) {
                     data.Add(new string[] {

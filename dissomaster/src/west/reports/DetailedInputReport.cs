@@ -49,10 +49,8 @@ namespace west.reports
             base.Generate(doc);	// perform any base class functionality needed, especially setting up modified data
 
             CaseReportComposite caseComp = mCaseData;
-            var _childComps = caseComp.ChildrenCompositeList;
             BasePartnerReportComposite p1Comp = caseComp.P1Composite;
             BasePartnerReportComposite p2Comp = caseComp.P2Composite;
-            var _partners = caseComp.PartnerCompositeList;	// composites for p1 and p2
 
             // Create the template for all pages.
             Template formTemplate = createFormTemplate(String.Format("DissoMaster Detailed Input Data ({0}, {1})", caseComp.Year, caseComp.TargetPeriod));
@@ -62,7 +60,7 @@ namespace west.reports
 
             //****************FIRST SECTION
 
-            Page pg = null, firstPage = null;
+            Page pg = null;
             // Assigned through the out parameter of addFirstPage. Its position and height decide
             // where the children table starts.
             Table t = null;
@@ -70,7 +68,7 @@ namespace west.reports
             // Create the (first) Page object, then add its table to it. After adding the table
             // you can get the table's Y position and get the height for calculating where the 
             // next table will be placed vertically, if added to the same page.
-            firstPage = pg = addFirstPage(doc, "DISSOMASTER DETAILED INPUT DATA",
+            pg = addFirstPage(doc, "DISSOMASTER DETAILED INPUT DATA",
                                         String.Format("{0}, {1}", caseComp.Year, caseComp.TargetPeriod),
                                         true, out t);
             // store the Y pos of the table (i.e. start of row 0 or column 0) and the table's height

@@ -70,12 +70,6 @@ namespace west.reports
 			mCaseData.TargetPeriod = mReportPeriod;
             base.Generate(doc);
 			
-			var children = mCaseData.ChildrenCompositeList;
-			var petitioner = mCaseData.Petitioner.Partner;
-			var respondent = mCaseData.Respondent.Partner;
-			var p1 = mCaseData.P1Composite;
-			var p2 = mCaseData.P2Composite;
-			var partners = mCaseData.PartnerCompositeList;
 
 			Template tmpl = createFormTemplate($"DissoMaster Report ({mReportPeriod})");
 			doc.Sections.Begin(tmpl);

@@ -21,7 +21,6 @@ namespace west.reports
             // the layout defaults) belong to the base report.
             base.Generate(doc);
 
-            var childList = mCaseData.ChildrenCompositeList;
             var p1 = mCaseData.GdlResultsComposite.P1Composite;
             var p2 = mCaseData.GdlResultsComposite.P2Composite;
 

@@ -54,7 +54,6 @@ namespace west.reports
             // per-party composites for page 1. Page 2 reads the same object again through its
             // concrete type.
             west.util.IResultsReportComposite resultsComposite = (west.util.IResultsReportComposite) mCaseData.GdlResultsComposite;
-            var childrenList = resultsComposite.ChildrenCompositeList;
             var p1 = resultsComposite.P1Composite;
             var p2 = resultsComposite.P2Composite;
             

@@ -35,10 +35,6 @@ namespace west.reports
             // The base Generate must run first; the composites read below come from case data the
             // base holds.
             base.Generate(doc);
-            var childComposites = mCaseData.ChildrenCompositeList;
-            var p1Composite = mCaseData.P1Composite;
-            var p2Composite = mCaseData.P2Composite;
-            var partnerComposites = mCaseData.PartnerCompositeList;
 
             // Add the form template to the top of the document.
             ceTe.DynamicPDF.Template baseTemplate = createFormTemplate("Program Settings");

@@ -197,7 +197,6 @@ namespace west.reports
         protected virtual Table addCourtFormHeader(Page pg, string title, string subtitle)
         {
             west.util.BasePartnerReportComposite petitioner = mCaseData.PetitionerComposite;
-            var petSettings = mCaseData.P1Settings;
             float padding = 4f;
             float col1Width = 348.84f;
             Table table = new Table(0, 0, 540f, 300);
@@ -400,8 +399,6 @@ namespace west.reports
         /// </summary>
         protected virtual Table addDissomasterCourtFormHeader(Page pg, string title, string subtitle)
         {
-            west.util.BasePartnerReportComposite petitioner = mCaseData.PetitionerComposite;
-            var petSettings = mCaseData.P1Settings;
             float padding = 4f;
             float col1Width = 288f;
             Table table = new Table(0, 0, 540f, 300);
@@ -564,7 +561,6 @@ namespace west.reports
         protected virtual Table addContinuationHeader(Page pg)
         {
             west.util.BasePartnerReportComposite petitioner = mCaseData.PetitionerComposite;
-            var petSettings = mCaseData.P1Settings;
             float padding = 4f;
             Table table = new Table(0, 0, 540f, 300);
             table.Padding = padding;
