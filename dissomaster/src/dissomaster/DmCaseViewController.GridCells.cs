@@ -73,10 +73,10 @@ namespace dissomaster
                     Type t1 = typeof(EnumComboBoxEditor<>);
                     Type[] typeArgs1 = { rowInfo.DataType };
                     Type editorType = t1.MakeGenericType(typeArgs1);
-                    c.CellEditorManager = (CellEditorManager)((ComboBoxEditor)Activator.CreateInstance(editorType, new Object[] { comboBox }));
+                    c.CellEditorManager = (CellEditorManager)Activator.CreateInstance(editorType, new Object[] { comboBox });
                     Type t2 = typeof(EnumTextViewer<>);
                     Type viewerType = t2.MakeGenericType(typeArgs1);
-                    c.CellViewerManager = (CellViewerManager)((TextViewer)Activator.CreateInstance(viewerType));
+                    c.CellViewerManager = (CellViewerManager)Activator.CreateInstance(viewerType);
 
                     foreach (String item in dmidOptions)
                     {
@@ -256,7 +256,7 @@ namespace dissomaster
             // The help-text resource id replaces colons in the key with underscores. For example,
             // "PrescribedCs:Payment" becomes "TT_PrescribedCs_Payment".
             var id = "TT_" + key.Replace(':', '_');
-            var dscr = (String) dissomaster.Properties.Resources.ResourceManager.GetString(id);
+            var dscr = dissomaster.Properties.Resources.ResourceManager.GetString(id);
             DmFieldDescriptor c = new DmFieldDescriptor(dscr);
             descrCell.CellViewerManager = new DmFieldDecsriptorViewer(c);
             descrCell.Value = description;

@@ -44,8 +44,8 @@ namespace dissomaster {
          // white rows.
          g.DataRowTemplateStyles.Add(new VisualGridElementStyle( ));
          g.DataRowTemplateStyles.Add(new VisualGridElementStyle( ));
-         ((GridElementStyle)g.DataRowTemplateStyles[0]).BackColor = Color.FromArgb(235, 248, 254);
-         ((GridElementStyle)g.DataRowTemplateStyles[1]).BackColor = Color.White;
+         g.DataRowTemplateStyles[0].BackColor = Color.FromArgb(235, 248, 254);
+         g.DataRowTemplateStyles[1].BackColor = Color.White;
          // One click opens the editor, so a setting can be toggled without first selecting the
          // row.
          g.SingleClickEdit = true;
@@ -54,7 +54,7 @@ namespace dissomaster {
          // Rows are never selectable, so a click goes straight to the cell editor instead of
          // highlighting the row.
          g.DataRowTemplate.CanBeSelected = false;
-         ((CellRow)g.DataRowTemplate).FitHeightToEditors = true;
+         g.DataRowTemplate.FitHeightToEditors = true;
 
          // Setting columns. Left one over sized, so as to avoid scroll bar, but also cut off some of label burden on width of second column.
          Column c1 = new Column("descr", typeof(String));
@@ -250,7 +250,7 @@ namespace dissomaster {
          CaseDataGrid.FixedColumnSplitter.Visible = false; // no split. That'd be for fixed setting rows. This one likley no fixed rows.
 
          CaseDataGrid.DataRowTemplate.CanBeSelected = false;
-         ((CellRow)CaseDataGrid.DataRowTemplate).FitHeightToEditors = true;
+         CaseDataGrid.DataRowTemplate.FitHeightToEditors = true;
 
          // Setting columns. Left one over sized, so as to avoid scroll bar, but also cut off some of label burden on width of second column.
          Column c0 = new Column("tree", typeof( object ));

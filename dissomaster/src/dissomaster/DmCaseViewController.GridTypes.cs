@@ -306,7 +306,7 @@ namespace dissomaster
                     ? cell.CellEditorControl
                     : cell.CellEditorManager.TemplateControl;
                 if (cntrl != null)
-                    ret += ((WinComboBox)(cntrl as WinComboBox)).DropDownButton.Width;
+                    ret += ((WinComboBox)cntrl).DropDownButton.Width;
             }
             return ret;
         }

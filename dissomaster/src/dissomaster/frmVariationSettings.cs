@@ -27,14 +27,14 @@ namespace dissomaster
 
 		private void init() {
 
-			// Needs at least two partner composites, and both must be PartnerComposite. Combo
-			// index 0 is the first one, and commit maps index 0 to P1.
+			// Needs at least two partner composites. Combo index 0 is the first one, and commit
+			// maps index 0 to P1.
 			BasePartnerReportComposite p1 = mGenerator.CaseReportComposite.PartnerCompositeList[0];
 			BasePartnerReportComposite p2 = mGenerator.CaseReportComposite.PartnerCompositeList[1];
 			BonusReportSettings settings = mGenerator.CaseReportComposite.VariationReportSettings;
 			
-			cmbPartner.Items.Add(((PartnerComposite)p1).NameOrRole);
-			cmbPartner.Items.Add(((PartnerComposite)p2).NameOrRole);
+			cmbPartner.Items.Add(p1.NameOrRole);
+			cmbPartner.Items.Add(p2.NameOrRole);
 
 			// The combo holds display strings, not enum values. Commit turns them back with
 			// EnumHelper.GetEnumValue, so each display string must map back to its value.

@@ -713,7 +713,7 @@ namespace west.forms
 
         private bool setPropertyValue(object obj, string propertyName, object val, out bool recalc)
         {
-            return setPropertyValue(obj, propertyName, val, (string)null, out recalc);
+            return setPropertyValue(obj, propertyName, val, null, out recalc);
         }
 
         private static bool IsNumeric(Type o)
@@ -1137,7 +1137,7 @@ namespace west.forms
 
         protected object getPropertyValue(object obj, string propertyName)
         {
-            return getPropertyValue(obj, propertyName, (string)null);
+            return getPropertyValue(obj, propertyName, null);
         }
 
         protected object getPropertyValue(object obj, string propertyName, string index)
@@ -1207,7 +1207,7 @@ namespace west.forms
 
         protected string getPropertyValueStr(object obj, string propertyName)
         {
-            return getPropertyValueStr(obj, propertyName, (string)null);
+            return getPropertyValueStr(obj, propertyName, null);
         }
 
         protected string getPropertyValueStr(object obj, string propertyName, string index)
@@ -1616,12 +1616,12 @@ namespace west.forms
         /// </summary>
         public virtual void AddView(Control htmlView)
         {
-            AddView(htmlView, (string)null, "main.html");
+            AddView(htmlView, null, "main.html");
         }
 
         public virtual void AddView(Control htmlView, string htmlPageName)
         {
-            AddView(htmlView, (string)null, htmlPageName);            
+            AddView(htmlView, null, htmlPageName);            
         }
 
         public virtual void AddView(Control htmlView, string viewName, string htmlPageName)

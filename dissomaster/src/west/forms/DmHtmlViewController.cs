@@ -1037,7 +1037,7 @@ namespace west.forms
         public void removeChild(string optionsJsonStr)
         {
             JsonData jd = JsonMapper.ToObject(optionsJsonStr);
-            string kidId = ((object)jd["id"]).ToString();
+            string kidId = jd["id"].ToString();
 
             Child kid = mModel.SupportCase.AllChildren[kidId];
             PersonalRelationship rel = kid.Parents;

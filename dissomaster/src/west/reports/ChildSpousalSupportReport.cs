@@ -30,8 +30,8 @@ namespace west.reports {
 
             // The subtactic is appended only when a real tactic is chosen. With T9, or for
             // a non-proposed report, it stays empty so the title shows no stray suffix.
-            string proposedTacticStr = mProposed ? ((mCaseData as west.util.SupportCaseComposite).FamilySupportSettings.Tactic == west.familysupport.FamilySupportCalculator.Tactic.T9 ? "" : ((mCaseData as west.util.SupportCaseComposite).FamilySupportSettings.Subtactic).ToString()) : "";
-            string proposedStr = mProposed ? String.Format(", Proposed - Tactic {0}{1}", west.EnumHelper.GetStringValue((mCaseData as west.util.SupportCaseComposite).FamilySupportSettings.Tactic), proposedTacticStr) : "";
+            string proposedTacticStr = mProposed ? (mCaseData.FamilySupportSettings.Tactic == west.familysupport.FamilySupportCalculator.Tactic.T9 ? "" : (mCaseData.FamilySupportSettings.Subtactic).ToString()) : "";
+            string proposedStr = mProposed ? String.Format(", Proposed - Tactic {0}{1}", west.EnumHelper.GetStringValue(mCaseData.FamilySupportSettings.Tactic), proposedTacticStr) : "";
 
             ceTe.DynamicPDF.Template formTemplate = createFormTemplate("Child and Spousal Support Order");
             doc.Sections.Begin(formTemplate);
@@ -39,7 +39,7 @@ namespace west.reports {
             ceTe.DynamicPDF.PageElements.Table headerTable = null;
             // Title example for a proposed report: "CHILD AND SPOUSAL SUPPORT ORDER (year, PERIOD,
             // PROPOSED - TACTIC ...)". The whole suffix is upper-cased along with the period text.
-            page1 = addFirstPage(doc, String.Format("CHILD AND SPOUSAL SUPPORT ORDER ({0}, {1}{2})", (mCaseData as west.util.SupportCaseComposite).Year.ToString(), PeriodStr.ToUpper(), proposedStr.ToUpper()), null, true, out headerTable);
+            page1 = addFirstPage(doc, String.Format("CHILD AND SPOUSAL SUPPORT ORDER ({0}, {1}{2})", mCaseData.Year.ToString(), PeriodStr.ToUpper(), proposedStr.ToUpper()), null, true, out headerTable);
             ceTe.DynamicPDF.Page p = page1;
 
             // Records where the header ends before page1 is reassigned, so the first data section
@@ -89,8 +89,8 @@ namespace west.reports {
             // addSection may start a new page. The chain depends on this order.
             Section section = addSection(doc, p, nextY + mDefaultVSpacing, new ColInfo(mDefaultColWidths, new string[] {
                     String.Format("{0} Income", PeriodStr),
-                    String.Format("<FONT Color='{1}'>{0}</FONT>", (mCaseData as west.util.SupportCaseComposite).Partners[0].NameOrRole, mDefaultP1Color),
-                    String.Format("<FONT Color='{1}'>{0}</FONT>", (mCaseData as west.util.SupportCaseComposite).Partners[1].NameOrRole, mDefaultP2Color)
+                    String.Format("<FONT Color='{1}'>{0}</FONT>", mCaseData.Partners[0].NameOrRole, mDefaultP1Color),
+                    String.Format("<FONT Color='{1}'>{0}</FONT>", mCaseData.Partners[1].NameOrRole, mDefaultP2Color)
                     }, mDefaultColColors),
                 new string[][] {
                     new string[] { "Gross Income", dollarFormat(p1.GrossIncome), dollarFormat(p2.GrossIncome) },
@@ -140,7 +140,7 @@ namespace west.reports {
             // The guideline layout (child support, add-ons, spousal support, per-child table) is
             // used for the guideline report and for a proposed report with no tactic. Any other
             // tactic falls through to the deductible/nondeductible layout after this block.
-            if (!mProposed || (mCaseData as west.util.SupportCaseComposite).FamilySupportSettings.Tactic == west.familysupport.FamilySupportCalculator.Tactic.T9) {
+            if (!mProposed || mCaseData.FamilySupportSettings.Tactic == west.familysupport.FamilySupportCalculator.Tactic.T9) {
                 Section unadjustedSupportSection = addSection(
                     doc,
                     guidelineDeductionsSection.Page,
@@ -162,7 +162,7 @@ namespace west.reports {
                     new string[][] {
                         new string[] { "Child support", formatPaymentAmt(gdlResults.BasicCsPayorData, gdlResults.NetChildSupport, gdlResults.CsIsValid), createPaidByStr(gdlResults.BasicCsPayorData, gdlResults.NetChildSupport) },
                         new string[] { "Add-on payment", formatPaymentAmt(gdlResults.AddonsPayorData, gdlResults.NetAddonSupport, gdlResults.CsIsValid), createPaidByStr(gdlResults.AddonsPayorData, gdlResults.NetAddonSupport) },
-                        new string[] { (mCaseData as west.util.SupportCaseComposite).SpousalSupportMethod == "User-specified" ? "User-entered Spousal Support" : "Temporary Spousal Support", String.Format("<U>{0}</U>", formatPaymentAmt(gdlResults.SsPayorData, gdlResults.NetSpousalSupport, gdlResults.CsIsValid)), String.Format("<U>{0}</U>", createPaidByStr(gdlResults.SsPayorData, gdlResults.NetSpousalSupport)) },
+                        new string[] { mCaseData.SpousalSupportMethod == "User-specified" ? "User-entered Spousal Support" : "Temporary Spousal Support", String.Format("<U>{0}</U>", formatPaymentAmt(gdlResults.SsPayorData, gdlResults.NetSpousalSupport, gdlResults.CsIsValid)), String.Format("<U>{0}</U>", createPaidByStr(gdlResults.SsPayorData, gdlResults.NetSpousalSupport)) },
                         new string[] { "TOTAL SUPPORT", formatPaymentAmt(gdlResults.TotalSupportPayorData, gdlResults.NetTotalSupport, gdlResults.CsIsValid), createPaidByStr(gdlResults.TotalSupportPayorData, gdlResults.NetTotalSupport) }
                     });
                 // createDataTable only builds the table, so it has to be added to the page

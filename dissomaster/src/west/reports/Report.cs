@@ -785,7 +785,7 @@ namespace west.reports
             }
             // Clamp the data table to the space left above the footer line, so rows that do not
             // fit become overflow rows instead of running into the footer.
-            dataRows.Height = Math.Min(dataRows.GetRequiredHeight(), (float)(pageBottom - dataRows.Y));
+            dataRows.Height = Math.Min(dataRows.GetRequiredHeight(), pageBottom - dataRows.Y);
             s.Page.Elements.Add(dataRows);
 
             // GetOverflowRows returns the rows that did not fit in the clamped height, or null
@@ -803,7 +803,7 @@ namespace west.reports
                 s.NewPage = true;
 
                 dataRows.Y = hdrTable.Y + hdrTable.Height + mDefaultVSpacing;
-                dataRows.Height = (float)(pageBottom - dataRows.Y);
+                dataRows.Height = pageBottom - dataRows.Y;
                 s.Page.Elements.Add(dataRows);
 
                 dataRows = dataRows.GetOverflowRows();

@@ -237,7 +237,7 @@ namespace west.reports
                 r = tbl.Rows.Add();
                 r.Cells.Add(line.Label);
                 string cellText = String.Format("<P><FONT PointSize='{0}'>{1}</FONT></P>",
-                    (int)11,
+                    11,
                     line.Description);
                 
                 // Each partner's notes go under the description, marked with that partner's name.

@@ -125,7 +125,7 @@ namespace west.reports
             c2.Align = CellAlign.Right;
             // The header span is capped at the columns visible on this page, so it doesn't run
             // past the page edge.
-            c2.ColumnSpan = Math.Min(first.P1BonusDetailList.Count, (int)tbl.GetVisibleColumnCount() - 1);
+            c2.ColumnSpan = Math.Min(first.P1BonusDetailList.Count, tbl.GetVisibleColumnCount() - 1);
 
             Row r2 = tbl.Rows.Add();
             foreach (BonusSupportDetails bsd in first.P1BonusDetailList)
