@@ -236,8 +236,7 @@ namespace dissomaster
 
         protected override int GetFittedWidthCore(Cell cell, AutoWidthMode mode, Graphics graphics, bool printing)
         {
-            int ret = base.GetFittedWidthCore(cell, mode, graphics, printing);
-            return ret;
+            return base.GetFittedWidthCore(cell, mode, graphics, printing);
          }
     }    
     

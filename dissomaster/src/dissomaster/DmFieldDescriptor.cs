@@ -80,8 +80,7 @@ namespace dissomaster
 
         public override Size GetPreferredSize(Size proposedSize)
         {
-            Size size = this.fplLayout.GetPreferredSize(proposedSize);
-            return size;
+            return this.fplLayout.GetPreferredSize(proposedSize);
         }
 
     }

@@ -663,9 +663,7 @@ namespace west.forms
 
                     if (op != null)
                     {
-                        bool recalc = true;
-                        bool retVal = setPropertyValue(op.TargetObject, item.Property.Name, val, item.Property.Index, out recalc);
-                        recalcNeeded = recalc;
+                        bool retVal = setPropertyValue(op.TargetObject, item.Property.Name, val, item.Property.Index, out recalcNeeded);
                         return retVal;
                     }
                 }
@@ -927,8 +925,7 @@ namespace west.forms
             }
             else if (pi.PropertyType == typeof(SSAdjustmentMethod))
             {
-                SSAdjustmentMethod curAdjMethod = (SSAdjustmentMethod)curVal;
-                mPrevSsAdjMethod = curAdjMethod;
+                mPrevSsAdjMethod = (SSAdjustmentMethod)curVal;
                 val = EnumUtil.NextValue(pi, curVal);
             }
             else if (propType.IsEnum)

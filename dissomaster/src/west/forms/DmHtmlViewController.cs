@@ -432,8 +432,7 @@ namespace west.forms
                         string val = "";
                         if (form != null)
                         {
-                            var lineVal = form.Lines[i].Value;
-                            val = lineVal.ToString();
+                            val = form.Lines[i].Value.ToString();
                         }
                         else
                             val = "-";

@@ -40,7 +40,6 @@ namespace west.reports {
             // Title example for a proposed report: "CHILD AND SPOUSAL SUPPORT ORDER (year, PERIOD,
             // PROPOSED - TACTIC ...)". The whole suffix is upper-cased along with the period text.
             page1 = addFirstPage(doc, String.Format("CHILD AND SPOUSAL SUPPORT ORDER ({0}, {1}{2})", mCaseData.Year.ToString(), PeriodStr.ToUpper(), proposedStr.ToUpper()), null, true, out headerTable);
-            ceTe.DynamicPDF.Page p = page1;
 
             // Records where the header ends before page1 is reassigned, so the first data section
             // starts just under the header.
@@ -87,7 +86,7 @@ namespace west.reports {
 
             // Each section is placed below the previous one using its Bottom and Page, because
             // addSection may start a new page. The chain depends on this order.
-            Section section = addSection(doc, p, nextY + mDefaultVSpacing, new ColInfo(mDefaultColWidths, new string[] {
+            Section section = addSection(doc, page1, nextY + mDefaultVSpacing, new ColInfo(mDefaultColWidths, new string[] {
                     String.Format("{0} Income", PeriodStr),
                     String.Format("<FONT Color='{1}'>{0}</FONT>", mCaseData.Partners[0].NameOrRole, mDefaultP1Color),
                     String.Format("<FONT Color='{1}'>{0}</FONT>", mCaseData.Partners[1].NameOrRole, mDefaultP2Color)

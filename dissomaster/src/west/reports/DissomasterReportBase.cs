@@ -188,8 +188,7 @@ namespace west.reports
                         else if (attribs.Length > 0)
                         {
                             String fmtstr = (attribs[0] as DmFormatAttribute).Format;
-                            String s = ((decimal)val).ToString(fmtstr);
-                            sb2.Append(s);
+                            sb2.Append(((decimal)val).ToString(fmtstr));
                         }
                         else
                         {

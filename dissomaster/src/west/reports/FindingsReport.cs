@@ -34,13 +34,11 @@ namespace west.reports
                                        true,
                                        out ceTe.DynamicPDF.PageElements.Table headerTable);
 
-            var firstPage = page;
-
             // The income table is placed below the table returned by addFirstPage. That table is
             // not filled here; only its position and height are read.
             var vOffset = headerTable.Y + headerTable.Height;
 
-            Section s = addSection(doc, firstPage, vOffset + mDefaultVSpacing,
+            Section s = addSection(doc, page, vOffset + mDefaultVSpacing,
                                    new ColInfo(mDefaultColWidths,
                                                new string[] {string.Format("{0} Income", PeriodStr),
                                                              string.Format("<FONT Color='{1}'>{0}</FONT>", p1.NameOrRole, mDefaultP1Color),
