@@ -863,14 +863,14 @@ namespace dissomaster
 			if (IsActiveCase)
 			{
 				commit();
-				setSsMethod("User-specified Payment");
+				setSsMethod(SS_METHOD_USER_PAYMENT);
 			}
 		}
 		private void TsbSsMethodUserspecifiedFormula_Click(object sender, EventArgs e) {
 			if (IsActiveCase)
 			{
 				commit();
-				setSsMethod("User-specified Formula");
+				setSsMethod(SS_METHOD_USER_FORMULA);
 			}
 		}
 		private void TsbSsMethodSantaClara_Click(object sender, EventArgs e) {

@@ -268,9 +268,9 @@ namespace dissomaster {
       private void NumHsKidFactor_Validating(object sender, System.ComponentModel.CancelEventArgs e) {
          // The hardship value must stay in 0 to 1 inclusive. Cancelling keeps focus in the control
          // until it is corrected.
-         if ((double)mCaseView.NumHsKidFactor.Value > 1 || (double)mCaseView.NumHsKidFactor.Value < 0) {
+         if ((double)mCaseView.NumHsKidFactor.Value > MaxHsFactor || (double)mCaseView.NumHsKidFactor.Value < MinHsFactor) {
             e.Cancel = true;
-            MainForm.MainErrorProvider.SetError(mCaseView.NumHsKidFactor, string.Format("The hardship value must be between {0} and {1}, inclusive.", (double)0, (double)1));
+            MainForm.MainErrorProvider.SetError(mCaseView.NumHsKidFactor, string.Format("The hardship value must be between {0} and {1}, inclusive.", MinHsFactor, MaxHsFactor));
          }
 
       }

@@ -147,7 +147,7 @@ namespace west.reports {
                     new ColInfo(mDefaultColWidths, new string[] { String.Format("{0} Support Order", PeriodStr) }, mDefaultColColors),
                     new string[][] {
                         new string[] { "Amount allocated for support of children of this relationship", dollarFormat(p1.CsAllocated), dollarFormat(p2.CsAllocated) },
-                        new string[] { "Average timeshare for all children of this relationship", String.Format(mTimeShareFormatSpecefier, p1.CustodialTime), String.Format("{0:0.##}%", p2.CustodialTime) }
+                        new string[] { "Average timeshare for all children of this relationship", String.Format(mTimeShareFormatSpecefier, p1.CustodialTime), String.Format(mTimeShareFormatSpecefier, p2.CustodialTime) }
                     });
 
                 // This cast is only reached when the proposed result has no tactic, so

@@ -71,7 +71,7 @@ namespace west.reports
 
             // Section 3
             Section s3 = addSection(doc, page, s1.Bottom + mDefaultVSpacing, new ColInfo(mDefaultColWidths,
-                    new string[] { string.Format("3. Tax Information", PeriodStr), string.Format("<FONT Color='{1}'>{0}</FONT>", mCaseData.Partners[0].NameOrRole, mDefaultP1Color), string.Format("<FONT Color='{1}'>{0}</FONT>", mCaseData.Partners[1].NameOrRole, mDefaultP2Color) },
+                    new string[] { "3. Tax Information", p1Header, p2Header },
                     mDefaultColColors),
                     new string[][] {
                         new string[] { "<p indent=10>b. Filing status</p>", HttpUtility.HtmlEncode(P1.AnnotatedFilingStatus), HttpUtility.HtmlEncode(P2.AnnotatedFilingStatus) },

@@ -198,11 +198,11 @@ namespace west.reports
         {
             west.util.BasePartnerReportComposite petitioner = mCaseData.PetitionerComposite;
             float padding = 4f;
-            float col1Width = 348.84f;
+            float col1Width = headerCol1Width;
             Table table = new Table(0, 0, 540f, 300);
             table.Padding = padding;
             table.Columns.Add(col1Width);
-            table.Columns.Add(191.52f);
+            table.Columns.Add(headerCol2Width);
 
             Row row = table.Rows.Add();
             Row row2 = table.Rows.Add();

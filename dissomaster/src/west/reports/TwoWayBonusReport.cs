@@ -113,10 +113,9 @@ namespace west.reports
                 tbl.Columns.Add(54F);
             }
 
-            string p2YourDesc = (this.mReportPeriod == west.TimePeriod.Monthly) ? "Overtime" : "Bonus";
             //  it's all a matter of perspective now, so just present
             // it this way so that it's all on one scree
-            string firstLine = String.Format("{0}'s Gross {1} Wages", "{0}", p2YourDesc);
+            string firstLine = String.Format("{0}'s Gross {1} Wages", "{0}", BonusOrOvertimeString);
             Row r = tbl.Rows.Add();
             Cell c = r.Cells.Add(String.Format(firstLine, this.mCaseData.p2.NameOrRole), Font.TimesBold, 12f);
             c.Align = CellAlign.Right;
