@@ -300,19 +300,16 @@ namespace dissomaster
 				mTsCalendarManger.ScheduleChanged += new TsCalendarManager.ChangedEventHandler(mTsCalendarManger_ScheduleChanged);
 
 				// Handle context menus.
-				//	1.7
 				mTsCalendarManger.MnuAddMonthAltWeekends.Click += new EventHandler(MnuAddMonthAltWeekends_Click);
 				mTsCalendarManger.MnuAddMonthWeekends.Click += new EventHandler(MnuAddMonthWeekends_Click);
 				mTsCalendarManger.MnuAddMonthAllDays.Click += new EventHandler(MnuAddMonthDays_Click);
 				mTsCalendarManger.MnuAddMonthWeekdays.Click += new EventHandler(MnuAddMonthWeekdays_Click);
 				mTsCalendarManger.MnuAddYearAltWeekends.Click += new EventHandler(MnuAddYearAltWeekends_Click);
 				mTsCalendarManger.MnuAddYearWeekends.Click += new EventHandler(MnuAddYearWeekends_Click);
-				//	1.8
 				mTsCalendarManger.MnuAddMonthHolidays.Click += new EventHandler(MnuAddMonthHolidays_Click);
 				mTsCalendarManger.MnuAddMonthAltWeekendsHolidays.Click += new EventHandler(MnuAddMonthAltWeekendsHolidays_Click);
 				mTsCalendarManger.MnuAddYearWeekdendsHolidays.Click += new EventHandler(MnuAddYearWeekdendsHolidays_Click);
 				mTsCalendarManger.MnuAddYearAltWeekdendsHolidays.Click += new EventHandler(MnuAddYearAltWeekdendsHolidays_Click);
-				//	1.7
 				mTsCalendarManger.MnuClrAllFromMonth.Click += new EventHandler(MnuClrAllFromMonth_Click);
 				mTsCalendarManger.MnuClrAllFromYear.Click += new EventHandler(MnuClrAllFromYear_Click);
 				mTsCalendarManger.MnuClrWkdaysFromYear.Click += new EventHandler(MnuClrWkdaysFromYear_Click);
@@ -396,7 +393,6 @@ namespace dissomaster
 		void MnuClrAllFromMonth_Click(object sender, EventArgs e)
 		{
 			mTsCalendarManger.SelectedSchedule.ClearAllFromMonth(mTsCalendarManger.CurrentMonth);
-			// 1.7.10
 			mTsCalendarManger.UpdateCalendar(true);
 			NotifyCaseModifiedAndCalculate();
 		}
@@ -406,7 +402,6 @@ namespace dissomaster
 			// An interval of 2 means alternating weekends; 1 means every weekend.
 			mTsCalendarManger.SelectedSchedule.AddYearWeekends(2);
 			mTsCalendarManger.SelectedSchedule.AddHolidaysToYear();
-			// 1.7.10
 			mTsCalendarManger.UpdateCalendar(true);
 			NotifyCaseModifiedAndCalculate();
 		}
@@ -423,7 +418,6 @@ namespace dissomaster
 		{
 			mTsCalendarManger.SelectedSchedule.AddMonthWeekends(mTsCalendarManger.CurrentMonth, 2);
 			mTsCalendarManger.SelectedSchedule.AddHolidaysToMonth(mTsCalendarManger.CurrentMonth);
-			// 1.7.10
 			mTsCalendarManger.UpdateCalendar(true);
 			NotifyCaseModifiedAndCalculate();
 		}
@@ -434,7 +428,6 @@ namespace dissomaster
 			// not only the holidays.
 			mTsCalendarManger.SelectedSchedule.AddMonthWeekends(mTsCalendarManger.CurrentMonth, 1);
 			mTsCalendarManger.SelectedSchedule.AddHolidaysToMonth(mTsCalendarManger.CurrentMonth);
-			// 1.7.10
 			mTsCalendarManger.UpdateCalendar(true);
 			NotifyCaseModifiedAndCalculate();
 		}
