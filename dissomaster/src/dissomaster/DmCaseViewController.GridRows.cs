@@ -44,8 +44,8 @@ namespace dissomaster {
          // white rows.
          g.DataRowTemplateStyles.Add(new VisualGridElementStyle( ));
          g.DataRowTemplateStyles.Add(new VisualGridElementStyle( ));
-         ((GridElementStyle)g.DataRowTemplateStyles[0]).BackColor = Color.FromArgb(235, 248, 254);
-         ((GridElementStyle)g.DataRowTemplateStyles[1]).BackColor = Color.White;
+         g.DataRowTemplateStyles[0].BackColor = Color.FromArgb(235, 248, 254);
+         g.DataRowTemplateStyles[1].BackColor = Color.White;
          // One click opens the editor, so a setting can be toggled without first selecting the
          // row.
          g.SingleClickEdit = true;
@@ -54,7 +54,7 @@ namespace dissomaster {
          // Rows are never selectable, so a click goes straight to the cell editor instead of
          // highlighting the row.
          g.DataRowTemplate.CanBeSelected = false;
-         ((CellRow)g.DataRowTemplate).FitHeightToEditors = true;
+         g.DataRowTemplate.FitHeightToEditors = true;
 
          // Setting columns. Left one over sized, so as to avoid scroll bar, but also cut off some of label burden on width of second column.
          Column c1 = new Column("descr", typeof(String));
@@ -121,7 +121,6 @@ namespace dissomaster {
          initTaxSettingsGrid(g);
 
          // shortcut definitions
-         RowCreationInfo strInfo      = new RowCreationInfo(typeof(String));
          RowCreationInfo boolInfo     = new RowCreationInfo(typeof(bool));
          RowCreationInfo decInfo      = new RowCreationInfo(typeof(decimal));
 
@@ -251,7 +250,7 @@ namespace dissomaster {
          CaseDataGrid.FixedColumnSplitter.Visible = false; // no split. That'd be for fixed setting rows. This one likley no fixed rows.
 
          CaseDataGrid.DataRowTemplate.CanBeSelected = false;
-         ((CellRow)CaseDataGrid.DataRowTemplate).FitHeightToEditors = true;
+         CaseDataGrid.DataRowTemplate.FitHeightToEditors = true;
 
          // Setting columns. Left one over sized, so as to avoid scroll bar, but also cut off some of label burden on width of second column.
          Column c0 = new Column("tree", typeof( object ));
@@ -293,18 +292,13 @@ namespace dissomaster {
          RowCreationInfo decPosInfo             = new RowCreationInfo(typeof(decimal), RowCreationInfo.AllowableValues.PositiveNumeric);
          // Negative-only decimal, used below only for the Ca. AMT income exclusion.
          RowCreationInfo decNegInfo             = new RowCreationInfo(typeof(decimal), RowCreationInfo.AllowableValues.NegativeNumberic);
-         RowCreationInfo dblInfo                = new RowCreationInfo(typeof(Double));
          RowCreationInfo caseRoleInfo           = new RowCreationInfo(typeof(CaseRole));
          // Two decimals, no grouping: 1234.567 shows as "1234.57".
-         dblInfo.FormatSpecifier = dblInfo.EditFormatSpecifier = "#0.##";
-         // "dbp" infos keep three decimals, so 0.125 shows as "0.125" rather than "0.13". The
-         // hardship factor uses the positive-only form.
-         RowCreationInfo dbpInfo                = new RowCreationInfo(typeof(Double));
-         dbpInfo.EditFormatSpecifier = "#0.###";
-         dbpInfo.FormatSpecifier = "#0.###";
          RowCreationInfo dblPosInfo             = new RowCreationInfo(typeof(Double), RowCreationInfo.AllowableValues.PositiveNumeric);
          dblPosInfo.EditFormatSpecifier = "#0.##";
          dblPosInfo.FormatSpecifier = "#0.##";
+         // Three decimals, so 0.125 shows as "0.125" rather than "0.13"; used for the hardship
+         // factor.
          RowCreationInfo dbpPosInfo             = new RowCreationInfo(typeof(Double), RowCreationInfo.AllowableValues.PositiveNumeric);
          dbpPosInfo.EditFormatSpecifier = "#0.###";
          dbpPosInfo.FormatSpecifier = "#0.###";

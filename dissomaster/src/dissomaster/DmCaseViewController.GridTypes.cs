@@ -45,8 +45,6 @@ namespace dissomaster
         }
 
         private delegate void asyncResetCellStylesCaller();
-
-        private delegate bool predicate<T>(T input);
         #endregion
 
     }
@@ -238,8 +236,7 @@ namespace dissomaster
 
         protected override int GetFittedWidthCore(Cell cell, AutoWidthMode mode, Graphics graphics, bool printing)
         {
-            int ret = base.GetFittedWidthCore(cell, mode, graphics, printing);
-            return ret;
+            return base.GetFittedWidthCore(cell, mode, graphics, printing);
          }
     }    
     
@@ -308,7 +305,7 @@ namespace dissomaster
                     ? cell.CellEditorControl
                     : cell.CellEditorManager.TemplateControl;
                 if (cntrl != null)
-                    ret += ((WinComboBox)(cntrl as WinComboBox)).DropDownButton.Width;
+                    ret += ((WinComboBox)cntrl).DropDownButton.Width;
             }
             return ret;
         }

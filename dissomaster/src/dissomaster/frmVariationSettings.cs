@@ -27,14 +27,14 @@ namespace dissomaster
 
 		private void init() {
 
-			// Needs at least two partner composites, and both must be PartnerComposite. Combo
-			// index 0 is the first one, and commit maps index 0 to P1.
+			// Needs at least two partner composites. Combo index 0 is the first one, and commit
+			// maps index 0 to P1.
 			BasePartnerReportComposite p1 = mGenerator.CaseReportComposite.PartnerCompositeList[0];
 			BasePartnerReportComposite p2 = mGenerator.CaseReportComposite.PartnerCompositeList[1];
 			BonusReportSettings settings = mGenerator.CaseReportComposite.VariationReportSettings;
 			
-			cmbPartner.Items.Add(((PartnerComposite)p1).NameOrRole);
-			cmbPartner.Items.Add(((PartnerComposite)p2).NameOrRole);
+			cmbPartner.Items.Add(p1.NameOrRole);
+			cmbPartner.Items.Add(p2.NameOrRole);
 
 			// The combo holds display strings, not enum values. Commit turns them back with
 			// EnumHelper.GetEnumValue, so each display string must map back to its value.
@@ -269,7 +269,7 @@ namespace dissomaster
 		/// AutoValidate lets focus leave an invalid field, so ValidateChildren here is the last
 		/// check before commit. Cancel has CausesValidation off and skips it.
 		/// </summary>
-		private void frmReportSettings_FormClosing(object sender, FormClosingEventArgs e) {
+		private void frmVariationSettings_FormClosing(object sender, FormClosingEventArgs e) {
 			if (e.CloseReason == CloseReason.UserClosing || e.CloseReason == CloseReason.None) {
 				if (DialogResult == DialogResult.OK) {
 					if (ValidateChildren()) {
@@ -579,7 +579,7 @@ namespace dissomaster
 			this.Name = "frmVariationSettings";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Variation Report Settings";
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmReportSettings_FormClosing);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmVariationSettings_FormClosing);
 			((System.ComponentModel.ISupportInitialize)(this.errorProvider1)).EndInit();
 			this.ResumeLayout(false);
 			this.PerformLayout();

@@ -418,19 +418,19 @@ namespace west.forms
             // A dmid of the form "p1:X" or "p2:X" is a partner property. Its side effects come
             // from PartnerPropertyDependencies keyed by the bare property name X. All other dmids
             // are matched by the explicit case, fsSettings and manager rules below.
-            var prtnrRegEx = Regex.Match(dmid, @"^(?<partner>(?:p1|p2)):(?<property>.*)$");
+            var match = Regex.Match(dmid, @"^(?<partner>(?:p1|p2)):(?<property>.*)$");
             var seCheckChildren = true;
 
-            if (prtnrRegEx.Success)
+            if (match.Success)
             {
                 // partner property
                 var properties = new List<string>();
-                var propRoleRegEx = prtnrRegEx.Groups["property"].Value;
-                var partner = prtnrRegEx.Groups["partner"].Value;
+                var partnerProperty = match.Groups["property"].Value;
+                var partner = match.Groups["partner"].Value;
 
-                if ((prtnrRegEx = Regex.Match(propRoleRegEx, @"^(?:ChildCareAddons|TravelAddons|UninsuredHealthAddons)$")).Success)
+                if ((match = Regex.Match(partnerProperty, @"^(?:ChildCareAddons|TravelAddons|UninsuredHealthAddons)$")).Success)
                 {
-                    var addonsProp = prtnrRegEx.Value;
+                    var addonsProp = match.Value;
                     var expense = "";
                     if (addonsProp == "ChildCareAddons")
                     {
@@ -459,28 +459,28 @@ namespace west.forms
                     // partner-independent. The prefix is added again in the conversion loop below.
                     properties.AddRange(getPartnerSideEffects(addonsProp));
                 }
-                else if ((prtnrRegEx = Regex.Match(propRoleRegEx, @"^PerChildExpenses:Item:(?<addon>(?:ChildCareExpenses|TravelExpenses|UninsHealthExpenses))$")).Success)
+                else if ((match = Regex.Match(partnerProperty, @"^PerChildExpenses:Item:(?<addon>(?:ChildCareExpenses|TravelExpenses|UninsHealthExpenses))$")).Success)
                 {
-                    var expenseProp = prtnrRegEx.Groups["addon"].Value;
+                    var expenseProp = match.Groups["addon"].Value;
                     properties.AddRange(getPartnerSideEffects(expenseProp));
                 }
-                else if (propRoleRegEx == "CustodialChildrenCount")
+                else if (partnerProperty == "CustodialChildrenCount")
                 {
                     effects.Add("p1:TimeWithNcKids");
                     effects.Add("p2:TimeWithNcKids");
 
-                    properties.AddRange(getPartnerSideEffects(propRoleRegEx));
+                    properties.AddRange(getPartnerSideEffects(partnerProperty));
                 }
-                else if (propRoleRegEx == "Role")
+                else if (partnerProperty == "Role")
                 {
                     // clears both partners' Name properties, so...
                     effects.Add("p1:Role");
                     effects.Add("p2:Role");
-                    properties.AddRange(getPartnerSideEffects(propRoleRegEx));
+                    properties.AddRange(getPartnerSideEffects(partnerProperty));
                 }
                 else
                 {
-                    properties.AddRange(getPartnerSideEffects(propRoleRegEx));
+                    properties.AddRange(getPartnerSideEffects(partnerProperty));
                 }
 
                 // convert the propertie names to dmids
@@ -655,7 +655,6 @@ namespace west.forms
         {
             try
             {
-                var p1 = mModel.SupportCase.PrimaryRelationship;
 
                 var item = DmidDesciptor.Parse(dmid);
                 if (item != null)
@@ -664,9 +663,7 @@ namespace west.forms
 
                     if (op != null)
                     {
-                        bool recalc = true;
-                        bool retVal = setPropertyValue(op.TargetObject, item.Property.Name, val, item.Property.Index, out recalc);
-                        recalcNeeded = recalc;
+                        bool retVal = setPropertyValue(op.TargetObject, item.Property.Name, val, item.Property.Index, out recalcNeeded);
                         return retVal;
                     }
                 }
@@ -689,7 +686,6 @@ namespace west.forms
             try
             {
                 mLogger.Debug("Setting property {0} = {1}", dmid, val);
-                var p1 = mModel.SupportCase.PrimaryRelationship;
 
                 var item = DmidDesciptor.Parse(dmid);
                 if (item != null)
@@ -715,7 +711,7 @@ namespace west.forms
 
         private bool setPropertyValue(object obj, string propertyName, object val, out bool recalc)
         {
-            return setPropertyValue(obj, propertyName, val, (string)null, out recalc);
+            return setPropertyValue(obj, propertyName, val, null, out recalc);
         }
 
         private static bool IsNumeric(Type o)
@@ -857,7 +853,6 @@ namespace west.forms
             try
             {
                 mLogger.Debug("Toggling property {0}", srcId);
-                var p1 = mModel.SupportCase.PrimaryRelationship;
 
                 var item = DmidDesciptor.Parse(srcId);
                 if (item != null)
@@ -930,8 +925,7 @@ namespace west.forms
             }
             else if (pi.PropertyType == typeof(SSAdjustmentMethod))
             {
-                SSAdjustmentMethod curAdjMethod = (SSAdjustmentMethod)curVal;
-                mPrevSsAdjMethod = curAdjMethod;
+                mPrevSsAdjMethod = (SSAdjustmentMethod)curVal;
                 val = EnumUtil.NextValue(pi, curVal);
             }
             else if (propType.IsEnum)
@@ -1074,11 +1068,11 @@ namespace west.forms
             else if (pi.PropertyType == typeof(Partner))
             {
                 // can't just use "=", since the instance types will be different.
-                Partner op = (Partner)curVal;
+                Partner curPartner = (Partner)curVal;
                 // The partner instance held in the property and the one it must be replaced with
                 // are of different types. Reading SupportPartner gives the opposite partner, so
                 // the toggle swaps between the two partners.
-                val = op.SupportPartner;
+                val = curPartner.SupportPartner;
             }
             else if (propType.IsEnum)
             {
@@ -1140,7 +1134,7 @@ namespace west.forms
 
         protected object getPropertyValue(object obj, string propertyName)
         {
-            return getPropertyValue(obj, propertyName, (string)null);
+            return getPropertyValue(obj, propertyName, null);
         }
 
         protected object getPropertyValue(object obj, string propertyName, string index)
@@ -1210,7 +1204,7 @@ namespace west.forms
 
         protected string getPropertyValueStr(object obj, string propertyName)
         {
-            return getPropertyValueStr(obj, propertyName, (string)null);
+            return getPropertyValueStr(obj, propertyName, null);
         }
 
         protected string getPropertyValueStr(object obj, string propertyName, string index)
@@ -1619,12 +1613,12 @@ namespace west.forms
         /// </summary>
         public virtual void AddView(Control htmlView)
         {
-            AddView(htmlView, (string)null, "main.html");
+            AddView(htmlView, null, "main.html");
         }
 
         public virtual void AddView(Control htmlView, string htmlPageName)
         {
-            AddView(htmlView, (string)null, htmlPageName);            
+            AddView(htmlView, null, htmlPageName);            
         }
 
         public virtual void AddView(Control htmlView, string viewName, string htmlPageName)

@@ -22,17 +22,16 @@ namespace west.reports {
             base.Generate(doc);
 
             // Chooses which result set feeds the whole report: the optimised proposal when
-            // mProposed is true, otherwise the guideline results. Both p1/p2 and kidComps come
-            // from this choice.
+            // mProposed is true, otherwise the guideline results. Both p1 and p2 come from this
+            // choice.
             west.util.IResultsReportComposite results = mProposed ? mCaseData.OptResultComposite : (west.util.IResultsReportComposite)mCaseData.GdlResultsComposite;
             west.util.BasePartnerReportComposite p1 = results.P1Composite;
             west.util.BasePartnerReportComposite p2 = results.P2Composite;
-            var kidComps = results.ChildrenCompositeList;
 
             // The subtactic is appended only when a real tactic is chosen. With T9, or for
             // a non-proposed report, it stays empty so the title shows no stray suffix.
-            string proposedTacticStr = mProposed ? ((mCaseData as west.util.SupportCaseComposite).FamilySupportSettings.Tactic == west.familysupport.FamilySupportCalculator.Tactic.T9 ? "" : ((mCaseData as west.util.SupportCaseComposite).FamilySupportSettings.Subtactic).ToString()) : "";
-            string proposedStr = mProposed ? String.Format(", Proposed - Tactic {0}{1}", west.EnumHelper.GetStringValue((mCaseData as west.util.SupportCaseComposite).FamilySupportSettings.Tactic), proposedTacticStr) : "";
+            string proposedTacticStr = mProposed ? (mCaseData.FamilySupportSettings.Tactic == west.familysupport.FamilySupportCalculator.Tactic.T9 ? "" : (mCaseData.FamilySupportSettings.Subtactic).ToString()) : "";
+            string proposedStr = mProposed ? String.Format(", Proposed - Tactic {0}{1}", west.EnumHelper.GetStringValue(mCaseData.FamilySupportSettings.Tactic), proposedTacticStr) : "";
 
             ceTe.DynamicPDF.Template formTemplate = createFormTemplate("Child and Spousal Support Order");
             doc.Sections.Begin(formTemplate);
@@ -40,8 +39,7 @@ namespace west.reports {
             ceTe.DynamicPDF.PageElements.Table headerTable = null;
             // Title example for a proposed report: "CHILD AND SPOUSAL SUPPORT ORDER (year, PERIOD,
             // PROPOSED - TACTIC ...)". The whole suffix is upper-cased along with the period text.
-            page1 = addFirstPage(doc, String.Format("CHILD AND SPOUSAL SUPPORT ORDER ({0}, {1}{2})", (mCaseData as west.util.SupportCaseComposite).Year.ToString(), PeriodStr.ToUpper(), proposedStr.ToUpper()), null, true, out headerTable);
-            ceTe.DynamicPDF.Page p = page1;
+            page1 = addFirstPage(doc, String.Format("CHILD AND SPOUSAL SUPPORT ORDER ({0}, {1}{2})", mCaseData.Year.ToString(), PeriodStr.ToUpper(), proposedStr.ToUpper()), null, true, out headerTable);
 
             // Records where the header ends before page1 is reassigned, so the first data section
             // starts just under the header.
@@ -88,10 +86,10 @@ namespace west.reports {
 
             // Each section is placed below the previous one using its Bottom and Page, because
             // addSection may start a new page. The chain depends on this order.
-            Section section = addSection(doc, p, nextY + mDefaultVSpacing, new ColInfo(mDefaultColWidths, new string[] {
+            Section section = addSection(doc, page1, nextY + mDefaultVSpacing, new ColInfo(mDefaultColWidths, new string[] {
                     String.Format("{0} Income", PeriodStr),
-                    String.Format("<FONT Color='{1}'>{0}</FONT>", (mCaseData as west.util.SupportCaseComposite).Partners[0].NameOrRole, mDefaultP1Color),
-                    String.Format("<FONT Color='{1}'>{0}</FONT>", (mCaseData as west.util.SupportCaseComposite).Partners[1].NameOrRole, mDefaultP2Color)
+                    String.Format("<FONT Color='{1}'>{0}</FONT>", mCaseData.Partners[0].NameOrRole, mDefaultP1Color),
+                    String.Format("<FONT Color='{1}'>{0}</FONT>", mCaseData.Partners[1].NameOrRole, mDefaultP2Color)
                     }, mDefaultColColors),
                 new string[][] {
                     new string[] { "Gross Income", dollarFormat(p1.GrossIncome), dollarFormat(p2.GrossIncome) },
@@ -141,7 +139,7 @@ namespace west.reports {
             // The guideline layout (child support, add-ons, spousal support, per-child table) is
             // used for the guideline report and for a proposed report with no tactic. Any other
             // tactic falls through to the deductible/nondeductible layout after this block.
-            if (!mProposed || (mCaseData as west.util.SupportCaseComposite).FamilySupportSettings.Tactic == west.familysupport.FamilySupportCalculator.Tactic.T9) {
+            if (!mProposed || mCaseData.FamilySupportSettings.Tactic == west.familysupport.FamilySupportCalculator.Tactic.T9) {
                 Section unadjustedSupportSection = addSection(
                     doc,
                     guidelineDeductionsSection.Page,
@@ -149,7 +147,7 @@ namespace west.reports {
                     new ColInfo(mDefaultColWidths, new string[] { String.Format("{0} Support Order", PeriodStr) }, mDefaultColColors),
                     new string[][] {
                         new string[] { "Amount allocated for support of children of this relationship", dollarFormat(p1.CsAllocated), dollarFormat(p2.CsAllocated) },
-                        new string[] { "Average timeshare for all children of this relationship", String.Format(mTimeShareFormatSpecefier, p1.CustodialTime), String.Format("{0:0.##}%", p2.CustodialTime) }
+                        new string[] { "Average timeshare for all children of this relationship", String.Format(mTimeShareFormatSpecefier, p1.CustodialTime), String.Format(mTimeShareFormatSpecefier, p2.CustodialTime) }
                     });
 
                 // This cast is only reached when the proposed result has no tactic, so
@@ -163,7 +161,7 @@ namespace west.reports {
                     new string[][] {
                         new string[] { "Child support", formatPaymentAmt(gdlResults.BasicCsPayorData, gdlResults.NetChildSupport, gdlResults.CsIsValid), createPaidByStr(gdlResults.BasicCsPayorData, gdlResults.NetChildSupport) },
                         new string[] { "Add-on payment", formatPaymentAmt(gdlResults.AddonsPayorData, gdlResults.NetAddonSupport, gdlResults.CsIsValid), createPaidByStr(gdlResults.AddonsPayorData, gdlResults.NetAddonSupport) },
-                        new string[] { (mCaseData as west.util.SupportCaseComposite).SpousalSupportMethod == "User-specified" ? "User-entered Spousal Support" : "Temporary Spousal Support", String.Format("<U>{0}</U>", formatPaymentAmt(gdlResults.SsPayorData, gdlResults.NetSpousalSupport, gdlResults.CsIsValid)), String.Format("<U>{0}</U>", createPaidByStr(gdlResults.SsPayorData, gdlResults.NetSpousalSupport)) },
+                        new string[] { mCaseData.SpousalSupportMethod == "User-specified" ? "User-entered Spousal Support" : "Temporary Spousal Support", String.Format("<U>{0}</U>", formatPaymentAmt(gdlResults.SsPayorData, gdlResults.NetSpousalSupport, gdlResults.CsIsValid)), String.Format("<U>{0}</U>", createPaidByStr(gdlResults.SsPayorData, gdlResults.NetSpousalSupport)) },
                         new string[] { "TOTAL SUPPORT", formatPaymentAmt(gdlResults.TotalSupportPayorData, gdlResults.NetTotalSupport, gdlResults.CsIsValid), createPaidByStr(gdlResults.TotalSupportPayorData, gdlResults.NetTotalSupport) }
                     });
                 // createDataTable only builds the table, so it has to be added to the page
@@ -180,7 +178,7 @@ namespace west.reports {
                 List<string[]> data = new List<string[]>();
 
                 // Per-child rows come from the case-level child lists (optimised or guideline),
-                // not from the kidComps read at the top.
+                // not from the results chosen at the top.
                 var unadjKids = mProposed ? mCaseData.OptChildrenCompositeList : mCaseData.ChildrenCompositeList;
                 foreach (var kidComp in unadjKids) {
                     data.Add(new string[] {

@@ -197,13 +197,12 @@ namespace west.reports
         protected virtual Table addCourtFormHeader(Page pg, string title, string subtitle)
         {
             west.util.BasePartnerReportComposite petitioner = mCaseData.PetitionerComposite;
-            var petSettings = mCaseData.P1Settings;
             float padding = 4f;
-            float col1Width = 348.84f;
+            float col1Width = headerCol1Width;
             Table table = new Table(0, 0, 540f, 300);
             table.Padding = padding;
             table.Columns.Add(col1Width);
-            table.Columns.Add(191.52f);
+            table.Columns.Add(headerCol2Width);
 
             Row row = table.Rows.Add();
             Row row2 = table.Rows.Add();
@@ -400,8 +399,6 @@ namespace west.reports
         /// </summary>
         protected virtual Table addDissomasterCourtFormHeader(Page pg, string title, string subtitle)
         {
-            west.util.BasePartnerReportComposite petitioner = mCaseData.PetitionerComposite;
-            var petSettings = mCaseData.P1Settings;
             float padding = 4f;
             float col1Width = 288f;
             Table table = new Table(0, 0, 540f, 300);
@@ -564,7 +561,6 @@ namespace west.reports
         protected virtual Table addContinuationHeader(Page pg)
         {
             west.util.BasePartnerReportComposite petitioner = mCaseData.PetitionerComposite;
-            var petSettings = mCaseData.P1Settings;
             float padding = 4f;
             Table table = new Table(0, 0, 540f, 300);
             table.Padding = padding;
@@ -789,7 +785,7 @@ namespace west.reports
             }
             // Clamp the data table to the space left above the footer line, so rows that do not
             // fit become overflow rows instead of running into the footer.
-            dataRows.Height = Math.Min(dataRows.GetRequiredHeight(), (float)(pageBottom - dataRows.Y));
+            dataRows.Height = Math.Min(dataRows.GetRequiredHeight(), pageBottom - dataRows.Y);
             s.Page.Elements.Add(dataRows);
 
             // GetOverflowRows returns the rows that did not fit in the clamped height, or null
@@ -807,7 +803,7 @@ namespace west.reports
                 s.NewPage = true;
 
                 dataRows.Y = hdrTable.Y + hdrTable.Height + mDefaultVSpacing;
-                dataRows.Height = (float)(pageBottom - dataRows.Y);
+                dataRows.Height = pageBottom - dataRows.Y;
                 s.Page.Elements.Add(dataRows);
 
                 dataRows = dataRows.GetOverflowRows();

@@ -113,10 +113,9 @@ namespace west.reports
                 tbl.Columns.Add(54F);
             }
 
-            string p2YourDesc = (this.mReportPeriod == west.TimePeriod.Monthly) ? "Overtime" : "Bonus";
             //  it's all a matter of perspective now, so just present
             // it this way so that it's all on one scree
-            string firstLine = String.Format("{0}'s Gross {1} Wages", "{0}", p2YourDesc);
+            string firstLine = String.Format("{0}'s Gross {1} Wages", "{0}", BonusOrOvertimeString);
             Row r = tbl.Rows.Add();
             Cell c = r.Cells.Add(String.Format(firstLine, this.mCaseData.p2.NameOrRole), Font.TimesBold, 12f);
             c.Align = CellAlign.Right;
@@ -125,7 +124,7 @@ namespace west.reports
             c2.Align = CellAlign.Right;
             // The header span is capped at the columns visible on this page, so it doesn't run
             // past the page edge.
-            c2.ColumnSpan = Math.Min(first.P1BonusDetailList.Count, (int)tbl.GetVisibleColumnCount() - 1);
+            c2.ColumnSpan = Math.Min(first.P1BonusDetailList.Count, tbl.GetVisibleColumnCount() - 1);
 
             Row r2 = tbl.Rows.Add();
             foreach (BonusSupportDetails bsd in first.P1BonusDetailList)
@@ -168,10 +167,10 @@ namespace west.reports
                         }
                     }
                     // Font is set to TimesBold here and then replaced by valFont right after.
-                    Cell tmp = r3.Cells.Add(this.display(Math.Abs(val)), Font.TimesBold, 12f);
-                    tmp.Align = CellAlign.Right;
-                    tmp.TextColor = valColor;
-                    tmp.Font = valFont;
+                    Cell cell = r3.Cells.Add(this.display(Math.Abs(val)), Font.TimesBold, 12f);
+                    cell.Align = CellAlign.Right;
+                    cell.TextColor = valColor;
+                    cell.Font = valFont;
                 }
             }
             pg.Elements.Add(tbl);
@@ -222,10 +221,10 @@ namespace west.reports
 
         protected void addContinuationTablePage(ceTe.DynamicPDF.Document doc, Page origPg, ceTe.DynamicPDF.PageElements.Table overflow, string tableTitleText)
         {
-            ceTe.DynamicPDF.PageElements.Table tmp = null;
-            Page pg = addPage(doc, out tmp);
+            ceTe.DynamicPDF.PageElements.Table hdr = null;
+            Page pg = addPage(doc, out hdr);
 
-            float top = tmp.Y + tmp.Height + 2 * this.mDefaultVSpacing;
+            float top = hdr.Y + hdr.Height + 2 * this.mDefaultVSpacing;
             FormattedTextArea ta1 = this.addTableTitle(pg, top, tableTitleText + ", cont'd");
 
             overflow.Y = ta1.Y + ta1.Height + this.mDefaultVSpacing;
