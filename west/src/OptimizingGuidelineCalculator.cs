@@ -57,20 +57,19 @@ namespace west
                 clearUser8332Releases(caseMfjMfs);
 
 
-                //clone the case with deeper settings
+                // Both partners use limited exemption counting during the search; the baseline run
+                // keeps its own method.
+                caseMfjMfs.P2Settings.ExemptionCountMethod = caseMfjMfs.P1Settings.ExemptionCountMethod = west.tax.us.ExemptionCountMethod.AutomaticForDependents;
+                caseMfjMfs.FamilySupportSettings.ReleaseDependentExemptions = true;
+
+                //clone the case with deeper settings, after the search settings, so the no-release
+                //case returned below carries them
                 bestCase = cloneCaseWithDeepSettings(caseMfjMfs);
 
                 //calculation baseline 
                 west.support.IPartnerSettings p1Settings = bestCase.P1Settings;
                 west.support.IPartnerSettings p2Settings = bestCase.P2Settings;
 
-
-                // Both partners use limited exemption counting during the search; the baseline run
-                // keeps its own method.
-                caseMfjMfs.P2Settings.ExemptionCountMethod = caseMfjMfs.P1Settings.ExemptionCountMethod = west.tax.us.ExemptionCountMethod.AutomaticForDependents;
-                caseMfjMfs.FamilySupportSettings.ReleaseDependentExemptions = true;
-                bestCase.P2Settings.ExemptionCountMethod = bestCase.P1Settings.ExemptionCountMethod = west.tax.us.ExemptionCountMethod.AutomaticForDependents;
-                bestCase.FamilySupportSettings.ReleaseDependentExemptions = true;
                 resultsMfjMfs = mBaseCalculator.CalculateSupportResults(caseMfjMfs);
 
                 //record the guidline support per parnter for freak-outs
