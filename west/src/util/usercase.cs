@@ -171,7 +171,7 @@ namespace west.util
 			// A new wrapper is built on every read, so compare payors via their Partner rather
 			// than by wrapper identity.
 			get { return (RawPayor==null) ? null : new PartnerComposite(RawPayor, mCase); }
-			set {}
+			set { RawPayor = (value==null) ? null : value.Partner; }
 		}
 
 		public PartnerComposite Partner { get { return Payor; } set { Payor = value; } }
@@ -282,12 +282,6 @@ namespace west.util
 		{
 			get { return mFsPayment.Payor; }
 			set { mFsPayment.Payor = value; }
-		}
-
-		public override PartnerComposite Payor
-		{
-			get { return base.Payor; }
-			set { RawPayor = (value==null) ? null : value.Partner; }
 		}
 	}
 
