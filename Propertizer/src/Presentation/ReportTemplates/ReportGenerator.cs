@@ -295,7 +295,7 @@ namespace Propertizer.Presentation.ReportTemplates
             // The FMV total covers pages 1 to 3 plus continuations. fl142_4 is left out because it
             // carries only the debt categories.
             decimal totalFmv = totalContFmv + f1.TotalFMV + f2.TotalFMV + f3.TotalFMV;
-            decimal totalDebt = continuationPages.Sum(x => x.TotalAssetLiability) + f1.TotalAssetLiability + f2.TotalAssetLiability + f3.TotalAssetLiability;
+            decimal totalDebt = totalContDebt + f1.TotalAssetLiability + f2.TotalAssetLiability + f3.TotalAssetLiability;
 
             decimal contDebtsTotal = continuationPages.Sum(x => x.TotalDebtOnly);
             decimal f4TotalDebtsOnly = f4.TotalDebtOnly;
