@@ -382,8 +382,8 @@ namespace west.forms
 
             foreach (FsTaxRecord rec in results.FsTaxTable)
             {
-                // Each cell shows its own value; the format
-                // shows negatives in parentheses with no decimals, e.g. -120 as (120).
+                // Each cell shows its own value; the format shows negatives in parentheses with no
+                // decimals, e.g. -120 as (120).
                 sb.AppendFormat("<tr><td>{0:#0;(#0)}</td><td>{1:#0;(#0)}</td><td>{2:#0;(#0)}</td><td>{3:#0;(#0)}</td><td>{4:#0;(#0)}</td><td>{5:#0;(#0)}</td><td>{6:#0;(#0)}</td></tr>",
                     rec.DeductiblePayment, rec.NondeductiblePayment, rec.DeductiblePayment + rec.NondeductiblePayment,
                     rec.NetSpendable[0], rec.NetSpendable[1], rec.NetSpendable[0] + rec.NetSpendable[1],

@@ -51,8 +51,7 @@ namespace west.reports
             base.Generate(doc);
             
             // The guideline results are read through the interface for the per-party composites of
-            // page 1. Page 2 reads the same object again through its
-            // concrete type.
+            // page 1. Page 2 reads the same object again through its concrete type.
             west.util.IResultsReportComposite resultsComposite = mCaseData.GdlResultsComposite;
             var p1 = resultsComposite.P1Composite;
             var p2 = resultsComposite.P2Composite;
