@@ -96,7 +96,10 @@ namespace dissomaster.Tests
         string pdf = ReportOf(item.Value, () => item.Key.PerformClick());
         Assert.Same(mCase.ReportTab, mMain.MainTabControl.SelectedTab);
         using (var doc = PdfSharpCore.Pdf.IO.PdfReader.Open(pdf, PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.Import))
+        {
           Assert.True(doc.PageCount > 0, item.Value);
+          Assert.All<PdfSharpCore.Pdf.PdfPage>(doc.Pages, p => Assert.Equal(792, p.Height.Point));   // Letter, which the footer's place is set for
+        }
         Assert.DoesNotContain("not available", texts[item.Value] = PdfText(pdf));
       }
       Assert.Matches(@"Dividends/Interest\s+\$150\s+\$0\s", texts[ReportsKeys.IncomeExpensesWorksheet]);

@@ -813,12 +813,12 @@ namespace west.reports
         }
 
         /// <summary>
-        /// Legal size with 36pt margins and a 54pt bottom margin. Every added page increments
+        /// Letter size with 36pt margins and a 54pt bottom margin. Every added page increments
         /// mReportPageCount.
         /// </summary>
         protected virtual Page addFirstPage(Document doc, string title, string subtitle, bool addBookmark, out ceTe.DynamicPDF.PageElements.Table hdr)
         {
-            Page page = new Page(PageSize.Legal, 36);
+            Page page = new Page(PageSize.Letter, 36);
             page.Dimensions.BottomMargin = 54f;
             doc.Pages.Add(page);
 
@@ -839,7 +839,7 @@ namespace west.reports
         /// </summary>
         protected virtual Page addPage(Document doc, out ceTe.DynamicPDF.PageElements.Table hdr)
         {
-            Page page = new Page(PageSize.Legal, 36);
+            Page page = new Page(PageSize.Letter, 36);
             page.Dimensions.BottomMargin = 54f;
             doc.Pages.Add(page);
 
