@@ -35,6 +35,18 @@ namespace west.Tests
     }
 
     [Fact]
+    public void CustomSettingCreatedBySettingItIsFoundAgainByItsId()
+    {
+      var settings = new SupportCase(2008).CustomSettings;
+      string id = Guid.NewGuid().ToString();
+      settings.setPropertyValue("case", id, 5, true);
+      settings.setPropertyValue("case", id, 7, true);
+
+      Assert.Equal(1, settings.Count);
+      Assert.Equal(7, settings.getPropertyValue("case", id));
+    }
+
+    [Fact]
     public void TimeshareVisitShareAndICalExport()
     {
       var ts = new TimeshareSchedule { StartDate = new DateTime(2009, 1, 1), Name = "Kid" };

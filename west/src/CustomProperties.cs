@@ -268,15 +268,14 @@ namespace west
 		}
 
 		/// <summary>
-		/// With create set, a missing id becomes the new property's name, not its id, so a later
-		/// lookup by that same id string still fails unless the constructor derives the id from the
-		/// name; without create a missing id is silently ignored.
+		/// With create set, a missing id becomes the new property's name and its id, so a later
+		/// lookup by that same id string finds it; without create a missing id is silently ignored.
 		/// </summary>
 		public void setPropertyValue(string target, string id, T val, bool create) {
 			CustomProperty<T> cp = getProperty(id);
 			if( cp == null ) {
 				if( create ) {
-					cp = Add(id);
+					cp = Add(new CustomProperty<T>(this, id) { Id = new Guid(id) });
 				}
 			}
 			if( cp != null ) {
