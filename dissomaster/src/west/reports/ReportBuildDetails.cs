@@ -20,8 +20,8 @@ namespace west.reports
         #region properties
         public bool DoGenerate
         {
-            // mGenerate is never assigned in this class, so this always returns false.
             get { return mGenerate; }
+            set { mGenerate = value; }
         }
 
         public string TemplateFile
