@@ -139,6 +139,8 @@ namespace west.Tests
       // Tactic 8 shares the combined net spendable income as the guideline results do.
       sc.FamilySupportSettings.Tactic = FamilySupportCalculator.Tactic.T8;
       FamilySupportResults fs = new FamilySupportCalculator(sc, r).Calculate();
+      // Built on the case alone, the calculator takes the guideline results from the case's module.
+      Assert.Equal(fs.NetDeductibleSupport, new FamilySupportCalculator(sc).Calculate().NetDeductibleSupport);
       decimal gdlShare = r.GetNsi(sc.P1, sc.P1Settings) / r.GetCombinedNsi(sc.P1Settings, sc.P2Settings);
       Assert.Equal((double)gdlShare, (double)(fs.GetNsi(sc.P1) / fs.CombinedNsi), 4);
       // Subtactic c: the high earner pays at least the C amount, here above the best deductible payment.

@@ -75,7 +75,9 @@ namespace west.familysupport
 
         public FamilySupportResults Calculate()
         {
-            return Calculate(mBaseCase, mGdlResults);
+            // Without guideline results given to the constructor, the case's own guideline
+            // calculator supplies them.
+            return Calculate(mBaseCase, mGdlResults ?? west.support.state.GdlSupportCalculatorFactory.Create(mBaseCase.Jurisdiction).CalculateSupportResults(mBaseCase));
         }
 
 		/// <summary>
