@@ -148,6 +148,11 @@ namespace west.Tests
       sc.FamilySupportSettings.SubtacticCPayment.Partner = sc.P1;
       sc.FamilySupportSettings.SubtacticCPayment.Payment = 40000m;
       Assert.Equal(40000m, new FamilySupportCalculator(sc, r).Calculate().NetDeductibleSupport);
+      // Subtactic e: a target no payment reaches (under 50 cents counts as none) still ends the search.
+      sc.FamilySupportSettings.Subtactic = FamilySupportCalculator.Subtactic.e;
+      sc.FamilySupportSettings.SubtacticEPayment.Partner = sc.P1;
+      sc.FamilySupportSettings.SubtacticEPayment.Payment = 0.3m;
+      Assert.True(System.Threading.Tasks.Task.Run(() => new FamilySupportCalculator(sc, r).Calculate()).Wait(TimeSpan.FromSeconds(60)));
 
       JsonData json = JsonMapper.ToObject(new SupportResultsToolkit().toJson(sc, r, model.OptimizedResults));
       JsonData gdl = json["guideline"]["guideline"]["results"];

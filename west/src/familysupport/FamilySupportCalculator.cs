@@ -499,10 +499,11 @@ namespace west.familysupport
             decimal previousDelta = System.Math.Abs(
                 mResults.RelativeNetNondeductibleSupport - nondeductibleTarget) + 1;
 
-            // Stops within 5 cents of the target. There is no cap on the number of passes, so this
-            // only ends if the search converges.
+            // Stops within 5 cents of the target, or after 100 passes when the target cannot be
+            // reached (a nondeductible amount within 50 cents of zero counts as no payment).
+            int passes = 0;
             while (System.Math.Abs(
-                mResults.RelativeNetNondeductibleSupport - nondeductibleTarget) > .05M)
+                mResults.RelativeNetNondeductibleSupport - nondeductibleTarget) > .05M && passes++ < 100)
             {
                 decimal delta = mResults.RelativeNetNondeductibleSupport - nondeductibleTarget;
 
