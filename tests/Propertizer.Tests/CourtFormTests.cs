@@ -100,6 +100,10 @@ namespace Propertizer.Tests
             AddItem("Painting", CategoryEnum.JEWELRY, 5000m).IsExcludedFromSettlement = true;
             AddItem("Visa", CategoryEnum.CREDIT_CARDS, 0m, 3000m);
             AddItem("401(k)", CategoryEnum.PROFIT_SHARING, 40000m);
+            // A worksheet debt, which the one-line student loan section sends on too.
+            var loan = AddItem("Loan", CategoryEnum.STUDENT_LOAN, 0m);
+            loan.fmvMethod = FMVMethod.FMVMeldetorWS;
+            loan.MeldetorProperty = new Meldetor { initialLoan = 9000m, marriageLoan = 9000m, separationLoan = 9000m };
 
             var fl142 = new FL142();
             fl142.Populate();
@@ -130,8 +134,9 @@ namespace Propertizer.Tests
             Assert.Equal(new[] { "3,000" }, Lines(pdf, "FillText111"));
             Assert.Equal("", Text(pdf, "FillText400n"));
             Assert.Equal(new[] { "401(k)" }, Lines(pdf, "FillText400J"));
-            Assert.Equal(new[] { "Ring", "Ring" }, Lines(pdf, "Description"));
-            Assert.Equal(new[] { "70,000", "330,000" }, Lines(pdf, "FMV"));
+            Assert.Equal(new[] { "Ring", "Ring", "Loan", "Loan" }, Lines(pdf, "Description"));
+            // The debt's community row leaves its FMV blank and keeps the column level.
+            Assert.Equal(new[] { "70,000", "330,000", "", "0" }, Lines(pdf, "FMV"));
             Assert.Equal("70,000", Text(pdf, "TotalFMV"));
             Assert.Equal("70,000", Text(pdf, "FillText154"));
 

@@ -155,6 +155,12 @@ namespace Propertizer.Applications.Helpers {
                 fl142_field.value.AppendLine(item.MeldetorProperty.CommunityFMV.ToString("#,##0"));
                 fl142_field.Pad(linesToPrint);
 
+             } else {
+                // A liability's community row leaves the FMV column blank, but the column still
+                // needs a line to stay aligned with the separate row below.
+                fl142_field = fl142_continuation_fields.First(p => p.colum == FL142_Column.FMV);
+                fl142_field.value.AppendLine();
+                fl142_field.Pad(linesToPrint);
              }
             fl142_field = fl142_continuation_fields.First(p => p.colum == FL142_Column.Debt);
             fl142_field.value.AppendLine(item.MeldetorProperty.CommunityDebt.ToString("#,##0"));
