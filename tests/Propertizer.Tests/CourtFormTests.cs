@@ -100,6 +100,8 @@ namespace Propertizer.Tests
             AddItem("Painting", CategoryEnum.JEWELRY, 5000m).IsExcludedFromSettlement = true;
             AddItem("Visa", CategoryEnum.CREDIT_CARDS, 0m, 3000m);
             AddItem("401(k)", CategoryEnum.PROFIT_SHARING, 40000m);
+            AddItem("Arrears", CategoryEnum.SUPPORT_ARREARAGES, 0m, 1000m).SeparateProperty = SeparatePropertyItemDeclaration.PartyOne;
+            AddItem("Bank loan", CategoryEnum.LOANS_UNSECURED, 0m, 2000m).SeparateProperty = SeparatePropertyItemDeclaration.PartyTwo;
             // A worksheet debt, which the one-line student loan section sends on too.
             var loan = AddItem("Loan", CategoryEnum.STUDENT_LOAN, 0m);
             loan.fmvMethod = FMVMethod.FMVMeldetorWS;
@@ -132,6 +134,8 @@ namespace Propertizer.Tests
             Assert.Equal("", Text(pdf, "FillText273c"));
             Assert.Equal(new[] { "Visa" }, Lines(pdf, "FillText114a"));
             Assert.Equal(new[] { "3,000" }, Lines(pdf, "FillText111"));
+            Assert.Equal(new[] { "P" }, Lines(pdf, "FillText104"));
+            Assert.Equal(new[] { "R" }, Lines(pdf, "FillText107"));
             Assert.Equal("", Text(pdf, "FillText400n"));
             Assert.Equal(new[] { "401(k)" }, Lines(pdf, "FillText400J"));
             Assert.Equal(new[] { "Ring", "Ring", "Loan", "Loan" }, Lines(pdf, "Description"));
@@ -143,7 +147,7 @@ namespace Propertizer.Tests
 
             Assert.Equal("670,000", Text(pdf, "FillText152"));
             Assert.Equal("200,000", Text(pdf, "FillText151"));
-            Assert.Equal("11,000", Text(pdf, "FillText119"));
+            Assert.Equal("14,000", Text(pdf, "FillText119"));
             Assert.Equal("Ann Lee", Text(pdf, "FillText24a"));
         }
 

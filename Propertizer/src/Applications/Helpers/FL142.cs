@@ -114,7 +114,7 @@ namespace Propertizer.Applications.Helpers
             new FL142Field(FL142_Section.TAX_LIABILITY, FL142_Column.Date, "FillText103"),
             new FL142Field(FL142_Section.TAX_LIABILITY, FL142_Column.Debt, "FillText102"),
             new FL142Field(FL142_Section.SUPPORT_ARREARAGES, FL142_Column.Description, "FillText114c"),
-            new FL142Field(FL142_Section.SUPPORT_ARREARAGES, FL142_Column.Separate, "FillText107"),
+            new FL142Field(FL142_Section.SUPPORT_ARREARAGES, FL142_Column.Separate, "FillText104"),
             new FL142Field(FL142_Section.SUPPORT_ARREARAGES, FL142_Column.Date, "FillText106"),
             new FL142Field(FL142_Section.SUPPORT_ARREARAGES, FL142_Column.Debt, "FillText105"),
             new FL142Field(FL142_Section.LOANS_UNSECURED, FL142_Column.Description, "FillText114b"),
