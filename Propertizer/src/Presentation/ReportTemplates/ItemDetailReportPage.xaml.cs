@@ -401,7 +401,11 @@ namespace Propertizer.Presentation.ReportTemplates
         {
             const int colspan = ALL_PARTY_COLUMN;
             var st = FindResource("GroupHeaderStyle") as Style;
-            PropertyItems.RowDefinitions.Insert(row, new RowDefinition());
+            // The cells of one group header share one row definition, added with the first cell.
+            if (PropertyItems.RowDefinitions.Count == row)
+            {
+                PropertyItems.RowDefinitions.Insert(row, new RowDefinition());
+            }
             var tb = CreateTextBlock(s, row, col, st, colspan, false);
             tb.HorizontalAlignment = alignment;
             return tb;
