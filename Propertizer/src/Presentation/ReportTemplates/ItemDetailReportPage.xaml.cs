@@ -298,6 +298,8 @@ namespace Propertizer.Presentation.ReportTemplates
                                               PropertyItems.Children.Add(CreateHeaderTextBlock(string.Empty, row, col,
                                                                                     HorizontalAlignment.Left));
 
+            // The header's cells share this one row definition.
+            PropertyItems.RowDefinitions.Insert(row, new RowDefinition());
             addEmptyGroupRow(NUMBER);
             PropertyItems.Children.Add(CreateHeaderTextBlock(category.ToString(), row, NAME, HorizontalAlignment.Left));
             addAmountGroupRow(JOINT_FMV, x => x.FMV);
@@ -401,11 +403,6 @@ namespace Propertizer.Presentation.ReportTemplates
         {
             const int colspan = ALL_PARTY_COLUMN;
             var st = FindResource("GroupHeaderStyle") as Style;
-            // The cells of one group header share one row definition, added with the first cell.
-            if (PropertyItems.RowDefinitions.Count == row)
-            {
-                PropertyItems.RowDefinitions.Insert(row, new RowDefinition());
-            }
             var tb = CreateTextBlock(s, row, col, st, colspan, false);
             tb.HorizontalAlignment = alignment;
             return tb;
